@@ -334,6 +334,10 @@ public class GE_CopyDeck
     {
         get { return "PAYDAY!"; } //end of get
     }
+    public static string DailyRewardsDay6Title
+    {
+        get { return "DAY 7:"; } //end of get
+    }
     /// <summary>
     /// Each DayNCopy line pairs with the DayNTitle of the same N, not with the day number printed
     /// in that title.
@@ -358,6 +362,10 @@ public class GE_CopyDeck
     {
         // Contains a trademark sign, so the font used must include that glyph.
         get { return "Super Awesome Car™!"; } //end of get
+    }
+    public static string DailyRewardsDay6Copy
+    {
+        get { return "Keep the coins rolling in."; } //end of get
     }
 
     //////////////////////////////////////////

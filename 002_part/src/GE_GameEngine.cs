@@ -34,7 +34,7 @@ public class GE_GameEngine : MGCoreSystem
 	
 	private float _replayTime;
 	//
-	private List<FrameSnapshot> _frameSnapshots;
+	private List<FrameSnapshot> _frameSnapshots = new List<FrameSnapshot>();
 	//
 	private bool _replayMode;
 	
@@ -193,7 +193,7 @@ public class GE_GameEngine : MGCoreSystem
 	
 	//
 	
-	private List<GE_SkidLine> _inheritedSkids;
+	private List<GE_SkidLine> _inheritedSkids = new List<GE_SkidLine>();
 	
 	private int _crashFrameID;
 	

@@ -129,6 +129,12 @@ public class GE_GameSettings
         }
 
 
+    public static int dailyRewardDay1
+        {
+        get { return 50; }
+        }
+
+
     public static int dailyRewardDay2
         {
         get { return 100; }

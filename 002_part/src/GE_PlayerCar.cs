@@ -5,11 +5,6 @@ using System.Linq;
 using Random = UnityEngine.Random;
 
 
-using RTCANVAS;
-using Gamelogic.Extensions;
-using Gamelogic.Extensions.Internal;
-using Gamelogic.Extensions.Algorithms;
-using Gamelogic.Extensions.Visual;
 
 public class GE_PlayerCar : MGBaseObject {
 

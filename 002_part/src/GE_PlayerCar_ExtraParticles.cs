@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 /// <summary>
 /// Adds no members of its own and behaves exactly like GE_PlayerCar; it exists so prefabs can

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DG.Tweening;
 
 public class GE_PlayerCar_Herbie : GE_PlayerCar {
 

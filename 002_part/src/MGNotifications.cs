@@ -140,7 +140,7 @@ public class MGNotifications
 	}
 	
 
-	public static void ShowOSNativeDialog(string title, string message, string yes, string no, Action actionAffirmative, Action actionNegative)
+	public static void ShowOSNativeDialog(string title, string message, string yes, string no, Action actionAffirmative, Action actionNegative = null)
 	{
 		// Both callbacks are replaced together, and only when at least one is given; if both are
 		// null, the earlier callbacks stay in place.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 
 /// <summary>
 /// Back button only; everything else comes from the base screen.

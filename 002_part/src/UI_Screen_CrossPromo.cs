@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 
 public class UI_Screen_CrossPromo : UI_Screen_Thumbdrift_Base {
     float _timerWait = 0;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 
 public class UI_Screen_DailyRewards : UI_Screen_Thumbdrift_Base {
 	private float _yStack = 0; 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 
 public class UI_Screen_DidShare : UI_Screen_Thumbdrift_Base {
     MGTextField _tsfxLabel;

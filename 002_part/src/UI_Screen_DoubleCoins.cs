@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using RTLTMPro;
 
 public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 	private float _spawnTimer = 0f;

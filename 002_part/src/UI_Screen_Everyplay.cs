@@ -1,5 +1,4 @@
 using UnityEngine;
-using RTLTMPro;
 
 public class UI_Screen_Everyplay : UI_Screen_Thumbdrift_Base {
     MGTextField _tsfxLabel;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using RTLTMPro;
 
 public class UI_Screen_FacebookUnlock : UI_Screen_Thumbdrift_Base {
 

@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 using System;
-using RTLTMPro;
 
 public class UI_Screen_FullScreenAd : UI_Screen_Thumbdrift_Base {
    public static Type followUpScreen;

@@ -410,8 +410,8 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 	void handleTutorialClick(MGUIInteraction uii = null){
 		/* Opens tutorial video in YouTube through Link from GE_Copydeck */
 		GE_Analytics.Linkout("tutorial video");
-		Debug.Log("Open video link: " + GE_CopyDeck.TutorialVideoURL);
-		Magic.Wand.OpenGmg (GE_CopyDeck.TutorialVideoURL);
+		Debug.Log("Open video link: " + GE_GameSettings.tutorialVideoURL);
+		Magic.Wand.OpenGmg (GE_GameSettings.tutorialVideoURL);
 	}
 	void handleFailyBtnClick(MGUIInteraction uii = null){
 		/* Opens Failybrakes in Play Store through Link.*/

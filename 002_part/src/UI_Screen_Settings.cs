@@ -286,7 +286,7 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		if (uii.currentPhase == MGUIInteraction.interactionPhase.up)
 		{
 			Debug.LogError("LOAD CAR CODES");
-			GE_Assets.instance.LoadCars(forcePermFallback: false, null, isRetry: true, "");
+			GE_Assets.instance.LoadCars(loadAll: false, null, loadIfCarCode: true, "");
 			_keyboard = TouchScreenKeyboard.Open("", TouchScreenKeyboardType.Default, false);
 		}
 	}

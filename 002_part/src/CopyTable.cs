@@ -1,0 +1,168 @@
+using DataTypes;
+
+// Data.copy: the game's texts. Columns: en, es, zh_CN, ja, ko, it, fr, de, ru, pt_PT, zh_TW, ar, car; a missing column gives the English text.
+public class CopyTable : DTable<Copy>
+{
+	public Copy setting_languagetranslated = new Copy("setting_languagetranslated", "English", "Español", "简体中文", "日本語", "한국어", "Italiano", "Français", "Deutsch", "Русский", "Português", "繁體中文", "العربية", "Car Talk");
+	public Copy setting_language = new Copy("setting_language", "Language", "Idioma", "语言", "言語", "언어", "Lingua", "Langue", "Sprache", "Язык", "Idioma", "語言", "اللغة", "Lingo");
+	public Copy setting_soundFX = new Copy("setting_soundFX", "Sound FX", "Efectos", "音效", "効果音", "효과음", "Effetti", "Effets", "Effekte", "Эффекты", "Efeitos", "音效", "المؤثرات", "Engine noise");
+	public Copy setting_music = new Copy("setting_music", "Music", "Música", "音乐", "音楽", "음악", "Musica", "Musique", "Musik", "Музыка", "Música", "音樂", "الموسيقى", "Radio");
+	public Copy setting_sensitivity = new Copy("setting_sensitivity", "Steering", "Dirección", "转向灵敏度", "ハンドル感度", "조향 감도", "Sterzo", "Direction", "Lenkung", "Руль", "Direção", "轉向靈敏度", "التوجيه", "Wheel feel");
+	public Copy setting_flip = new Copy("setting_flip", "Flip controls", "Invertir controles", "反转控制", "操作を反転", "조작 반전", "Inverti comandi", "Inverser", "Steuerung umkehren", "Инверсия", "Inverter controlos", "反轉控制", "عكس التحكم", "Reverse gear");
+	public Copy setting_on = new Copy("setting_on", "On", "Sí", "开", "オン", "켜기", "Sì", "Oui", "An", "Вкл", "Lig.", "開", "تشغيل", "Vroom");
+	public Copy setting_off = new Copy("setting_off", "Off", "No", "关", "オフ", "끄기", "No", "Non", "Aus", "Выкл", "Desl.", "關", "إيقاف", "Parked");
+	public Copy car_entercode = new Copy("car_entercode", "Enter code", "Introducir código", "输入代码", "コード入力", "코드 입력", "Inserisci codice", "Entrer un code", "Code eingeben", "Ввести код", "Inserir código", "輸入代碼", "أدخل الرمز", "Secret key");
+	public Copy settings_support = new Copy("settings_support", "Support", "Soporte", "支持", "サポート", "지원", "Assistenza", "Assistance", "Hilfe", "Поддержка", "Suporte", "支援", "الدعم", "Pit crew");
+	public Copy setting_restore = new Copy("setting_restore", "Restore purchases", "Restaurar compras", "恢复购买", "購入を復元", "구매 복원", "Ripristina acquisti", "Restaurer les achats", "Käufe wiederherstellen", "Восстановить покупки", "Restaurar compras", "恢復購買", "استعادة المشتريات", "Tow back");
+	public Copy setting_quality = new Copy("setting_quality", "Graphics", "Gráficos", "画质", "画質", "그래픽", "Grafica", "Graphismes", "Grafik", "Графика", "Gráficos", "畫質", "الرسومات", "Paint job");
+	public Copy setting_quality_low = new Copy("setting_quality_low", "Low", "Bajo", "低", "低", "낮음", "Bassa", "Bas", "Niedrig", "Низк.", "Baixa", "低", "منخفض", "1st gear");
+	public Copy setting_quality_medium = new Copy("setting_quality_medium", "Med", "Medio", "中", "中", "중간", "Media", "Moyen", "Mittel", "Средн.", "Média", "中", "متوسط", "3rd gear");
+	public Copy setting_quality_high = new Copy("setting_quality_high", "High", "Alto", "高", "高", "높음", "Alta", "Élevé", "Hoch", "Высок.", "Alta", "高", "مرتفع", "5th gear");
+	public Copy slider_min = new Copy("slider_min", "Min", "Mín", "最低", "最小", "최소", "Min", "Min", "Min", "Мин", "Mín", "最低", "الأدنى", "Idle");
+	public Copy slider_low = new Copy("slider_low", "Low", "Baja", "低", "低", "낮음", "Bassa", "Basse", "Niedrig", "Низкая", "Baixa", "低", "منخفضة", "Cruise");
+	public Copy slider_normal = new Copy("slider_normal", "Normal", "Normal", "正常", "普通", "보통", "Normale", "Normale", "Normal", "Обычная", "Normal", "正常", "عادية", "Drive");
+	public Copy slider_high = new Copy("slider_high", "High", "Alta", "高", "高", "높음", "Alta", "Haute", "Hoch", "Высокая", "Alta", "高", "عالية", "Sport");
+	public Copy slider_max = new Copy("slider_max", "Max", "Máx", "最高", "最大", "최대", "Max", "Max", "Max", "Макс", "Máx", "最高", "الأقصى", "Redline");
+	public Copy setting_notif = new Copy("setting_notif", "Notifications");
+	public Copy setting_lowPerformance = new Copy("setting_lowPerformance", "Low performance mode");
+	public Copy setting_ok = new Copy("setting_ok", "OK");
+	public Copy settings_loadCloudData = new Copy("settings_loadCloudData", "Load cloud save");
+	public Copy screen_about = new Copy("screen_about", "About");
+	public Copy screen_everyplay = new Copy("screen_everyplay", "Replays");
+	public Copy screen_selectcar = new Copy("screen_selectcar", "Select your car");
+	public Copy screen_rewards = new Copy("screen_rewards", "Daily rewards");
+	public Copy screen_fullscreenad = new Copy("screen_fullscreenad", "Sponsored");
+	public Copy screen_achievements = new Copy("screen_achievements", "Achievements");
+	public Copy screen_leaderboards = new Copy("screen_leaderboards", "Leaderboards");
+	public Copy screen_selectevent = new Copy("screen_selectevent", "Select track");
+	public Copy screen_missions = new Copy("screen_missions", "Missions");
+	public Copy screen_othergames = new Copy("screen_othergames", "More games");
+	public Copy screen_share = new Copy("screen_share", "Share");
+	public Copy screen_settings = new Copy("screen_settings", "Settings");
+	public Copy info_credits = new Copy("info_credits", "Credits");
+	public Copy info_follow = new Copy("info_follow", "Follow us");
+	public Copy about_batterietext = new Copy("about_batterietext", "Music by Batterie");
+	public Copy message_HamburginiDesc = new Copy("message_HamburginiDesc", "Hamburgini: fast food, faster cars.");
+	public Copy crosspromo_text = new Copy("crosspromo_text", "Try our other game!");
+	public Copy crosspromo_yes = new Copy("crosspromo_yes", "Sure");
+	public Copy crosspromo_no = new Copy("crosspromo_no", "No thanks");
+	public Copy crosspromo_gamename = new Copy("crosspromo_gamename", "Another game");
+	public Copy notification_title = new Copy("notification_title", "Notifications");
+	public Copy notification_message = new Copy("notification_message", "Can we tell you when a free car is ready?");
+	public Copy notification_positive = new Copy("notification_positive", "Yes");
+	public Copy notification_negative = new Copy("notification_negative", "No");
+	public Copy rating_title = new Copy("rating_title", "Enjoying the game?");
+	public Copy rating_message = new Copy("rating_message", "Please rate us in the store.");
+	public Copy rating_positive = new Copy("rating_positive", "Rate now");
+	public Copy rating_negative = new Copy("rating_negative", "No thanks");
+	public Copy rating_remind = new Copy("rating_remind", "Later");
+	public Copy mission_complete = new Copy("mission_complete", "Missions done");
+	public Copy mission_skipped = new Copy("mission_skipped", "Missions skipped");
+	public Copy mission_coins = new Copy("mission_coins", "Collect ^ coins in one run");
+	public Copy mission_coin_streak = new Copy("mission_coin_streak", "Collect ^ coins in a row");
+	public Copy mission_distance = new Copy("mission_distance", "Drive ^ m in one run");
+	public Copy mission_drift_seconds = new Copy("mission_drift_seconds", "Drift for ^ seconds in one run");
+	public Copy mission_distance_combined = new Copy("mission_distance_combined", "Drive ^ m in total (#)");
+	public Copy mission_coins_total = new Copy("mission_coins_total", "Collect ^ coins in total (#)");
+	public Copy mission_drift_combined = new Copy("mission_drift_combined", "Drift ^ seconds in total (#)");
+	public Copy mission_pickups = new Copy("mission_pickups", "Coins");
+	public Copy mission_missionbonus = new Copy("mission_missionbonus", "Mission bonus");
+	public Copy mission_double = new Copy("mission_double", "Watch a video to double your coins");
+	public Copy mission_doublecoins = new Copy("mission_doublecoins", "Double coins");
+	public Copy mission_num = new Copy("mission_num", "Mission");
+	public Copy mission_reward = new Copy("mission_reward", "Reward");
+	public Copy mission_skip = new Copy("mission_skip", "Skip");
+	public Copy mission_completed = new Copy("mission_completed", "Complete!");
+	public Copy end_collected = new Copy("end_collected", "Collected");
+	public Copy end_distance = new Copy("end_distance", "Distance");
+	public Copy end_best = new Copy("end_best", "Best");
+	public Copy end_coins = new Copy("end_coins", "Coins");
+	public Copy end_totalcoins = new Copy("end_totalcoins", "Total coins");
+	public Copy end_total_dist = new Copy("end_total_dist", "Total distance");
+	public Copy end_totalcrashes = new Copy("end_totalcrashes", "Total crashes");
+	public Copy end_average = new Copy("end_average", "Average");
+	public Copy end_distancebonus = new Copy("end_distancebonus", "Distance bonus");
+	public Copy car_earn2x = new Copy("car_earn2x", "Earns 2x coins");
+	public Copy car_customise = new Copy("car_customise", "Customise");
+	public Copy car_freecarexclamation = new Copy("car_freecarexclamation", "Free car!");
+	public Copy car_locked = new Copy("car_locked", "Locked");
+	public Copy car_notowned = new Copy("car_notowned", "Not owned");
+	public Copy car_unlockat = new Copy("car_unlockat", "Unlocks at mission");
+	public Copy car_unlock = new Copy("car_unlock", "Unlock a car");
+	public Copy car_randomcar = new Copy("car_randomcar", "Random car");
+	public Copy carSelect_Unlock = new Copy("carSelect_Unlock", "Unlock");
+	public Copy carSelect_NextUnlock = new Copy("carSelect_NextUnlock", "Next colour at");
+	public Copy game_newrecord = new Copy("game_newrecord", "New record");
+	public Copy game_removeads = new Copy("game_removeads", "Remove ads");
+	public Copy game_share = new Copy("game_share", "Share");
+	public Copy game_offlineMode = new Copy("game_offlineMode", "Offline mode");
+	public Copy game_purchase = new Copy("game_purchase", "Purchase");
+	public Copy game_everyplay = new Copy("game_everyplay", "Replay");
+	public Copy game_login = new Copy("game_login", "Sign in");
+	public Copy game_logout = new Copy("game_logout", "Sign out");
+	public Copy game_resetdata = new Copy("game_resetdata", "Reset data");
+	public Copy home_more = new Copy("home_more", "More games");
+	public Copy home_free_car = new Copy("home_free_car", "Free car in");
+	public Copy home_available = new Copy("home_available", "Available!");
+	public Copy home_loading_1 = new Copy("home_loading_1", "Loading");
+	public Copy levelselect_distancereq = new Copy("levelselect_distancereq", "Total distance needed");
+	public Copy levelselect_taptostart = new Copy("levelselect_taptostart", "Tap to start");
+	public Copy levelselect_insane = new Copy("levelselect_insane", "Insane mode");
+	public Copy track_newtrackunlocked = new Copy("track_newtrackunlocked", "New track unlocked!");
+	public Copy newcar_Android_CallToAction1 = new Copy("newcar_Android_CallToAction1", "A free car is waiting for you!");
+	public Copy newcar_Android_Subtitle3 = new Copy("newcar_Android_Subtitle3", "New car unlocked!");
+	public Copy daytona_Android_CallToAction1 = new Copy("daytona_Android_CallToAction1", "The bonus track is open!");
+	public Copy daytona_Android_Subtitle1 = new Copy("daytona_Android_Subtitle1", "Race it before time runs out.");
+	public Copy daytona_TimeRemaining = new Copy("daytona_TimeRemaining", "Time remaining");
+	public Copy daytona_TimeToUnlock = new Copy("daytona_TimeToUnlock", "Opens in");
+	public Copy daytona_WatchVideoTryAgain = new Copy("daytona_WatchVideoTryAgain", "Watch a video to try again");
+	public Copy leaderboard_today = new Copy("leaderboard_today", "Today");
+	public Copy leaderboard_allTime = new Copy("leaderboard_allTime", "All time");
+	public Copy level_tutorial = new Copy("level_tutorial", "Training");
+	public Copy level_daytona = new Copy("level_daytona", "Daytona");
+	public Copy level_gymkhana = new Copy("level_gymkhana", "Gymkhana");
+	public Copy level_forest = new Copy("level_forest", "Forest Road");
+	public Copy level_retro = new Copy("level_retro", "Retro");
+	public Copy level_city = new Copy("level_city", "City");
+	public Copy level_iceroad = new Copy("level_iceroad", "Ice Road");
+	public Copy level_desert = new Copy("level_desert", "Desert");
+	public Copy training_title = new Copy("training_title", "Training");
+	public Copy training_complete = new Copy("training_complete", "Training complete");
+	public Copy training_drag = new Copy("training_drag", "Drag or swipe to steer");
+	public Copy training_instructions = new Copy("training_instructions", "Hold to drift, stay on the road");
+	public Copy training_success = new Copy("training_success", "Nice!");
+	public Copy training_replaytutorial = new Copy("training_replaytutorial", "Replay training");
+	public Copy update_youreceive = new Copy("update_youreceive", "You received");
+	public Copy update_update_to_receive = new Copy("update_update_to_receive", "Update to receive a bonus");
+	public Copy update_newversion = new Copy("update_newversion", "A new version is available");
+	public Copy update_notes = new Copy("update_notes", "What's new");
+	public Copy update_reward = new Copy("update_reward", "Update reward");
+	public Copy update_nothanks = new Copy("update_nothanks", "No thanks");
+	public Copy update_version = new Copy("update_version", "Version");
+	public Copy update_gameupdated = new Copy("update_gameupdated", "Game updated");
+	public Copy quality_AutoSwitchTitle = new Copy("quality_AutoSwitchTitle", "Running slowly?");
+	public Copy quality_AutoSwitchCallToAction = new Copy("quality_AutoSwitchCallToAction", "Lower graphics quality for smoother play?");
+	public Copy quality_GoToSettings = new Copy("quality_GoToSettings", "Settings");
+	public Copy quality_Decline = new Copy("quality_Decline", "No thanks");
+	public Copy message_CarCodeFail = new Copy("message_CarCodeFail", "That code did not work");
+	public Copy message_PurchaseStartFailTitle = new Copy("message_PurchaseStartFailTitle", "No connection");
+	public Copy message_PurchaseStartFailSubtitle = new Copy("message_PurchaseStartFailSubtitle", "Connect to the internet to buy.");
+	public Copy message_PurchaseCompleteFailTitle = new Copy("message_PurchaseCompleteFailTitle", "Purchase failed");
+	public Copy message_PurchaseCompleteFailSubtitle = new Copy("message_PurchaseCompleteFailSubtitle", "The purchase did not go through.");
+	public Copy message_PurchaseApprovedTitle = new Copy("message_PurchaseApprovedTitle", "Purchase approved");
+	public Copy message_PurchaseApprovedSubtitle = new Copy("message_PurchaseApprovedSubtitle", "Your car is ready.");
+	public Copy message_FinishRestoreTitle = new Copy("message_FinishRestoreTitle", "Restore finished");
+	public Copy message_FinishRestoreSubtitle = new Copy("message_FinishRestoreSubtitle", "Your purchases were restored.");
+
+	public Copy this[string id]
+	{
+		get
+		{
+			foreach(Copy c in this)
+			{
+				if(c.id == id) return c;
+			}
+			return null;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace DataTypes
+{
+	public class Leaderboard : DLeaderboard
+	{
+		public Leaderboard(string id) : base(id)
+		{
+		}
+	}
+}

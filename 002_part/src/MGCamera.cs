@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MGCamera : MonoBehaviour
+{
+	public virtual void init()
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MGSoundObj
+{
+	public string soundName;
+	public AudioClip aClip;
+}

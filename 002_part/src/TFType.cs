@@ -1,0 +1,5 @@
+public enum TFType
+{
+	uguitext,
+	bitmap
+}

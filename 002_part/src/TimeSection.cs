@@ -1,0 +1,5 @@
+public class TimeSection
+{
+	public string label;
+	public float duration;
+}

@@ -1,0 +1,22 @@
+// Stand-in for the IronSource ad SDK: an error report (the stand-in raises none; the game's handlers name it).
+public class IronSourceError
+{
+	readonly int _code;
+	readonly string _description;
+
+	public IronSourceError(int code, string description)
+	{
+		_code = code;
+		_description = description;
+	}
+
+	public int getCode()
+	{
+		return _code;
+	}
+
+	public string getDescription()
+	{
+		return _description;
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the SA Android native UI SDK: the alert dialog types the 001 interface AN_iAppAPI names (nothing uses them).
+namespace JALMENIA.Android.App
+{
+	public class AN_AlertDialog
+	{
+		public class AN_AlertDialogCloseInfo
+		{
+		}
+	}
+}

@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine: CameraClearFlags.
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
+}

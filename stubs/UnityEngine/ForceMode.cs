@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine: ForceMode.
+namespace UnityEngine
+{
+	public enum ForceMode { Force = 0, Impulse = 1 }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine: Joint (holds its settings; nothing is simulated).
+namespace UnityEngine
+{
+	public class Joint : Component
+	{
+		public Rigidbody connectedBody;
+		public float breakForce = float.PositiveInfinity;
+	}
+}

@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine: RaycastHit.
+namespace UnityEngine
+{
+	public struct RaycastHit
+	{
+		public Vector3 point { get; internal set; }
+		public Vector3 normal { get; internal set; }
+		public float distance { get; internal set; }
+		public Collider collider { get; internal set; }
+		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+		public Transform transform { get { Rigidbody r = rigidbody; return r != null ? r.transform : collider != null ? collider.transform : null; } }
+	}
+}

@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: Rigidbody (holds its settings; forces are ignored, nothing is simulated).
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		public bool isKinematic;
+		public bool useGravity = true;
+		public bool detectCollisions = true;
+		public Vector3 velocity;
+		public Vector3 angularVelocity;
+		public float mass = 1;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public RigidbodyInterpolation interpolation;
+
+		public Vector3 position { get { return transform.position; } }
+
+		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) { }
+		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { }
+	}
+}

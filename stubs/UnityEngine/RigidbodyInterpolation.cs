@@ -1,0 +1,5 @@
+// Stand-in for the Unity engine: RigidbodyInterpolation.
+namespace UnityEngine
+{
+	public enum RigidbodyInterpolation { None, Interpolate }
+}

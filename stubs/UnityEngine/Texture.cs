@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine: Texture (size and filter mode only; no pixels).
+namespace UnityEngine
+{
+	public class Texture : Object
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+	}
+}

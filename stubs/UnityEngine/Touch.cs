@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: Touch (one finger; the host feeds the mouse instead, so none occur).
+namespace UnityEngine
+{
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+}

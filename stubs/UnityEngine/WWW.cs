@@ -1,0 +1,68 @@
+// Stand-in for the Unity engine: WWW (HTTP GET on a background task; file:// and EngineHost.serverFolder files are read at once).
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public class WWW
+	{
+		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		volatile bool finished;
+		byte[] data;
+		string err;
+
+		public WWW(string url)
+		{
+			this.url = url;
+			Uri u;
+			if (Uri.TryCreate(url, UriKind.Absolute, out u) && (u.IsFile || EngineHost.serverFolder != null)) fetch(u, EngineHost.serverFolder);
+			else Task.Run(() => fetch(u, null));
+		}
+
+		public string url { get; private set; }
+		public bool isDone { get { return finished; } }
+		public string error { get { return finished ? err : null; } }
+		public byte[] bytes { get { return finished && data != null ? data : new byte[0]; } }
+		public string text
+		{
+			get
+			{
+				if (!finished || data == null) return "";
+				using (StreamReader r = new StreamReader(new MemoryStream(data), Encoding.UTF8, true)) return r.ReadToEnd();
+			}
+		}
+
+		public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
+
+		void fetch(Uri u, string folder)
+		{
+			try
+			{
+				if (u == null) throw new UriFormatException("Invalid URL: " + url);
+				string file = null;
+				if (u.IsFile) file = u.LocalPath;
+				else if (folder != null) file = Path.Combine(folder, u.Host, Uri.UnescapeDataString(u.AbsolutePath).TrimStart('/'));
+				if (file != null)
+				{
+					if (File.Exists(file)) data = File.ReadAllBytes(file);
+					else err = "404 Not Found";
+				}
+				else
+				{
+					HttpResponseMessage res = http.GetAsync(u).GetAwaiter().GetResult();
+					data = res.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+					if (!res.IsSuccessStatusCode) err = (int)res.StatusCode + " " + res.ReasonPhrase;
+				}
+			}
+			catch (Exception e)
+			{
+				err = e.Message;
+			}
+			finished = true;
+		}
+	}
+}

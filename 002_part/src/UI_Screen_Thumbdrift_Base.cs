@@ -62,6 +62,8 @@ public class UI_Screen_Thumbdrift_Base : MGUIScreenBase
 		_framesOpen = 0;
 		_animTime = 0;
 		_hSlamIntroStack = 0;
+		// Texts created without a font use the current language's font.
+		MGTextField.defaultFont = GE_Assets.instance.currentFont;
 
 		base.openScreen();
 

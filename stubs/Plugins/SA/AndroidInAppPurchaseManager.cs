@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class AndroidInAppPurchaseManager
 {
-	const string PackageName = "com.zentatix.thumbdrift";
+	const string PackageName = "com.example.game";
 	const int BILLING_UNAVAILABLE = 3;
 
 	static AndroidInAppPurchaseManager _instance;

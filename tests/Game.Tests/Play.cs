@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Runs the game as the player does: the same scene, 60 frames a second, taps at screen points.
+// Everything the game prints is kept, and an exception thrown inside the game fails the test.
+public static class Play
+{
+	public static StringWriter log;
+	static string _prefs;
+
+	public static string root
+	{
+		get
+		{
+			DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
+			while (!File.Exists(Path.Combine(d.FullName, "Game.sln"))) d = d.Parent;
+			return d.FullName;
+		}
+	}
+
+	// A new player on a fresh save; offline serves no files, so the launch screen takes its offline path.
+	public static void start(bool online = true, Action<string> beforeScene = null)
+	{
+		_prefs = Path.Combine(Path.GetTempPath(), "prefs_" + Path.GetRandomFileName());
+		restart(online, beforeScene);
+	}
+
+	// Starts the player again on the same save.
+	public static void restart(bool online = true, Action<string> beforeScene = null)
+	{
+		EngineHost.Reset();
+		EngineHost.prefsFile = _prefs;
+		EngineHost.serverFolder = online ? Path.Combine(root, "stubs", "server") : Path.GetTempPath();
+		log = new StringWriter();
+		Console.SetOut(log);
+		if (beforeScene != null) beforeScene(_prefs);
+		Program.buildScene();
+	}
+
+	public static void frames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			EngineHost.Step(1f / 60f);
+		}
+		string text = log.ToString();
+		int at = text.IndexOf("Exception:");
+		Assert.True(at < 0, at < 0 ? "" : text.Substring(Math.Max(0, at - 200), Math.Min(1500, text.Length - Math.Max(0, at - 200))));
+	}
+
+	public static void wait(float seconds)
+	{
+		frames(Mathf.RoundToInt(seconds * 60));
+	}
+
+	public static MGUIScreenBase screen
+	{
+		get { return MGMenuSystem.instance.getCurrentScreen(); }
+	}
+
+	// Waits until the screen of type T is open, at most the given seconds.
+	public static T waitFor<T>(float seconds = 10) where T : MGUIScreenBase
+	{
+		for (int i = 0; i < seconds * 10 && !(screen is T); i++) wait(0.1f);
+		Assert.IsType<T>(screen);
+		return (T)screen;
+	}
+
+	public static void tap(Vector3 p)
+	{
+		EngineHost.MouseDown(p.x, p.y);
+		frames(1);
+		EngineHost.MouseUp(p.x, p.y);
+		frames(1);
+	}
+
+	public static void drag(Vector3 from, Vector3 to, int steps = 10)
+	{
+		EngineHost.MouseDown(from.x, from.y);
+		frames(1);
+		for (int i = 1; i <= steps; i++)
+		{
+			Vector3 p = Vector3.Lerp(from, to, i / (float)steps);
+			EngineHost.MouseMove(p.x, p.y);
+			frames(1);
+		}
+		EngineHost.MouseUp(to.x, to.y);
+		frames(1);
+	}
+
+	public static Vector3 screenPoint(Component c)
+	{
+		return screen.screenCamera.WorldToScreenPoint(c.transform.position);
+	}
+
+	// The visible objects the screen reacts to, by their object's name.
+	public static List<MGUIInteraction> buttons()
+	{
+		FieldInfo f = typeof(MGUIScreenBase).GetField("_interactions", BindingFlags.Instance | BindingFlags.NonPublic);
+		Dictionary<string, MGUIInteraction> all = (Dictionary<string, MGUIInteraction>)f.GetValue(screen);
+		return all.Values.Where(i => i.parentObj != null && i.parentObj.visible && i.parentObj.gameObject.activeInHierarchy && i.collider != null && i.collider.enabled).ToList();
+	}
+
+	// Taps the button whose object or label holds the given name or text.
+	public static void tapButton(string nameOrLabel)
+	{
+		MGUIInteraction b = buttons().FirstOrDefault(i => i.parentObj.name.Contains(nameOrLabel) || i.parentObj.GetComponentsInChildren<MGTextField>().Any(t => t.uText != null && t.uText.text == nameOrLabel));
+		Assert.True(b != null, "no button " + nameOrLabel + " on " + screen.GetType().Name + ": " + string.Join(", ", buttons().Select(i => i.parentObj.name)));
+		tap(screen.screenCamera.WorldToScreenPoint(b.collider.bounds.center));
+	}
+
+	public static List<string> texts()
+	{
+		return screen.GetComponentsInChildren<MGTextField>().Where(t => t.visible && t.uText != null && !string.IsNullOrEmpty(t.uText.text)).Select(t => t.uText.text).ToList();
+	}
+
+	public static T field<T>(object o, string name)
+	{
+		return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).GetValue(o);
+	}
+}

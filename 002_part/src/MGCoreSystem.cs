@@ -835,7 +835,8 @@ public class MGCoreSystem : MonoBehaviour
 			inputHandled = _currentScreen.handleDown(tID, tPosition);
 		}
 
-		foreach (var pair in _subSystems)
+		// A handler may add or remove a sub-system (a run starts or ends), so a copy is walked.
+		foreach (var pair in new List<KeyValuePair<Type, MGCoreSystem>>(_subSystems))
 		{
 			MGCoreSystem system = pair.Value;
 			inputHandled = system.handleDown(tID, tPosition) || inputHandled;
@@ -882,7 +883,7 @@ public class MGCoreSystem : MonoBehaviour
 			inputHandled = _currentScreen.handleUp(tID, tPosition);
 		}
 
-		foreach (var pair in _subSystems)
+		foreach (var pair in new List<KeyValuePair<Type, MGCoreSystem>>(_subSystems))
 		{
 			MGCoreSystem system = pair.Value;
 			inputHandled = system.handleUp(tID, tPosition) || inputHandled;

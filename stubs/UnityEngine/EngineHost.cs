@@ -11,6 +11,7 @@ namespace UnityEngine
 		public static string prefsFile = "playerprefs.txt";
 		public static bool quitRequested;
 		internal static TouchScreenKeyboard keyboard;
+		static TouchScreenKeyboard typed;
 
 		public static string resourcesPath
 		{
@@ -59,6 +60,12 @@ namespace UnityEngine
 			Coroutine.runPhase(false);
 			callAll("LateUpdate");
 			Coroutine.runPhase(true);
+			if (typed != null)
+			{
+				typed.active = false;
+				typed.done = true;
+				typed = null;
+			}
 			Object.processPendingDestroy();
 			PlayerPrefs.flush();
 		}
@@ -88,9 +95,9 @@ namespace UnityEngine
 		public static bool TypeText(string text)
 		{
 			if (keyboard == null) return false;
+			// The text shows while the keyboard is open for one frame; done closes it after that frame.
 			keyboard.text = text;
-			keyboard.done = true;
-			keyboard.active = false;
+			typed = keyboard;
 			keyboard = null;
 			return true;
 		}
@@ -108,6 +115,7 @@ namespace UnityEngine
 			Resources.clearCache();
 			PlayerPrefs.forget();
 			keyboard = null;
+			typed = null;
 			quitRequested = false;
 		}
 	}

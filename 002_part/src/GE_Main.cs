@@ -60,6 +60,7 @@ public class GE_Main : MGMain
 
 		GE_Advertising.Instance.init(new string[] { "IOS_APP_KEY", "ANDROID_APP_KEY" }, new string[] { "IOS_INTERSTITIAL_ID", "ANDROID_INTERSTITIAL_ID" });
 		GE_Analytics.init(FindObjectOfType<GoogleAnalyticsV4>());
+		MGIAP.PurchasesRestored += handlePurchasesRestored;
 		MGIAP.Initialize();
 
 		List<string> leaderboardIDs = new List<string>();
@@ -254,6 +255,15 @@ public class GE_Main : MGMain
 	#endregion
 
 	#region data
+
+	// The store reports each product it finds owned at start-up; it is kept as bought.
+	private static void handlePurchasesRestored(IAP_GENERIC_STATE state, string productID)
+	{
+		if (state == IAP_GENERIC_STATE.succeeded)
+		{
+			GE_GameSettings.setItemPurchaseded(productID);
+		}
+	}
 
 	public void flagCloudSaveRequired()
 	{

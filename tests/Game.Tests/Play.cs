@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -15,12 +16,12 @@ public static class Play
 
 	public static string root
 	{
-		get
-		{
-			DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
-			while (!File.Exists(Path.Combine(d.FullName, "Game.sln"))) d = d.Parent;
-			return d.FullName;
-		}
+		get { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(sourceFile()), "..", "..")); }
+	}
+
+	static string sourceFile([CallerFilePath] string path = "")
+	{
+		return path;
 	}
 
 	// A new player on a fresh save; offline serves no files, so the launch screen takes its offline path.
@@ -35,6 +36,7 @@ public static class Play
 	{
 		EngineHost.Reset();
 		EngineHost.prefsFile = _prefs;
+		EngineHost.resourcesPath = Path.Combine(root, "002_part", "Resources");
 		EngineHost.serverFolder = online ? Path.Combine(root, "stubs", "server") : Path.GetTempPath();
 		log = new StringWriter();
 		Console.SetOut(log);
@@ -60,7 +62,7 @@ public static class Play
 
 	public static MGUIScreenBase screen
 	{
-		get { return MGMenuSystem.instance.getCurrentScreen(); }
+		get { return MGMenuSystem.instance == null ? null : MGMenuSystem.instance.getCurrentScreen(); }
 	}
 
 	// Waits until the screen of type T is open, at most the given seconds.

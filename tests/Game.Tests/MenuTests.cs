@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 3, 4, 27-32, 34: daily rewards, main menu and Play, settings, languages, stats, about,
+// notifications and the save.
+[Collection("engine")]
+public class MenuTests
+{
+	// A player who has the first car and has played the tutorial.
+	static void played(string prefs)
+	{
+		PlayerPrefs.SetInt("didUnlockFirstCar", 1);
+		PlayerPrefs.SetString("selectedCar", "TsubomashiEMO");
+		PlayerPrefs.SetInt("carOwned_TsubomashiEMO", 1);
+		PlayerPrefs.SetInt("numCarsOwned", 1);
+		PlayerPrefs.SetInt("hasPlayedTutorial", 1);
+	}
+
+	static UI_Screen_MainMenu menu(Action<string> prefs = null)
+	{
+		Play.start(true, prefs);
+		Play.frames(1);
+		return Play.waitFor<UI_Screen_MainMenu>();
+	}
+
+	static UI_Screen_MainMenu restartToMenu(Action<string> prefs = null)
+	{
+		Play.restart(true, prefs);
+		Play.frames(1);
+		return Play.waitFor<UI_Screen_MainMenu>();
+	}
+
+	static void tap(MGUIInteraction i)
+	{
+		Play.tap(Play.screen.screenCamera.WorldToScreenPoint(i.collider.bounds.center));
+	}
+
+	// The Settings toggles from the top: music, sound, flip controls, graphics, language.
+	static List<MGUIInteraction> toggles()
+	{
+		return Play.buttons().Where(i => i.parentObj.name.Contains("gToggleBtn")).OrderByDescending(i => i.collider.bounds.center.y).ToList();
+	}
+
+	static string label(string field)
+	{
+		return Play.field<MGTextField>(Play.screen, field).uText.text;
+	}
+
+	static void typeCode(string code)
+	{
+		Play.tapButton(GE_CopyDeck.EnterCode);
+		EngineHost.TypeText(code);
+		Play.frames(2);
+	}
+
+	// Play.restart keeps the game's static state, a new start of the player does not: the free car clock
+	// is read from the save again.
+	static void freshFreebieClock()
+	{
+		typeof(GE_GameSettings).GetField("_isFreebieTimeCached", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(GE_GameSettings).GetField("_numFreebies", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+	}
+
+	[Fact]
+	public void dailyRewardPaidOnceWithRowsLitByDaysAway()
+	{
+		Play.start(true, p =>
+		{
+			PlayerPrefs.SetString("dailyRewardsAnchor", DateTime.Now.AddHours(-50).ToString());
+			PlayerPrefs.SetString("dailyRewardsCheckin", DateTime.Now.AddHours(-3).ToString());
+		});
+		Play.frames(1);
+		Play.waitFor<UI_Screen_DailyRewards>();
+		Assert.Equal(GE_GameSettings.dailyRewardDay2, GE_GameSettings.numCoins);
+		string[] titles = { GE_CopyDeck.DailyRewardsDay1Title, GE_CopyDeck.DailyRewardsDay2Title, GE_CopyDeck.DailyRewardsDay3Title, GE_CopyDeck.DailyRewardsDay4Title, GE_CopyDeck.DailyRewardsDay5Title, GE_CopyDeck.DailyRewardsDay6Title };
+		List<string> lit = Play.screen.GetComponentsInChildren<MGTextField>().Where(t => titles.Contains(t.uText.text) && t.uText.color.r + t.uText.color.g + t.uText.color.b == 0).Select(t => t.uText.text).ToList();
+		Assert.Equal(titles.Take(2), lit);
+		Play.tapButton("COOL! ONWARD!");
+		Play.waitFor<UI_Screen_MainMenu>();
+
+		// Back on the same day: nothing more is paid and the menu comes straight away.
+		restartToMenu();
+		Assert.DoesNotContain("UI_Screen_DailyRewards", Play.log.ToString());
+		Assert.Equal(GE_GameSettings.dailyRewardDay2, GE_GameSettings.numCoins);
+	}
+
+	[Fact]
+	public void mainMenuShowsSelectedCarBulletinAndLinks()
+	{
+		UI_Screen_MainMenu m = menu(p => { played(p); EngineHost.serverFolder = StartupTests.server("showFailyBrakesButton", "true"); });
+		Assert.Equal("TsubomashiEMO", Play.field<GE_PlayerCar>(m, "car").carDataID);
+		Assert.Contains("Welcome back, driver", Play.texts());
+		Play.tapButton("gBtnTrophy");
+		Play.waitFor<UI_Screen_GameSocial>();
+		Play.tapButton("gBtnBack");
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		Play.tapButton("gBtnBack");
+		Play.tapButton("gBtnAbout");
+		Play.waitFor<UI_Screen_About>();
+		Play.tapButton("gBtnBack");
+		Play.waitFor<UI_Screen_MainMenu>();
+
+		Play.tapButton(GE_CopyDeck.ViewMoreCALVAVEXGames);
+		tap(Play.buttons().First(i => i.parentObj.name.Contains("gSquareBtn") && i.parentObj.GetComponentInChildren<MGTextField>() == null));
+		Play.tapButton("gBtnTrailer");
+		string log = Play.log.ToString();
+		Assert.Contains("OpenURL: http://www.studio.example/games", log);
+		Assert.Contains("OpenURL: " + GE_GameSettings.failyBrakesURLAndroid, log);
+		Assert.Contains("OpenURL: " + GE_GameSettings.tutorialVideoURL, log);
+
+		EngineHost.KeyDown(KeyCode.Escape);
+		Play.frames(1);
+		EngineHost.KeyUp(KeyCode.Escape);
+		Assert.True(EngineHost.quitRequested);
+	}
+
+	// Play: the first car's reveal, then the tutorial, then (in the Santa season) the Santa car, then level select.
+	[Fact]
+	public void playRoutesByProgress()
+	{
+		menu();
+		Play.tapButton("gBtnplayBase");
+		Play.waitFor<UI_Screen_CarSelect>();
+		Play.wait(1);
+		Assert.Equal(1, MGLocalStorage.getInt("didUnlockFirstCar"));
+		Assert.True(GE_GameSettings.isCarOwned(GE_GameSettings.selectedCar));
+
+		restartToMenu();
+		Play.tapButton("gBtnplayBase");
+		Play.waitFor<UI_Screen_Gameplay>();
+		Assert.Equal(Data.Tracks.tutorial, GE_Main.instance.currentLevel);
+
+		restartToMenu(p => PlayerPrefs.SetInt("hasPlayedTutorial", 1));
+		Play.tapButton("gBtnplayBase");
+		DateTime now = DateTime.Now;
+		if (now.Month == 12 || (now.Month == 1 && now.Day <= 3))
+		{
+			Play.waitFor<UI_Screen_CarSelect>();
+			Assert.True(GE_GameSettings.isCarOwned("Santa"));
+			Assert.Equal("Santa", GE_GameSettings.selectedCar);
+			restartToMenu();
+			Play.tapButton("gBtnplayBase");
+		}
+		Play.waitFor<UI_Screen_LevelSelect>();
+	}
+
+	[Fact]
+	public void settingsAreKeptAfterRestart()
+	{
+		menu();
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		Vector3 slider = Play.screen.screenCamera.WorldToScreenPoint(Play.buttons().First(i => i.parentObj.name.Contains("gSliderBase")).collider.bounds.center);
+		Play.drag(slider, slider + new Vector3(300, 0, 0));
+		Assert.True(MGLocalStorage.getFloat("steerSensitivity") > 0.75f);
+		string steering = Play.field<MGSliderBar>(Play.screen, "_turnSensitivity").sliderLabel.uText.text;
+		Assert.NotEqual(GE_CopyDeck.SteerSensitivity + ": " + GE_CopyDeck.SliderNormal, steering);
+		List<MGUIInteraction> t = toggles();
+		for (int i = 0; i < 4; i++) tap(t[i]);
+		Assert.False(Play.field<AudioSource>(MGSoundManager.instance, "_music").isPlaying);
+		Assert.Equal(0f, MGSoundManager.instance._audioSoundVolume);
+		Play.tapButton("gBtnBack");
+		Play.waitFor<UI_Screen_MainMenu>();
+
+		restartToMenu();
+		Assert.False(Play.field<AudioSource>(MGSoundManager.instance, "_music").isPlaying);
+		Assert.Equal(0f, MGSoundManager.instance._audioSoundVolume);
+		Assert.Equal(GE_GameSettings.PERFORMANCE_MED, GE_GameSettings.performanceLevel);
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		Assert.Equal(steering, Play.field<MGSliderBar>(Play.screen, "_turnSensitivity").sliderLabel.uText.text);
+		Assert.Equal(new[] { GE_CopyDeck.Off, GE_CopyDeck.Off, GE_CopyDeck.On, GE_CopyDeck.GraphicsQualityMed }, new[] { label("_tmLabel"), label("_tsfxLabel"), label("_tctrlLabel"), label("_tQualityLabel") });
+	}
+
+	[Fact]
+	public void settingsCodesUnlockCarOrStartTutorialAndWrongCodeIsRefused()
+	{
+		menu(played);
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		typeCode("nocar");
+		Assert.Contains("Toast: " + GE_CopyDeck.CarCodeFail, Play.log.ToString());
+		Assert.IsType<UI_Screen_Settings>(Play.screen);
+
+		typeCode("FLUX88");
+		Play.waitFor<UI_Screen_CarSelect>();
+		Play.wait(1);
+		Assert.Equal("Outatime", GE_GameSettings.selectedCar);
+		Assert.True(GE_GameSettings.isCarOwned("Outatime"));
+
+		restartToMenu();
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		typeCode("tutorial");
+		Play.waitFor<UI_Screen_Gameplay>();
+		Assert.Equal(Data.Tracks.tutorial, GE_Main.instance.currentLevel);
+	}
+
+	[Fact]
+	public void chosenLanguageChangesScreensAndIsKept()
+	{
+		try
+		{
+			menu();
+			Play.tapButton("gBtnCog");
+			Play.waitFor<UI_Screen_Settings>();
+			tap(toggles()[4]);
+			Play.wait(0.5f);
+			Assert.Equal("UI_Screen_Languages", Play.screen.GetType().Name);
+			Assert.Equal(13, Play.buttons().Count(i => i.intVal >= 0));
+			tap(Play.buttons().First(i => i.intVal == (int)DTranslation.eLanguage.de));
+			Play.waitFor<UI_Screen_Settings>();
+			Assert.Contains("Musik", Play.texts());
+			Assert.Contains("Deutsch", Play.texts());
+			Play.tapButton("gBtnBack");
+			Play.tapButton("gBtnAbout");
+			Play.waitFor<UI_Screen_About>();
+			Assert.Contains(Data.copy.info_credits.GetCopy(DTranslation.eLanguage.de), Play.texts());
+
+			restartToMenu();
+			Play.tapButton("gBtnCog");
+			Play.waitFor<UI_Screen_Settings>();
+			Assert.Contains("Musik", Play.texts());
+		}
+		finally
+		{
+			DTranslation.language = DTranslation.eLanguage.en;
+		}
+	}
+
+	// Issue 6: a Settings label follows the chosen language; a text with no translation stays English.
+	[Fact]
+	public void chosenLanguageTranslatesWithEnglishFallback()
+	{
+		Play.start();
+		Play.frames(1);
+		try
+		{
+			GE_GameSettings.chosenLanguage = DTranslation.eLanguage.fr;
+			Assert.Equal("Musique", GE_CopyDeck.Music);
+			Assert.Equal("Notifications", GE_CopyDeck.Notifications);
+			GE_GameSettings.chosenLanguage = DTranslation.eLanguage.en;
+			Assert.Equal("Music", GE_CopyDeck.Music);
+		}
+		finally
+		{
+			DTranslation.language = DTranslation.eLanguage.en;
+		}
+	}
+
+	[Fact]
+	public void statsScreenShowsSavedStatsAndMostUsedCar()
+	{
+		menu(p =>
+		{
+			played(p);
+			PlayerPrefs.SetString("selectedCar", "WongMobile");
+			PlayerPrefs.SetInt("carOwned_WongMobile", 1);
+			PlayerPrefs.SetInt("distanceInCarAlltime_WongMobile", 50000);
+			PlayerPrefs.SetInt("totalDistance", 123450);
+			PlayerPrefs.SetInt("totalDeaths", 10);
+			PlayerPrefs.SetInt("totalCoinsAllTime", 4321);
+			PlayerPrefs.SetInt("missionNum", 6);
+			PlayerPrefs.SetInt("missionsSkipped", 2);
+		});
+		Play.tapButton("gBtnTrophy");
+		Play.waitFor<UI_Screen_GameSocial>();
+		List<string> texts = Play.texts();
+		foreach (string s in new[] { "5/75", "2", 12345.ToString("N0"), "10", 4321.ToString("N0"), 1234.ToString("N0"), "5000" }) Assert.Contains(s, texts);
+		Assert.Equal("WongMobile", GE_GameSettings.mostUsedCarID);
+		Play.tapButton("uiCollider_WongMobile");
+		Play.waitFor<UI_Screen_CarSelect>();
+	}
+
+	[Fact]
+	public void aboutShowsVersionCreditsAndLinks()
+	{
+		menu();
+		Play.tapButton("gBtnAbout");
+		Play.waitFor<UI_Screen_About>();
+		Assert.Contains("v" + GE_Main.instance.vnum, Play.texts());
+		Assert.Contains("Avery Lindqvist", Play.texts());
+		Play.tapButton("gCALVAVEXLogoTrans");
+		Play.tapButton("gBatterie");
+		Assert.Contains("OpenURL: http://www.studio.example\n", Play.log.ToString());
+		Assert.Contains("OpenURL: http://batterie.com.au/listen", Play.log.ToString());
+		EngineHost.KeyDown(KeyCode.Escape);
+		Play.frames(1);
+		EngineHost.KeyUp(KeyCode.Escape);
+		Play.waitFor<UI_Screen_MainMenu>();
+	}
+
+	// A track reached by total distance is announced before level select; a hidden car won on a run is
+	// announced at its end. An early tap is ignored.
+	[Fact]
+	public void newTrackAndNewCarNotifications()
+	{
+		menu(p =>
+		{
+			played(p);
+			PlayerPrefs.SetInt("carOwned_Santa", 1);
+			PlayerPrefs.SetInt("totalDistance", 3500);
+			PlayerPrefs.SetString("hiddenCarJustUnlocked", "hasHitBoulder");
+		});
+		Play.tapButton("gBtnplayBase");
+		Play.waitFor<UI_Screen_Notification>();
+		Assert.Equal(new[] { GE_CopyDeck.NewTrackUnlocked, "Forest Road" }, Play.texts());
+		Play.tap(new Vector3(540, 960, 0));
+		Assert.IsType<UI_Screen_Notification>(Play.screen);
+		Play.wait(0.6f);
+		Play.tap(new Vector3(540, 960, 0));
+		Play.waitFor<UI_Screen_LevelSelect>();
+		Assert.Equal(1, MGLocalStorage.getInt("didNotifyTrackAvailable_forest"));
+
+		Play.tapButton("Gymkhana");
+		Play.waitFor<UI_Screen_Gameplay>();
+		EngineHost.MouseDown(540, 400);
+		Play.frames(1);
+		EngineHost.MouseMove(100, 400);
+		Play.wait(3);
+		EngineHost.MouseUp(100, 400);
+		Play.waitFor<UI_Screen_Notification>(20);
+		Assert.Contains(GE_CopyDeck.NewCarUnlocked, Play.texts());
+		Assert.Contains(Data.Cars.Treaded.nameSpreadsheet, Play.texts());
+		Play.wait(0.6f);
+		Play.tap(new Vector3(540, 960, 0));
+		Assert.True(Play.screen is UI_Screen_Gameover || Play.screen is UI_Screen_DoubleCoins);
+	}
+
+	// Claiming a free car asks once whether to remind the player; only a yes schedules the reminder.
+	[Fact]
+	public void freeCarReminderScheduledOnlyWhenAllowed()
+	{
+		foreach (bool yes in new[] { true, false })
+		{
+			freshFreebieClock();
+			AndroidNotificationManager.Instance.notifications.Clear();
+			menu(p =>
+			{
+				played(p);
+				PlayerPrefs.SetInt("carOwned_Santa", 1);
+				PlayerPrefs.SetString("lastFreebieDate", DateTime.Now.AddMinutes(-10).ToString());
+			});
+			Play.tapButton("gBtnplayBase");
+			Play.waitFor<UI_Screen_LevelSelect>();
+			Play.tapButton("gBtnPlayIcon");
+			Play.waitFor<UI_Screen_CarSelect>();
+			Play.wait(1);
+			Play.tapButton("gBtnMedWhite");
+			Assert.True(AndroidDialog.answerOpen(yes));
+			Play.frames(2);
+			List<AndroidNotificationManager.Shown> scheduled = AndroidNotificationManager.Instance.notifications.Where(n => !n.toast).ToList();
+			Assert.Equal(yes, MGNotifications.isNotificationsAllowed);
+			Assert.Equal(!yes, MGNotifications.deniedNotifications);
+			Assert.Equal(yes ? 1 : 0, scheduled.Count);
+			if (yes) Assert.InRange(scheduled[0].seconds, 29 * 60, 30 * 60);
+		}
+	}
+
+	[Fact]
+	public void saveDataSurvivesRestartAndResetdataClearsIt()
+	{
+		menu(played);
+		GE_GameSettings.addCoins(500);
+		GE_GameSettings.unlockCar("WongMobile");
+		GE_GameSettings.selectedCar = "WongMobile";
+		GE_GameSettings.setDistanceRecord(4200, Data.Tracks.gymkhana);
+		GE_GameSettings.addToTotalDistance(4200);
+		MGLocalStorage.setFloat("steerSensitivity", 0.3f);
+		Play.frames(1);
+
+		restartToMenu();
+		Assert.Equal(500, GE_GameSettings.numCoins);
+		Assert.True(GE_GameSettings.isCarOwned("WongMobile"));
+		Assert.Equal("WongMobile", GE_GameSettings.selectedCar);
+		Assert.Equal(4200, GE_GameSettings.getDistanceRecord(Data.Tracks.gymkhana));
+		Assert.Equal(4200, GE_GameSettings.totalDistance);
+		Assert.Equal(0.3f, MGLocalStorage.getFloat("steerSensitivity"));
+		Assert.True(GE_GameSettings.hasPlayedTutorial);
+
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		typeCode("resetdata");
+		restartToMenu();
+		Assert.Equal(0, GE_GameSettings.numCoins);
+		Assert.False(GE_GameSettings.isCarOwned("WongMobile"));
+		Assert.Equal(0, GE_GameSettings.getDistanceRecord(Data.Tracks.gymkhana));
+		Assert.Equal(0, GE_GameSettings.totalDistance);
+		Assert.False(GE_GameSettings.hasPlayedTutorial);
+		Assert.Equal(0, MGLocalStorage.getInt("didUnlockFirstCar"));
+	}
+}

@@ -1,17 +1,17 @@
-// Stand-in for the Unity engine: WWW (HTTP GET on a background task; file:// and EngineHost.serverFolder files are read at once).
+// Stand-in for the Unity engine: WWW (an HTTP GET, file:// or an EngineHost.serverFolder file, done within the frame that asks:
+// the host runs frames faster than real time, so a request in the background would lag behind the game's clock).
 using System;
 using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
 	public class WWW
 	{
 		static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-		volatile bool finished;
+		bool finished;
 		byte[] data;
 		string err;
 
@@ -19,8 +19,8 @@ namespace UnityEngine
 		{
 			this.url = url;
 			Uri u;
-			if (Uri.TryCreate(url, UriKind.Absolute, out u) && (u.IsFile || EngineHost.serverFolder != null)) fetch(u, EngineHost.serverFolder);
-			else Task.Run(() => fetch(u, null));
+			Uri.TryCreate(url, UriKind.Absolute, out u);
+			fetch(u, EngineHost.serverFolder);
 		}
 
 		public string url { get; private set; }

@@ -756,7 +756,7 @@ public class GE_BaseGameLevel : MGCoreSystem
 
 		// checking for ending the level and getting us into the next one
 
-		if (GE_GameEngine.instance.activeCar != null && GE_GameEngine.instance.carAlive && !GE_Main.instance.autoWebDemo)
+		if (GE_GameEngine.instance.activeCar != null && GE_GameEngine.instance.carAlive && !GE_GameEngine.instance.activeCar.isDead && !GE_Main.instance.autoWebDemo)
 		{
 
 			// build progress meter nodes

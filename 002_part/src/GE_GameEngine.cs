@@ -463,6 +463,7 @@ public class GE_GameEngine : MGCoreSystem
 	{
 		_restoringFromLostFocus = true;
 		_restoreFocusTimer = 0;
+		_displayedRestoreIndex = -1;
 	}
 	
 	public bool isPaused
@@ -1911,7 +1912,7 @@ public class GE_GameEngine : MGCoreSystem
 	
 	private bool _restoringFromLostFocus;
 	
-	private float _restoreDuation;
+	private float _restoreDuation = 1.5f;
 	
 	private int _displayedRestoreIndex;
 
@@ -1979,9 +1980,8 @@ public class GE_GameEngine : MGCoreSystem
 				Time.timeScale = 0.001f;
 			}
 			
-			// The first frame is forced to index 0. _displayedRestoreIndex starts at 0 too, so a
-			// label is only created once the index changes unless one was left from an earlier
-			// restore.
+			// The first frame is forced to index 0; setFocusLossRestore clears the shown index so
+			// the count starts at "3".
 			int sessionID = _restoreFocusTimer != 0 ? (int)(_restoreFocusTimer / _restoreDuation * 3) : 0;
 			
 			if (_displayedRestoreIndex != sessionID &&

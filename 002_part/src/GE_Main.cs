@@ -94,6 +94,12 @@ public class GE_Main : MGMain
 		checkDailyRewards();
 	}
 
+	// The base hands the wheel only to this system's own screen; the screens belong to the menus.
+	public override bool handleMouseWheel(float wDelta, Vector3 mousePosition)
+	{
+		return MGMenuSystem.instance.handleMouseWheel(wDelta, mousePosition);
+	}
+
 	public int getLoadedSeconds()
 	{
 		return (int)Time.realtimeSinceStartup;

@@ -136,6 +136,20 @@ public class UI_Screen_Gameplay : UI_Screen_Thumbdrift_Base
 		}
 	}
 
+	// A run that does not begin with the intro drive (training, restart) waits for a first touch
+	// where the engine steers from.
+	public override bool handleDown(int tID, Vector3 tPosition)
+	{
+		bool handled = base.handleDown(tID, tPosition);
+
+		if (GE_GameEngine.instance != null && !GE_GameEngine.instance.firstTouch && tID <= 0 && tPosition.y < Screen.height * 0.6f)
+		{
+			GE_GameEngine.instance.skipFirstTouch();
+		}
+
+		return handled;
+	}
+
 	private void handleSkipMission(MGUIInteraction uii)
 	{
 		GE_MissionItem mission = GE_GameSettings.getCurrentMission();

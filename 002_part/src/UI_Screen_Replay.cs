@@ -254,6 +254,9 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 	
 	private void handleShareConfirm(MGUIInteraction uii)
 	{
+		_shareOverlays.SetActive(true);
+		_crossHairs.SetActive(false);
+		_doFrameCap = true;
 	}
 	
 	private IEnumerator frameCap()

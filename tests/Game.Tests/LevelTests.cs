@@ -8,16 +8,6 @@ using Xunit;
 [Collection("engine")]
 public class LevelTests
 {
-	static void played(string prefs)
-	{
-		PlayerPrefs.SetInt("didUnlockFirstCar", 1);
-		PlayerPrefs.SetInt("hasPlayedTutorial", 1);
-		PlayerPrefs.SetString("selectedCar", "TsubomashiEMO");
-		PlayerPrefs.SetInt("carOwned_TsubomashiEMO", 1);
-		PlayerPrefs.SetInt("carOwned_Santa", 1);
-		PlayerPrefs.SetInt("numCarsOwned", 2);
-	}
-
 	static void toMenu(Action<string> prefs)
 	{
 		Play.start(true, prefs);
@@ -27,7 +17,7 @@ public class LevelTests
 
 	static UI_Screen_LevelSelect levelSelect(Action<string> prefs = null)
 	{
-		toMenu(p => { played(p); if (prefs != null) prefs(p); });
+		toMenu(p => { Play.returningPlayer("TsubomashiEMO"); if (prefs != null) prefs(p); });
 		Play.tapButton("gBtnplayBase");
 		return Play.waitFor<UI_Screen_LevelSelect>();
 	}
@@ -45,7 +35,7 @@ public class LevelTests
 	{
 		toMenu(p =>
 		{
-			played(p);
+			Play.returningPlayer("TsubomashiEMO");
 			PlayerPrefs.SetInt("hasPlayedTutorial", 0);
 		});
 		Play.tapButton("gBtnplayBase");
@@ -258,7 +248,7 @@ public class LevelTests
 	{
 		toMenu(p =>
 		{
-			played(p);
+			Play.returningPlayer("TsubomashiEMO");
 			PlayerPrefs.SetInt("hasPlayedTutorial", 0);
 			if (prefs != null) prefs(p);
 		});
@@ -325,7 +315,7 @@ public class LevelTests
 		Assert.Equal(10, GE_GameSettings.badRunCounter);
 		toMenu(p =>
 		{
-			played(p);
+			Play.returningPlayer("TsubomashiEMO");
 			PlayerPrefs.SetInt("hasPlayedTutorial", 0);
 			PlayerPrefs.SetInt("badRunCounter", 0);
 		});

@@ -44,6 +44,18 @@ public static class Play
 		Program.buildScene();
 	}
 
+	// A player who has the first car and has played the tutorial; the December car is owned too, so Play
+	// goes on to level select.
+	public static void returningPlayer(string car)
+	{
+		PlayerPrefs.SetInt("didUnlockFirstCar", 1);
+		PlayerPrefs.SetInt("hasPlayedTutorial", 1);
+		PlayerPrefs.SetString("selectedCar", car);
+		PlayerPrefs.SetInt("carOwned_" + car, 1);
+		PlayerPrefs.SetInt("carOwned_Santa", 1);
+		PlayerPrefs.SetInt("numCarsOwned", 2);
+	}
+
 	public static void frames(int n)
 	{
 		for (int i = 0; i < n; i++)

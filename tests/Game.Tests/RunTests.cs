@@ -8,20 +8,10 @@ using Xunit;
 [Collection("engine")]
 public class RunTests
 {
-	static void played(string prefs)
-	{
-		PlayerPrefs.SetInt("didUnlockFirstCar", 1);
-		PlayerPrefs.SetInt("hasPlayedTutorial", 1);
-		PlayerPrefs.SetString("selectedCar", "WongMobile");
-		PlayerPrefs.SetInt("carOwned_WongMobile", 1);
-		PlayerPrefs.SetInt("carOwned_Santa", 1);
-		PlayerPrefs.SetInt("numCarsOwned", 1);
-	}
-
 	// Main menu Play -> level select -> the Gymkhana banner -> a run.
 	static GE_GameEngine run(Action prefs = null)
 	{
-		Play.start(true, p => { played(p); if (prefs != null) prefs(); });
+		Play.start(true, p => { Play.returningPlayer("WongMobile"); if (prefs != null) prefs(); });
 		Play.wait(1);
 		Play.waitFor<UI_Screen_MainMenu>(15);
 		Play.tapButton("gBtnplayBase");

@@ -42,7 +42,6 @@ public class GE_Main : MGMain
 	private bool _startingEngine;
 	private bool _engineClosedWhileStarting;
 	private bool _lostFocus;
-	private bool _cloudSaveRequired;
 	private bool _dailyRewardsChecked;
 	private int _carDataInterval;
 	private List<CarStat> _carStats = new List<CarStat>();
@@ -271,9 +270,9 @@ public class GE_Main : MGMain
 		}
 	}
 
+	// No cloud save here: the flag has no reader.
 	public void flagCloudSaveRequired()
 	{
-		_cloudSaveRequired = true;
 	}
 
 	// How many runs of car stats are gathered before they are reported; 0 gathers none.

@@ -1,9 +1,7 @@
-// Stand-in for the Unity engine: AudioListener (master volume and pause held; nothing audible).
+// Stand-in for the Unity engine: AudioListener (nothing audible).
 namespace UnityEngine
 {
 	public class AudioListener : Behaviour
 	{
-		public static float volume { get; set; } = 1f;
-		public static bool pause { get; set; }
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 
 		public bool isPlaying
@@ -38,10 +37,5 @@ namespace UnityEngine
 			played = true;
 			playing = paused = false;
 		}
-
-		public void Pause() { paused = true; }
-		public void UnPause() { paused = false; }
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 		public int cullingMask = -1;
-		public RenderTexture targetTexture;
 
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
@@ -43,7 +42,5 @@ namespace UnityEngine
 			float h = halfHeight(position.z), nx = position.x / Screen.width * 2 - 1, ny = position.y / Screen.height * 2 - 1;
 			return t.position + t.right * (nx * h * aspect) + t.up * (ny * h) + t.forward * position.z;
 		}
-
-		public void Render() { }
 	}
 }

@@ -11,9 +11,5 @@ namespace UnityEngine
 
 		public Collider collider { get; private set; }
 		public ContactPoint[] contacts { get; private set; }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity { get { return Vector3.zero; } }
 	}
 }

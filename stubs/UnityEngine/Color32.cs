@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Color32 (RGBA bytes) and its conversions to and from Color.
+// Stand-in for the Unity engine: Color32 (RGBA bytes) and its conversion to Color.
 namespace UnityEngine
 {
 	public struct Color32
@@ -11,12 +11,6 @@ namespace UnityEngine
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 
 		public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32((byte)System.Math.Round(Mathf.Clamp01(c.r) * 255f), (byte)System.Math.Round(Mathf.Clamp01(c.g) * 255f),
-				(byte)System.Math.Round(Mathf.Clamp01(c.b) * 255f), (byte)System.Math.Round(Mathf.Clamp01(c.a) * 255f));
-		}
 
 		public override string ToString() { return "RGBA(" + r + ", " + g + ", " + b + ", " + a + ")"; }
 	}

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Component (link to its GameObject; queries forward to it).
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -18,7 +16,6 @@ namespace UnityEngine
 		internal virtual void onAdd() { }
 
 		public T GetComponent<T>() { return _go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return _go.GetComponent(type); }
 		public T[] GetComponents<T>() { return _go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return _go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return _go.GetComponentsInChildren<T>(includeInactive); }

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: Mesh (holds its vertex data; bounds and normals are computed).
-using System;
-
 namespace UnityEngine
 {
 	public sealed class Mesh : Object
@@ -19,12 +17,6 @@ namespace UnityEngine
 		{
 			get { return (Vector3[])_vertices.Clone(); }
 			set { _vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); }
-		}
-
-		public Vector3[] normals
-		{
-			get { return (Vector3[])_normals.Clone(); }
-			set { _normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
 		}
 
 		public Vector2[] uv
@@ -99,12 +91,6 @@ namespace UnityEngine
 			}
 			for (int i = 0; i < n.Length; i++) n[i] = n[i].normalized;
 			_normals = n;
-		}
-
-		public void Clear()
-		{
-			_vertices = new Vector3[0]; _normals = new Vector3[0]; _uv = new Vector2[0]; _colors = new Color[0]; _triangles = new int[0];
-			bounds = new Bounds();
 		}
 
 		public void Optimize() { }

@@ -14,8 +14,6 @@ namespace UnityEngine
 
 		public virtual string name { get { return _name; } set { _name = value; } }
 
-		public int GetInstanceID() { return instanceId; }
-
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return instanceId; }
 		public override bool Equals(object other)
@@ -85,10 +83,8 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return instantiate(original, null, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return instantiate(original, null, true, position, rotation); }
-		public static Object Instantiate(Object original, Transform parent) { return instantiate(original, parent, false, Vector3.zero, Quaternion.identity); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 
 		static Object instantiate(Object original, Transform parent, bool hasPose, Vector3 pos, Quaternion rot)
 		{

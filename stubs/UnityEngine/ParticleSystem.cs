@@ -7,8 +7,6 @@ namespace UnityEngine
 		public int particleCount { get; private set; }
 
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
-		public void Clear() { particleCount = 0; }
 		public void Emit(int count) { particleCount += count; }
 	}
 }

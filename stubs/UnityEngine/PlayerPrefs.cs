@@ -17,12 +17,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { set(key, value); }
 		public static void SetFloat(string key, float value) { set(key, value); }
 		public static void SetString(string key, string value) { set(key, value ?? ""); }
-		public static bool HasKey(string key) { return get(key) != null; }
-
-		public static void DeleteKey(string key)
-		{
-			if (prefs().Remove(key)) dirty = true;
-		}
 
 		public static void DeleteAll()
 		{

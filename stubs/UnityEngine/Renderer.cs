@@ -26,18 +26,6 @@ namespace UnityEngine
 			set { _instance = value; sharedMaterial = value; }
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return sharedMaterial == null ? new Material[0] : new Material[] { sharedMaterial }; }
-			set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-		}
-
-		public Material[] materials
-		{
-			get { Material m = material; return m == null ? new Material[0] : new Material[] { m }; }
-			set { material = value != null && value.Length > 0 ? value[0] : null; }
-		}
-
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public Bounds bounds

@@ -6,11 +6,7 @@ namespace UnityEngine
 		public bool isKinematic;
 		public bool useGravity = true;
 		public bool detectCollisions = true;
-		public Vector3 velocity;
-		public Vector3 angularVelocity;
 		public float mass = 1;
-		public float drag;
-		public float angularDrag = 0.05f;
 		public RigidbodyInterpolation interpolation;
 
 		public Vector3 position { get { return transform.position; } }

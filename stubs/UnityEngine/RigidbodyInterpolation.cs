@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: RigidbodyInterpolation.
 namespace UnityEngine
 {
-	public enum RigidbodyInterpolation { None, Interpolate }
+	public enum RigidbodyInterpolation { Interpolate }
 }

@@ -17,13 +17,6 @@ namespace UnityEngine
 
 	public enum TouchScreenKeyboardType
 	{
-		Default,
-		ASCIICapable,
-		NumbersAndPunctuation,
-		URL,
-		NumberPad,
-		PhonePad,
-		NamePhonePad,
-		EmailAddress
+		Default
 	}
 }

@@ -26,7 +26,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return finished; } }
 		public string error { get { return finished ? err : null; } }
-		public byte[] bytes { get { return finished && data != null ? data : new byte[0]; } }
 		public string text
 		{
 			get

@@ -4,7 +4,6 @@ using UnityEngine;
 public class IronSource
 {
 	static readonly IronSource _agent = new IronSource();
-	string _appKey;
 	bool _interstitialReady;
 
 	public static IronSource Agent
@@ -14,7 +13,6 @@ public class IronSource
 
 	public void init(string appKey)
 	{
-		_appKey = appKey;
 		Debug.Log("IronSource: init with app key " + appKey);
 	}
 

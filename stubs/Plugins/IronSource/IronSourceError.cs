@@ -4,12 +4,6 @@ public class IronSourceError
 	readonly int _code;
 	readonly string _description;
 
-	public IronSourceError(int code, string description)
-	{
-		_code = code;
-		_description = description;
-	}
-
 	public int getCode()
 	{
 		return _code;

@@ -12,7 +12,6 @@ namespace UnityEngine.UI
 		public string text { get { return _text; } set { _text = value ?? ""; } }
 		public Font font { get; set; }
 		public int fontSize { get; set; } = 14;
-		public FontStyle fontStyle { get; set; } = FontStyle.Normal;
 		public TextAnchor alignment { get; set; } = TextAnchor.UpperLeft;
 		public HorizontalWrapMode horizontalOverflow { get; set; } = HorizontalWrapMode.Wrap;
 		public VerticalWrapMode verticalOverflow { get; set; } = VerticalWrapMode.Truncate;

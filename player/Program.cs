@@ -137,7 +137,8 @@ public static class Program
 		if (interactions == null) return;
 		foreach (MGUIInteraction i in interactions.Values)
 		{
-			if (i.parentObj == null || !i.parentObj.visible || !i.parentObj.gameObject.activeInHierarchy || i.collider == null || !i.collider.enabled) continue;
+			// Objects shrunk to nothing (the game hides some buttons so) cannot be tapped.
+			if (i.parentObj == null || !i.parentObj.visible || !i.parentObj.gameObject.activeInHierarchy || i.collider == null || !i.collider.enabled || i.collider.bounds.size.x < 1) continue;
 			MGTextField label = i.parentObj.GetComponentInChildren<MGTextField>();
 			string name = label != null && label.uText != null && !string.IsNullOrEmpty(label.uText.text) ? "\"" + label.uText.text + "\"" : i.parentObj.name;
 			Console.WriteLine("  button " + name + " at " + point(cam, i.collider.bounds.center));

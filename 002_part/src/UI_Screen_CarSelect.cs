@@ -966,7 +966,6 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 			GE_GameSettings.selectedCar = uii.stringVal;
 			
 			GE_GameSettings.unlockCar(uii.stringVal);
-			GE_GameSettings.numCarsOwned++;
 
 			GE_Analytics.PurchaseCarWithCoins(uii.stringVal, GE_GameSettings.numCarsOwned);
 			SetAchievementCarsOwned();
@@ -1031,7 +1030,6 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 					{
 						GE_GameSettings.hasPurchasediAP(cPlayerCar.getProductID());
 						GE_GameSettings.unlockCar(cPlayerCar.carDataID);
-						GE_GameSettings.numCarsOwned++;
 						SetAchievementCarsOwned();
 						
 						UnlockCar(cPlayerCar.carDataID);

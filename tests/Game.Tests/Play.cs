@@ -38,6 +38,8 @@ public static class Play
 		EngineHost.prefsFile = _prefs;
 		EngineHost.resourcesPath = Path.Combine(root, "002_part", "Resources");
 		EngineHost.serverFolder = online ? Path.Combine(root, "stubs", "server") : Path.GetTempPath();
+		// Every start draws the same random numbers, so a run takes the same track every time.
+		UnityEngine.Random.seed = 1;
 		log = new StringWriter();
 		Console.SetOut(log);
 		if (beforeScene != null) beforeScene(_prefs);

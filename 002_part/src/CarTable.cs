@@ -20,6 +20,7 @@ public class CarTable : DTable<Cars>
 	public Cars WienerWagon = new Cars("WienerWagon", "Wiener Wagon", 14) { specialUnlockID = "hasHitBoomgate", hintURL = "http://www.studio.example/hints" };
 	public Cars MooMobile = new Cars("MooMobile", "Moo Mobile", 15) { specialUnlockID = "hasHitPurpleCow", hintURL = "http://www.studio.example/hints" };
 	public Cars Santa = new Cars("Santa", "Santa", 16) { specialUnlockID = "santaSeason" };
+	public Cars CowboySnowboy = new Cars("CowboySnowboy", "Cowboy Snowboy", 17) { specialUnlockID = "DailyRewardCarUnlocked" };
 
 	public Cars GetCar(string id)
 	{

@@ -88,6 +88,27 @@ public class MenuTests
 		Assert.Equal(GE_GameSettings.dailyRewardDay2, GE_GameSettings.numCoins);
 	}
 
+	// The sixth day gives the daily-reward car the first time, coins after that.
+	[Fact]
+	public void sixthDayGivesTheRewardCarOnce()
+	{
+		Play.start(true, p =>
+		{
+			PlayerPrefs.SetString("dailyRewardsAnchor", DateTime.Now.AddHours(-150).ToString());
+			PlayerPrefs.SetString("dailyRewardsCheckin", DateTime.Now.AddHours(-3).ToString());
+		});
+		Play.frames(1);
+		Play.waitFor<UI_Screen_DailyRewards>();
+		Assert.Equal(0, GE_GameSettings.numCoins);
+		Assert.True(GE_GameSettings.specialCarUnlocked(Data.Cars.CowboySnowboy.specialUnlockID));
+
+		GE_GameSettings.giveDailyReward(6);
+		Assert.Equal(0, GE_GameSettings.numCoins);
+		PlayerPrefs.SetInt("dailyRewardSequence", 5);
+		GE_GameSettings.giveDailyReward(6);
+		Assert.Equal(GE_GameSettings.dailyRewardDay6, GE_GameSettings.numCoins);
+	}
+
 	[Fact]
 	public void mainMenuShowsSelectedCarBulletinAndLinks()
 	{

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,9 +15,6 @@ public class GarageTests
 
 	static void start(int coins, Action more, params string[] owned)
 	{
-		// A fresh process: the freebie clock is read from the save again.
-		typeof(GE_GameSettings).GetField("_isFreebieTimeCached", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		typeof(GE_GameSettings).GetField("_numFreebies", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
 		Play.start(true, p =>
 		{
 			PlayerPrefs.SetInt("didUnlockFirstCar", 1);

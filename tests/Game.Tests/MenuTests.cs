@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -55,14 +54,6 @@ public class MenuTests
 		Play.tapButton(GE_CopyDeck.EnterCode);
 		EngineHost.TypeText(code);
 		Play.frames(2);
-	}
-
-	// Play.restart keeps the game's static state, a new start of the player does not: the free car clock
-	// is read from the save again.
-	static void freshFreebieClock()
-	{
-		typeof(GE_GameSettings).GetField("_isFreebieTimeCached", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		typeof(GE_GameSettings).GetField("_numFreebies", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
 	}
 
 	[Fact]
@@ -359,7 +350,6 @@ public class MenuTests
 	{
 		foreach (bool yes in new[] { true, false })
 		{
-			freshFreebieClock();
 			AndroidNotificationManager.Instance.notifications.Clear();
 			menu(p =>
 			{

@@ -40,6 +40,9 @@ public static class Play
 		EngineHost.serverFolder = online ? Path.Combine(root, "stubs", "server") : Path.GetTempPath();
 		// Every start draws the same random numbers, so a run takes the same track every time.
 		UnityEngine.Random.seed = 1;
+		// As in a new process, the free car clock is read from the save again.
+		typeof(GE_GameSettings).GetField("_isFreebieTimeCached", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		typeof(GE_GameSettings).GetField("_numFreebies", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -1);
 		log = new StringWriter();
 		Console.SetOut(log);
 		if (beforeScene != null) beforeScene(_prefs);

@@ -1210,12 +1210,16 @@ public class GE_GameSettings
         int lastDayUsed = MGLocalStorage.getInt("dailyRewardSequence", 0);
 
         // Each day reward pays once. Days at or below the saved sequence are ignored, and any day
-        // above 1 is accepted, so days can be skipped. Day 1 pays nothing here.
+        // above it is accepted, so days can be skipped.
         if (dayNum > lastDayUsed)
             {
             MGLocalStorage.setInt("dailyRewardSequence", dayNum);
 
-            if (dayNum == 2)
+            if (dayNum == 1)
+                {
+                addCoins(dailyRewardDay1);
+                }
+            else if (dayNum == 2)
                 {
                 addCoins(dailyRewardDay2);
                 }

@@ -408,7 +408,7 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 	void NewLayoutFailyBrakes() {
 	}
 	void handleTutorialClick(MGUIInteraction uii = null){
-		/* Opens tutorial video in YouTube through Link from GE_Copydeck */
+		/* Opens tutorial video in YouTube through Link from GE_GameSettings */
 		GE_Analytics.Linkout("tutorial video");
 		Debug.Log("Open video link: " + GE_GameSettings.tutorialVideoURL);
 		Magic.Wand.OpenGmg (GE_GameSettings.tutorialVideoURL);

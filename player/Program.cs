@@ -105,6 +105,8 @@ public static class Program
 			case "key":
 				KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), a[1], true);
 				EngineHost.KeyDown(k); frames(1); EngineHost.KeyUp(k); frames(1); break;
+			case "focus": EngineHost.SetFocus(a[1] == "on"); frames(1); break;
+			case "scroll": EngineHost.Scroll(num(1)); frames(1); break;
 			case "answer": AndroidDialog.answerOpen(a[1] == "yes"); frames(1); break;
 			case "type": EngineHost.TypeText(line.Substring(5)); frames(1); break;
 			case "show": show(); break;

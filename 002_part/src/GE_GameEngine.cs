@@ -441,6 +441,11 @@ public class GE_GameEngine : MGCoreSystem
 			activeCar.StopScreech();
 		}
 		
+		if (_currentGameLevel != null)
+		{
+			_currentGameLevel.destruct();
+		}
+		
 		base.destruct();
 	}
 	
@@ -713,6 +718,7 @@ public class GE_GameEngine : MGCoreSystem
 		_currentGameLevel.init();
 		_currentGameLevel.transform.parent = transform;
 		_currentGameLevel.initLevel();
+		_currentGameLevel.leaderboardID = inLevel.leaderboardID;
 	}
 	
 	public void SetQualitySettings()

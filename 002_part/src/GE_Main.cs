@@ -143,6 +143,9 @@ public class GE_Main : MGMain
 
 		_gameEngine._currentMode = ENGINE_MODE.gameplay;
 		_gameEngine.setLevel(track);
+		_gameEngine.SetQualitySettings();
+		// The game-over count-up starts from the balance this run began with.
+		GE_GameSettings.coinsPreAddition = GE_GameSettings.numCoins;
 
 		// The race screen is rebuilt for every run, also when it is already showing.
 		MGUIScreenBase screen = MGMenuSystem.instance.getCurrentScreen();

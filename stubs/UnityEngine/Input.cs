@@ -15,7 +15,7 @@ namespace UnityEngine
 		static Queue<Ev> events = new Queue<Ev>();
 		static Vector3 mouse;
 		static bool held, down, up;
-		static float scroll;
+		static float scroll, horizontal, vertical;
 		static HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return mouse; } }
@@ -31,12 +31,20 @@ namespace UnityEngine
 		public static float GetAxis(string axisName)
 		{
 			if (axisName == "Mouse ScrollWheel") return scroll;
-			if (axisName == "Horizontal") return pair(KeyCode.RightArrow, KeyCode.D) - pair(KeyCode.LeftArrow, KeyCode.A);
-			if (axisName == "Vertical") return pair(KeyCode.UpArrow, KeyCode.W) - pair(KeyCode.DownArrow, KeyCode.S);
+			if (axisName == "Horizontal") return horizontal;
+			if (axisName == "Vertical") return vertical;
 			return 0f;
 		}
 
 		static float pair(KeyCode a, KeyCode b) { return keys.Contains(a) || keys.Contains(b) ? 1f : 0f; }
+
+		// A key axis as Unity's defaults have it: toward the pressed direction at 3 a second, back to 0 at 3 a
+		// second, and through 0 at once when the direction reverses.
+		static float axis(float value, float target)
+		{
+			if (value * target < 0) value = 0;
+			return Mathf.MoveTowards(value, target, 3f * Time.unscaledDeltaTime);
+		}
 
 		internal static void post(int kind, float x, float y, KeyCode key)
 		{
@@ -71,6 +79,8 @@ namespace UnityEngine
 				if (e.kind == 4 && keys.Remove(e.key)) keysUp.Add(e.key);
 				if (e.kind == 5) scroll += e.x;
 			}
+			horizontal = axis(horizontal, pair(KeyCode.RightArrow, KeyCode.D) - pair(KeyCode.LeftArrow, KeyCode.A));
+			vertical = axis(vertical, pair(KeyCode.UpArrow, KeyCode.W) - pair(KeyCode.DownArrow, KeyCode.S));
 		}
 
 		internal static void reset()
@@ -79,6 +89,7 @@ namespace UnityEngine
 			keys.Clear();
 			mouse = Vector3.zero;
 			held = false;
+			horizontal = vertical = 0;
 			update();
 		}
 	}

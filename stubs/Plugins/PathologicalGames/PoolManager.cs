@@ -15,11 +15,6 @@ namespace PathologicalGames
 
 		public SpawnPool Create(string poolName, GameObject owner)
 		{
-			SpawnPool old;
-			if (_pools.TryGetValue(poolName, out old) && old != null)
-			{
-				Debug.LogWarning("PoolManager: a pool named '" + poolName + "' already exists; it is replaced");
-			}
 			SpawnPool pool = owner.AddComponent<SpawnPool>();
 			pool.poolName = poolName;
 			_pools[poolName] = pool;

@@ -15,18 +15,14 @@ public class GarageTests
 
 	static void start(int coins, Action more, params string[] owned)
 	{
-		Play.start(true, p =>
+		Play.menu(p =>
 		{
-			PlayerPrefs.SetInt("didUnlockFirstCar", 1);
-			PlayerPrefs.SetInt("hasPlayedTutorial", 1);
+			Play.returningPlayer(owned[0]);
 			PlayerPrefs.SetInt("numCoins", coins);
-			PlayerPrefs.SetString("selectedCar", owned[0]);
-			foreach (string id in owned.Concat(new[] { "Santa" })) PlayerPrefs.SetInt("carOwned_" + id, 1);
+			foreach (string id in owned) PlayerPrefs.SetInt("carOwned_" + id, 1);
 			PlayerPrefs.SetInt("numCarsOwned", owned.Length);
 			if (more != null) more();
 		});
-		Play.wait(1);
-		Play.waitFor<UI_Screen_MainMenu>(15);
 	}
 
 	// Main menu Play -> level select -> the car at its top -> car select.
@@ -67,25 +63,9 @@ public class GarageTests
 
 	static GE_PlayerCar run(string carId)
 	{
-		start(0, carId);
-		Play.tapButton("gBtnplayBase");
-		Play.waitFor<UI_Screen_LevelSelect>();
-		Play.tapButton("Gymkhana");
-		Play.waitFor<UI_Screen_Gameplay>();
-		Assert.Equal(carId, GE_GameEngine.instance.activeCar.carDataID);
-		return GE_GameEngine.instance.activeCar;
-	}
-
-	static void waitForMode(ENGINE_MODE mode)
-	{
-		for (int i = 0; i < 1200 && GE_GameEngine.instance._currentMode != mode; i++) Play.frames(1);
-		Assert.Equal(mode, GE_GameEngine.instance._currentMode);
-	}
-
-	static void waitForCrash(GE_PlayerCar car)
-	{
-		for (int i = 0; i < 1200 && !car.isDead; i++) Play.frames(1);
-		Assert.True(car.isDead);
+		GE_PlayerCar car = Play.run(carId).activeCar;
+		Assert.Equal(carId, car.carDataID);
+		return car;
 	}
 
 	[Fact]
@@ -130,9 +110,7 @@ public class GarageTests
 	[Fact]
 	public void firstPlayRevealsAnIntroCarThenGoStartsTheTutorial()
 	{
-		Play.start();
-		Play.wait(1);
-		Play.waitFor<UI_Screen_MainMenu>(15);
+		Play.menu();
 		Play.tapButton("gBtnplayBase");
 		UI_Screen_CarSelect s = Play.waitFor<UI_Screen_CarSelect>();
 		Assert.DoesNotContain(Play.buttons(), i => i.parentObj.name.Contains("gBtnBack"));
@@ -269,39 +247,25 @@ public class GarageTests
 	}
 
 	[Fact]
-	public void secretCodeFromSettingsUnlocksItsCar()
-	{
-		start(0, "TsubomashiEMO");
-		Play.tapButton("gBtnCog");
-		Play.waitFor<UI_Screen_Settings>();
-		Play.tapButton("Enter code");
-		Assert.True(EngineHost.TypeText("nocar"));
-		Play.wait(1);
-		Assert.Contains("Toast: " + GE_CopyDeck.CarCodeFail, Play.log.ToString());
-		Assert.IsType<UI_Screen_Settings>(Play.screen);
-
-		Play.tapButton("Enter code");
-		Assert.True(EngineHost.TypeText("FLUX88"));
-		UI_Screen_CarSelect s = Play.waitFor<UI_Screen_CarSelect>();
-		Play.wait(4);
-		Assert.Equal(1, PlayerPrefs.GetInt("carOwned_Outatime"));
-		Assert.Equal("Outatime", PlayerPrefs.GetString("selectedCar"));
-		Assert.Contains("OUTATIME", Play.texts());
-	}
-
-	[Fact]
 	public void hittingTheBoulderUnlocksTheHiddenCar()
 	{
 		GE_PlayerCar car = run("TsubomashiEMO");
-		waitForMode(ENGINE_MODE.gameplay);
+		Play.waitForMode(ENGINE_MODE.gameplay);
 		Assert.Equal(0, PlayerPrefs.GetInt("hasHitBoulder"));
 		GameObject rock = new GameObject("achievement_boulder");
 		rock.layer = LayerMask.NameToLayer("obstacles");
 		rock.AddComponent<BoxCollider>().size = new Vector3(20, 20, 20);
 		rock.transform.position = car.colliderObj.transform.position;
-		waitForCrash(car);
+		Play.waitForCrash(car);
 		Assert.Equal(1, PlayerPrefs.GetInt("hasHitBoulder"));
+
+		// The new car is announced at the end of the run; a tap goes on past it.
 		Play.waitFor<UI_Screen_Notification>(15);
+		Assert.Contains(GE_CopyDeck.NewCarUnlocked, Play.texts());
+		Assert.Contains(Data.Cars.Treaded.nameSpreadsheet, Play.texts());
+		Play.wait(0.6f);
+		Play.tap(new Vector3(540, 960, 0));
+		Assert.True(Play.screen is UI_Screen_Gameover || Play.screen is UI_Screen_DoubleCoins);
 
 		Play.restart();
 		Play.wait(1);
@@ -360,9 +324,9 @@ public class GarageTests
 		// Tank: the treads scroll and the turret turns while driving; the cannon fires on each 1000.
 		GE_PlayerCar_Tank tank = (GE_PlayerCar_Tank)run("Treaded");
 		Quaternion turret = tank._turretObject.transform.rotation;
-		waitForMode(ENGINE_MODE.gameplay);
+		Play.waitForMode(ENGINE_MODE.gameplay);
 		Play.wait(0.2f);
-		Assert.NotEqual(0f, tank.treadRenderers[0].material.GetTextureOffset("_MainTex").y);
+		Assert.NotEqual(0f, Play.field<float>(tank, "_treadOffset"));
 		Assert.NotEqual(turret, tank._turretObject.transform.rotation);
 		Assert.False(tank.particleSystems[0].isPlaying);
 		GE_GameEngine.instance.addDistanceReached(1000 - GE_GameEngine.instance.getPlayerDist());
@@ -371,7 +335,7 @@ public class GarageTests
 
 		// Tractor: held back at the start of a run, puffing smoke from its pipe.
 		GE_PlayerCar_Tractor tractor = (GE_PlayerCar_Tractor)run("Tractor");
-		waitForMode(ENGINE_MODE.gameplay);
+		Play.waitForMode(ENGINE_MODE.gameplay);
 		Play.wait(0.5f);
 		Assert.True(tractor.speedModifier < 1f);
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<GE_TrackSmokeParticle>(), p => p.scaleUp == 0.0035f && p.clearMeshOnDestruct);
@@ -379,7 +343,7 @@ public class GarageTests
 		// Debris car: past 5000 it breaks into its other gibs.
 		GE_PlayerCar herbie = run("Outatime");
 		GE_GameEngine.instance.addDistanceReached(5100);
-		waitForCrash(herbie);
+		Play.waitForCrash(herbie);
 		Assert.True(herbie.useAlternateGibs);
 		Assert.True(herbie.alternateGibs.activeSelf);
 		Assert.False(herbie.hullGibs.activeSelf);

@@ -8,65 +8,16 @@ using Xunit;
 [Collection("engine")]
 public class LevelTests
 {
-	static void toMenu(Action<string> prefs)
-	{
-		Play.start(true, prefs);
-		Play.wait(1);
-		Play.waitFor<UI_Screen_MainMenu>(15);
-	}
-
-	static UI_Screen_LevelSelect levelSelect(Action<string> prefs = null)
-	{
-		toMenu(p => { Play.returningPlayer("TsubomashiEMO"); if (prefs != null) prefs(p); });
-		Play.tapButton("gBtnplayBase");
-		return Play.waitFor<UI_Screen_LevelSelect>();
-	}
-
-	static GE_GameEngine run(string banner, Action<string> prefs = null)
-	{
-		levelSelect(prefs);
-		Play.tapButton(banner);
-		Play.waitFor<UI_Screen_Gameplay>();
-		return GE_GameEngine.instance;
-	}
-
-	// A new player's first Play goes to the training track.
-	static GE_GameEngine tutorial()
-	{
-		toMenu(p =>
-		{
-			Play.returningPlayer("TsubomashiEMO");
-			PlayerPrefs.SetInt("hasPlayedTutorial", 0);
-		});
-		Play.tapButton("gBtnplayBase");
-		Play.waitFor<UI_Screen_Gameplay>();
-		Assert.True(GE_GameEngine.instance.isTutorial);
-		return GE_GameEngine.instance;
-	}
-
 	static List<GE_TrackPiece> pieces()
 	{
 		return Play.field<List<GE_TrackPiece>>(GE_GameEngine.instance.currentLevel, "_trackPieces");
-	}
-
-	// The middle of the road: each piece's exits and distance nodes in order.
-	static List<Vector3> roadLine()
-	{
-		List<Vector3> pts = new List<Vector3>();
-		foreach (GE_TrackPiece tp in pieces())
-		{
-			if (pts.Count == 0) pts.Add(tp.rearExit.transform.position);
-			foreach (Transform n in tp.distanceNodes) if ((n.position - pts[pts.Count - 1]).sqrMagnitude > 1) pts.Add(n.position);
-			pts.Add(tp.forwardExit.transform.position);
-		}
-		return pts;
 	}
 
 	// The point 15 units further along the road than the car, moved sideways (to the right) by side.
 	static Vector3 roadAhead(float side)
 	{
 		Vector3 car = GE_GameEngine.instance.activeCar.transform.position;
-		List<Vector3> line = roadLine();
+		List<Vector3> line = Play.roadLine();
 		int seg = 0;
 		float best = float.MaxValue, along = 0;
 		for (int i = 0; i < line.Count - 1; i++)
@@ -101,7 +52,7 @@ public class LevelTests
 		{
 			Transform car = e.activeCar.transform;
 			Vector3 to = target() - car.position;
-			float err = Mathf.DeltaAngle(car.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+			float err = Play.deltaAngle(car.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
 			EngineHost.MouseMove(540 - Mathf.Clamp(err * 1.5f, -200, 200), 300);
 			Play.frames(1);
 		}
@@ -122,7 +73,7 @@ public class LevelTests
 	[Fact]
 	public void levelSelectShowsUnlocksRecordsAndTheDaytonaWindow()
 	{
-		levelSelect(p =>
+		Play.levelSelect("TsubomashiEMO", p =>
 		{
 			PlayerPrefs.SetInt("totalDistance", 5000);
 			PlayerPrefs.SetInt("didNotifyTrackAvailable_forest", 1);
@@ -152,7 +103,7 @@ public class LevelTests
 	[Fact]
 	public void daytonaInItsWindowStartsTheFixedTrackAndClosesItsWindow()
 	{
-		GE_GameEngine e = run("Daytona", p => PlayerPrefs.SetString("daytonaUnlockTime", DateTime.Now.AddMinutes(-1).ToString()));
+		GE_GameEngine e = Play.run("TsubomashiEMO", p => PlayerPrefs.SetString("daytonaUnlockTime", DateTime.Now.AddMinutes(-1).ToString()), "Daytona");
 		Assert.Equal("daytona", e.level.id);
 		Assert.True(e.currentLevel.fixedTrack);
 		Assert.Equal(0, MGLocalStorage.getInt("daytonaReplays", -1));
@@ -164,7 +115,7 @@ public class LevelTests
 	[Fact]
 	public void bannerTapLoadsTheLevelAndTheCarDrivesInToTheMusic()
 	{
-		levelSelect();
+		Play.levelSelect("TsubomashiEMO");
 		// A drag that scrolls the list and ends on a banner is not a tap.
 		Vector3 banner = Play.screenPoint(text("Gymkhana").transform.parent);
 		Play.drag(banner + new Vector3(0, 60, 0), banner, 4);
@@ -191,7 +142,7 @@ public class LevelTests
 	[Fact]
 	public void tutorialIsWonByStayingOnTheRoadAndLeavingItStartsTheCountAgain()
 	{
-		GE_GameEngine e = tutorial();
+		GE_GameEngine e = Play.tutorial();
 		Assert.Contains(GE_CopyDeck.DragOrSwipe, Play.texts());
 		Play.wait(1);
 		Assert.Equal(0, e.activeCar.transform.position.z, 3);
@@ -213,7 +164,7 @@ public class LevelTests
 	[Fact]
 	public void tutorialCrashRestartsItAndTheWarpCoinOpensTheSpecialTracks()
 	{
-		GE_GameEngine e = tutorial();
+		GE_GameEngine e = Play.tutorial();
 		drive(10, () => roadAhead(40));
 		Assert.True(e.activeCar == null || e.activeCar.isDead);
 		Play.wait(3.5f);
@@ -240,20 +191,13 @@ public class LevelTests
 
 	static float yaw
 	{
-		get { return Mathf.DeltaAngle(0, GE_GameEngine.instance.activeCar.transform.eulerAngles.y); }
+		get { return Play.deltaAngle(0, GE_GameEngine.instance.activeCar.transform.eulerAngles.y); }
 	}
 
 	// The turn a fresh training run makes while the finger moves dx sideways for a quarter second.
 	static float turnAfterDrag(Action<string> prefs, float dx)
 	{
-		toMenu(p =>
-		{
-			Play.returningPlayer("TsubomashiEMO");
-			PlayerPrefs.SetInt("hasPlayedTutorial", 0);
-			if (prefs != null) prefs(p);
-		});
-		Play.tapButton("gBtnplayBase");
-		Play.waitFor<UI_Screen_Gameplay>();
+		Play.tutorial(prefs);
 		EngineHost.MouseDown(540, 300);
 		Play.frames(1);
 		for (int f = 1; f <= 15; f++)
@@ -289,7 +233,7 @@ public class LevelTests
 	[Fact]
 	public void aPressHighOnTheScreenNeitherStartsNorSteers()
 	{
-		GE_GameEngine e = tutorial();
+		GE_GameEngine e = Play.tutorial();
 		Play.drag(new Vector3(540, 1500, 0), new Vector3(800, 1500, 0));
 		Play.wait(0.5f);
 		Assert.False(e.firstTouch);
@@ -300,7 +244,7 @@ public class LevelTests
 	[Fact]
 	public void speedRisesOverTheRunAndSlowFramesDropTheQuality()
 	{
-		GE_GameEngine e = tutorial();
+		GE_GameEngine e = Play.tutorial();
 		drive(1, () => roadAhead(17));
 		float early = e.carSpeed;
 		drive(8, () => roadAhead(17));
@@ -313,14 +257,7 @@ public class LevelTests
 
 		// A new player counts as on a bad run and starts slower than one who drives well.
 		Assert.Equal(10, GE_GameSettings.badRunCounter);
-		toMenu(p =>
-		{
-			Play.returningPlayer("TsubomashiEMO");
-			PlayerPrefs.SetInt("hasPlayedTutorial", 0);
-			PlayerPrefs.SetInt("badRunCounter", 0);
-		});
-		Play.tapButton("gBtnplayBase");
-		Play.waitFor<UI_Screen_Gameplay>();
+		Play.tutorial(p => PlayerPrefs.SetInt("badRunCounter", 0));
 		drive(1, () => roadAhead(17));
 		Assert.True(GE_GameEngine.instance.carSpeed > early + 0.04f, early + " vs " + GE_GameEngine.instance.carSpeed);
 	}
@@ -328,7 +265,7 @@ public class LevelTests
 	[Fact]
 	public void trackGrowsAheadAndIsClearedBehindWhileTheRoadIsChecked()
 	{
-		GE_GameEngine e = tutorial();
+		GE_GameEngine e = Play.tutorial();
 		GE_TrackPiece first = pieces()[0];
 		float end = pieces().Last().forwardExit.transform.position.z;
 		drive(10, () => roadAhead(17));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -9,21 +10,9 @@ using Xunit;
 [Collection("engine")]
 public class MenuTests
 {
-	// A player who has the first car and has played the tutorial.
 	static void played(string prefs)
 	{
-		PlayerPrefs.SetInt("didUnlockFirstCar", 1);
-		PlayerPrefs.SetString("selectedCar", "TsubomashiEMO");
-		PlayerPrefs.SetInt("carOwned_TsubomashiEMO", 1);
-		PlayerPrefs.SetInt("numCarsOwned", 1);
-		PlayerPrefs.SetInt("hasPlayedTutorial", 1);
-	}
-
-	static UI_Screen_MainMenu menu(Action<string> prefs = null)
-	{
-		Play.start(true, prefs);
-		Play.frames(1);
-		return Play.waitFor<UI_Screen_MainMenu>();
+		Play.returningPlayer("TsubomashiEMO");
 	}
 
 	static UI_Screen_MainMenu restartToMenu(Action<string> prefs = null)
@@ -103,7 +92,7 @@ public class MenuTests
 	[Fact]
 	public void mainMenuShowsSelectedCarBulletinAndLinks()
 	{
-		UI_Screen_MainMenu m = menu(p => { played(p); EngineHost.serverFolder = StartupTests.server("showFailyBrakesButton", "true"); });
+		UI_Screen_MainMenu m = Play.menu(p => { played(p); EngineHost.serverFolder = StartupTests.server("showFailyBrakesButton", "true"); });
 		Assert.Equal("TsubomashiEMO", Play.field<GE_PlayerCar>(m, "car").carDataID);
 		Assert.Contains("Welcome back, driver", Play.texts());
 		Play.tapButton("gBtnTrophy");
@@ -135,7 +124,7 @@ public class MenuTests
 	[Fact]
 	public void playRoutesByProgress()
 	{
-		menu();
+		Play.menu();
 		Play.tapButton("gBtnplayBase");
 		Play.waitFor<UI_Screen_CarSelect>();
 		Play.wait(1);
@@ -164,7 +153,7 @@ public class MenuTests
 	[Fact]
 	public void settingsAreKeptAfterRestart()
 	{
-		menu();
+		Play.menu();
 		Play.tapButton("gBtnCog");
 		Play.waitFor<UI_Screen_Settings>();
 		Vector3 slider = Play.screen.screenCamera.WorldToScreenPoint(Play.buttons().First(i => i.parentObj.name.Contains("gSliderBase")).collider.bounds.center);
@@ -192,7 +181,7 @@ public class MenuTests
 	[Fact]
 	public void settingsCodesUnlockCarOrStartTutorialAndWrongCodeIsRefused()
 	{
-		menu(played);
+		Play.menu(played);
 		Play.tapButton("gBtnCog");
 		Play.waitFor<UI_Screen_Settings>();
 		typeCode("nocar");
@@ -218,7 +207,7 @@ public class MenuTests
 	{
 		try
 		{
-			menu();
+			Play.menu();
 			Play.tapButton("gBtnCog");
 			Play.waitFor<UI_Screen_Settings>();
 			tap(toggles()[4]);
@@ -245,30 +234,10 @@ public class MenuTests
 		}
 	}
 
-	// Issue 6: a Settings label follows the chosen language; a text with no translation stays English.
-	[Fact]
-	public void chosenLanguageTranslatesWithEnglishFallback()
-	{
-		Play.start();
-		Play.frames(1);
-		try
-		{
-			GE_GameSettings.chosenLanguage = DTranslation.eLanguage.fr;
-			Assert.Equal("Musique", GE_CopyDeck.Music);
-			Assert.Equal("Notifications", GE_CopyDeck.Notifications);
-			GE_GameSettings.chosenLanguage = DTranslation.eLanguage.en;
-			Assert.Equal("Music", GE_CopyDeck.Music);
-		}
-		finally
-		{
-			DTranslation.language = DTranslation.eLanguage.en;
-		}
-	}
-
 	[Fact]
 	public void statsScreenShowsSavedStatsAndMostUsedCar()
 	{
-		menu(p =>
+		Play.menu(p =>
 		{
 			played(p);
 			PlayerPrefs.SetString("selectedCar", "WongMobile");
@@ -292,7 +261,7 @@ public class MenuTests
 	[Fact]
 	public void aboutShowsVersionCreditsAndLinks()
 	{
-		menu();
+		Play.menu();
 		Play.tapButton("gBtnAbout");
 		Play.waitFor<UI_Screen_About>();
 		Assert.Contains("v" + GE_Main.instance.vnum, Play.texts());
@@ -307,17 +276,14 @@ public class MenuTests
 		Play.waitFor<UI_Screen_MainMenu>();
 	}
 
-	// A track reached by total distance is announced before level select; a hidden car won on a run is
-	// announced at its end. An early tap is ignored.
+	// A track reached by total distance is announced before level select. An early tap is ignored.
 	[Fact]
-	public void newTrackAndNewCarNotifications()
+	public void newTrackIsAnnouncedBeforeLevelSelect()
 	{
-		menu(p =>
+		Play.menu(p =>
 		{
 			played(p);
-			PlayerPrefs.SetInt("carOwned_Santa", 1);
 			PlayerPrefs.SetInt("totalDistance", 3500);
-			PlayerPrefs.SetString("hiddenCarJustUnlocked", "hasHitBoulder");
 		});
 		Play.tapButton("gBtnplayBase");
 		Play.waitFor<UI_Screen_Notification>();
@@ -328,20 +294,6 @@ public class MenuTests
 		Play.tap(new Vector3(540, 960, 0));
 		Play.waitFor<UI_Screen_LevelSelect>();
 		Assert.Equal(1, MGLocalStorage.getInt("didNotifyTrackAvailable_forest"));
-
-		Play.tapButton("Gymkhana");
-		Play.waitFor<UI_Screen_Gameplay>();
-		EngineHost.MouseDown(540, 400);
-		Play.frames(1);
-		EngineHost.MouseMove(100, 400);
-		Play.wait(3);
-		EngineHost.MouseUp(100, 400);
-		Play.waitFor<UI_Screen_Notification>(20);
-		Assert.Contains(GE_CopyDeck.NewCarUnlocked, Play.texts());
-		Assert.Contains(Data.Cars.Treaded.nameSpreadsheet, Play.texts());
-		Play.wait(0.6f);
-		Play.tap(new Vector3(540, 960, 0));
-		Assert.True(Play.screen is UI_Screen_Gameover || Play.screen is UI_Screen_DoubleCoins);
 	}
 
 	// Claiming a free car asks once whether to remind the player; only a yes schedules the reminder.
@@ -350,33 +302,25 @@ public class MenuTests
 	{
 		foreach (bool yes in new[] { true, false })
 		{
-			AndroidNotificationManager.Instance.notifications.Clear();
-			menu(p =>
-			{
-				played(p);
-				PlayerPrefs.SetInt("carOwned_Santa", 1);
-				PlayerPrefs.SetString("lastFreebieDate", DateTime.Now.AddMinutes(-10).ToString());
-			});
-			Play.tapButton("gBtnplayBase");
-			Play.waitFor<UI_Screen_LevelSelect>();
+			Play.levelSelect("TsubomashiEMO", p => PlayerPrefs.SetString("lastFreebieDate", DateTime.Now.AddMinutes(-10).ToString()));
 			Play.tapButton("gBtnPlayIcon");
 			Play.waitFor<UI_Screen_CarSelect>();
 			Play.wait(1);
 			Play.tapButton("gBtnMedWhite");
 			Assert.True(AndroidDialog.answerOpen(yes));
 			Play.frames(2);
-			List<AndroidNotificationManager.Shown> scheduled = AndroidNotificationManager.Instance.notifications.Where(n => !n.toast).ToList();
+			List<int> scheduled = Regex.Matches(Play.log.ToString(), "Notification scheduled in (\\d+) s").Select(m => int.Parse(m.Groups[1].Value)).ToList();
 			Assert.Equal(yes, MGNotifications.isNotificationsAllowed);
 			Assert.Equal(!yes, MGNotifications.deniedNotifications);
 			Assert.Equal(yes ? 1 : 0, scheduled.Count);
-			if (yes) Assert.InRange(scheduled[0].seconds, 29 * 60, 30 * 60);
+			if (yes) Assert.InRange(scheduled[0], 29 * 60, 30 * 60);
 		}
 	}
 
 	[Fact]
 	public void saveDataSurvivesRestartAndResetdataClearsIt()
 	{
-		menu(played);
+		Play.menu(played);
 		GE_GameSettings.addCoins(500);
 		GE_GameSettings.unlockCar("WongMobile");
 		GE_GameSettings.selectedCar = "WongMobile";

@@ -61,6 +61,77 @@ public static class Play
 		PlayerPrefs.SetInt("numCarsOwned", 2);
 	}
 
+	// A new player on a fresh save, at the main menu.
+	public static UI_Screen_MainMenu menu(Action<string> beforeScene = null)
+	{
+		start(true, beforeScene);
+		wait(1);
+		return waitFor<UI_Screen_MainMenu>(15);
+	}
+
+	// A returning player in the given car taps the main menu's Play.
+	static void pressPlay(string car, Action<string> prefs)
+	{
+		menu(p => { returningPlayer(car); if (prefs != null) prefs(p); });
+		tapButton("gBtnplayBase");
+	}
+
+	public static UI_Screen_LevelSelect levelSelect(string car, Action<string> prefs = null)
+	{
+		pressPlay(car, prefs);
+		return waitFor<UI_Screen_LevelSelect>();
+	}
+
+	// Main menu Play -> level select -> the banner's track -> a run.
+	public static GE_GameEngine run(string car, Action<string> prefs = null, string banner = "Gymkhana")
+	{
+		levelSelect(car, prefs);
+		tapButton(banner);
+		waitFor<UI_Screen_Gameplay>();
+		return GE_GameEngine.instance;
+	}
+
+	// A player who has not played the tutorial: Play goes to the training track.
+	public static GE_GameEngine tutorial(Action<string> prefs = null)
+	{
+		pressPlay("TsubomashiEMO", p => { PlayerPrefs.SetInt("hasPlayedTutorial", 0); if (prefs != null) prefs(p); });
+		waitFor<UI_Screen_Gameplay>();
+		Assert.True(GE_GameEngine.instance.isTutorial);
+		return GE_GameEngine.instance;
+	}
+
+	// The middle of the road: the track pieces' exits and distance nodes in order.
+	public static List<Vector3> roadLine()
+	{
+		List<Vector3> pts = new List<Vector3>();
+		foreach (GE_TrackPiece tp in field<List<GE_TrackPiece>>(GE_GameEngine.instance.currentLevel, "_trackPieces"))
+		{
+			if (pts.Count == 0) pts.Add(tp.rearExit.transform.position);
+			foreach (Transform n in tp.distanceNodes) if ((n.position - pts[pts.Count - 1]).sqrMagnitude > 1) pts.Add(n.position);
+			pts.Add(tp.forwardExit.transform.position);
+		}
+		return pts;
+	}
+
+	// The turn from one heading to another in degrees, from -180 to 180.
+	public static float deltaAngle(float from, float to)
+	{
+		float d = (to - from) % 360;
+		return d > 180 ? d - 360 : (d <= -180 ? d + 360 : d);
+	}
+
+	public static void waitForMode(ENGINE_MODE mode)
+	{
+		for (int i = 0; i < 1200 && GE_GameEngine.instance._currentMode != mode; i++) frames(1);
+		Assert.Equal(mode, GE_GameEngine.instance._currentMode);
+	}
+
+	public static void waitForCrash(GE_PlayerCar car)
+	{
+		for (int i = 0; i < 1200 && !car.isDead; i++) frames(1);
+		Assert.True(car.isDead);
+	}
+
 	public static void frames(int n)
 	{
 		for (int i = 0; i < n; i++)

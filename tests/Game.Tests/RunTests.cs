@@ -8,32 +8,6 @@ using Xunit;
 [Collection("engine")]
 public class RunTests
 {
-	// Main menu Play -> level select -> the Gymkhana banner -> a run.
-	static GE_GameEngine run(Action prefs = null)
-	{
-		Play.start(true, p => { Play.returningPlayer("WongMobile"); if (prefs != null) prefs(); });
-		Play.wait(1);
-		Play.waitFor<UI_Screen_MainMenu>(15);
-		Play.tapButton("gBtnplayBase");
-		Play.waitFor<UI_Screen_LevelSelect>();
-		Play.tapButton("Gymkhana");
-		Play.waitFor<UI_Screen_Gameplay>();
-		return GE_GameEngine.instance;
-	}
-
-	// The middle of the road: the track pieces' exits and distance nodes in order.
-	static List<Vector3> roadLine()
-	{
-		List<Vector3> pts = new List<Vector3>();
-		foreach (GE_TrackPiece tp in Play.field<List<GE_TrackPiece>>(GE_GameEngine.instance.currentLevel, "_trackPieces"))
-		{
-			pts.Add(tp.rearExit.transform.position);
-			foreach (Transform n in tp.distanceNodes) pts.Add(n.position);
-			pts.Add(tp.forwardExit.transform.position);
-		}
-		return pts;
-	}
-
 	// Drives as a person does: a finger held low on the screen and moved sideways to aim at the middle
 	// of the road ahead, until the time is up, the car is gone or done() says so.
 	static void drive(float seconds, Func<bool> done = null)
@@ -47,12 +21,12 @@ public class RunTests
 			Vector3 v = e.activeCar.velocity;
 			float heading = v.magnitude > 0.05f ? Mathf.Atan2(v.x, v.z) * Mathf.Rad2Deg : car.eulerAngles.y;
 			Vector3 dir = Quaternion.Euler(0, heading, 0) * Vector3.forward;
-			List<Vector3> line = roadLine();
+			List<Vector3> line = Play.roadLine();
 			int at = line.FindIndex(p => Vector3.Dot(p - car.position, dir) > 12 + 10 * v.magnitude);
 			Vector3 target = line[at];
 			Vector3 to = target - car.position;
-			float err = Mathf.DeltaAngle(heading, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
-			float want = Mathf.DeltaAngle(car.eulerAngles.y, heading + err * 2);
+			float err = Play.deltaAngle(heading, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+			float want = Play.deltaAngle(car.eulerAngles.y, heading + err * 2);
 			EngineHost.MouseMove(540 - Mathf.Clamp(want * 2, -300, 300), 300);
 			Play.frames(1);
 		}
@@ -66,9 +40,8 @@ public class RunTests
 		GE_PlayerCar car = GE_GameEngine.instance.activeCar;
 		Play.tap(new Vector3(540, 300, 0));
 		EngineHost.KeyDown(KeyCode.RightArrow);
-		for (int i = 0; i < 1200 && !car.isDead; i++) Play.frames(1);
+		Play.waitForCrash(car);
 		EngineHost.KeyUp(KeyCode.RightArrow);
-		Assert.True(car.isDead);
 	}
 
 	// Game over, tapping on past a new track's notice and skipping the double-coins offer (a tap low
@@ -87,12 +60,6 @@ public class RunTests
 		return Play.waitFor<UI_Screen_Gameover>();
 	}
 
-	static void waitForGameplay()
-	{
-		for (int i = 0; i < 1200 && GE_GameEngine.instance._currentMode != ENGINE_MODE.gameplay; i++) Play.frames(1);
-		Assert.Equal(ENGINE_MODE.gameplay, GE_GameEngine.instance._currentMode);
-	}
-
 	static string text(string field)
 	{
 		return Play.field<MGTextField>(Play.screen, field).uText.text;
@@ -101,7 +68,7 @@ public class RunTests
 	[Fact]
 	public void coinsAreCollectedInCombosWithADistanceBonusAndThePiggybankDoubles()
 	{
-		GE_GameEngine e = run(() => PlayerPrefs.SetInt("hasPurchasedIAP_piggybank", 1));
+		GE_GameEngine e = Play.run("WongMobile", p => PlayerPrefs.SetInt("hasPurchasedIAP_piggybank", 1));
 		int bestCombo = 0;
 		string bonus = null;
 		GE_Coin[] seen = new GE_Coin[0];
@@ -132,8 +99,8 @@ public class RunTests
 	[Fact]
 	public void aCrashKillsTheCarAndKeepsTheDistanceRecordTotalsAndAchievements()
 	{
-		GE_GameEngine e = run(() => PlayerPrefs.SetInt("totalDeaths", 99));
-		waitForGameplay();
+		GE_GameEngine e = Play.run("WongMobile", p => PlayerPrefs.SetInt("totalDeaths", 99));
+		Play.waitForMode(ENGINE_MODE.gameplay);
 		GE_PlayerCar car = e.activeCar;
 
 		// A harmless object in the way (a decal, a cone's trigger) does not kill the car.
@@ -175,7 +142,7 @@ public class RunTests
 	[Fact]
 	public void afterTheRunDoubleCoinsByVideoThenGameOverWithItsButtons()
 	{
-		GE_GameEngine e = run();
+		GE_GameEngine e = Play.run("WongMobile");
 		drive(60, () => e.getNumCoinsCollected() >= 5);
 		crash();
 		int coins = e.getNumCoinsTotal();
@@ -223,7 +190,7 @@ public class RunTests
 	[Fact]
 	public void aRunThatReachesANewTrackShowsItsNotificationBeforeGameOver()
 	{
-		run(() => PlayerPrefs.SetInt("totalDistance", 2999));
+		Play.run("WongMobile", p => PlayerPrefs.SetInt("totalDistance", 2999));
 		crash();
 		Play.waitFor<UI_Screen_Notification>(10);
 		Assert.Contains(Data.copy[Data.Tracks.forest.levelNameCopy].ToString(), string.Join(" ", Play.texts()));
@@ -235,12 +202,12 @@ public class RunTests
 	[Fact]
 	public void pauseResumeExitAndTheCountdownAfterFocusReturns()
 	{
-		GE_GameEngine e = run();
+		GE_GameEngine e = Play.run("WongMobile");
 
 		// Back during the intro drive is ignored.
 		Play.tapButton("gBtnBack");
 		Assert.False(e.isPaused);
-		waitForGameplay();
+		Play.waitForMode(ENGINE_MODE.gameplay);
 		Play.tapButton("gBtnBack");
 		Assert.True(e.isPaused);
 		float z = e.activeCar.transform.position.z;
@@ -276,7 +243,7 @@ public class RunTests
 	public void missionsCountOnRestartedRunsAndPayTheirRewardOnce()
 	{
 		// Mission 6: collect 14 coins in one run, reward 20 + 3 * 5.
-		GE_GameEngine e = run(() => PlayerPrefs.SetInt("missionNum", 6));
+		GE_GameEngine e = Play.run("WongMobile", p => PlayerPrefs.SetInt("missionNum", 6));
 		drive(30, () => e.getNumCoinsCollected() >= 14);
 		Assert.False(Play.field<MGTextField>(Play.screen, "_missionText").visible);
 		Assert.DoesNotContain("mission passed", Play.log.ToString());
@@ -310,7 +277,7 @@ public class RunTests
 	[Fact]
 	public void replayFromGameOverScrubsOrbitsZoomsAndSharesAPhoto()
 	{
-		GE_GameEngine e = run();
+		GE_GameEngine e = Play.run("WongMobile");
 		drive(5);
 		crash();
 		toGameover();

@@ -12,8 +12,9 @@ public class StartupTests
 	// A copy of the data server whose settings file has the given values in place of the stand-in's.
 	internal static string server(params string[] keyValues)
 	{
-		string rel = Path.Combine("ads.velrotia.com", "data", "android", "Thumbdrift");
-		string json = File.ReadAllText(Path.Combine(Play.root, "stubs", "server", rel));
+		string stub = Path.Combine(Play.root, "stubs", "server");
+		string rel = Path.GetRelativePath(stub, Directory.GetFiles(stub, "*", SearchOption.AllDirectories).Single());
+		string json = File.ReadAllText(Path.Combine(stub, rel));
 		for (int i = 0; i < keyValues.Length; i += 2)
 		{
 			int at = json.IndexOf("\"" + keyValues[i] + "\": \"");
@@ -46,12 +47,20 @@ public class StartupTests
 	[Fact]
 	public void serverDataTunesTheGame()
 	{
-		Play.start(true, p => EngineHost.serverFolder = server("timeTilMaxSpeed", "30", "baseCarCost", "300", "bulletinTitle", "Race day"));
+		Play.start(true, p => EngineHost.serverFolder = server("timeTilMaxSpeed", "30", "baseCarCost", "300", "bulletinTitle", "Race day", "version", "1.0.4"));
 		Play.frames(1);
 		Play.waitFor<UI_Screen_MainMenu>();
 		Assert.Equal(30f, GE_GameSettings.timeTilMaxSpeed);
 		Assert.Equal(300, GE_GameSettings.baseCarCost);
 		Assert.Contains("Race day", Play.texts());
+
+		// A start without the server keeps its values, except those the launch screen omits.
+		Play.restart(false);
+		Play.frames(1);
+		Assert.Equal(30f, MGServerData.instance.getFloat("timeTilMaxSpeed", 1f));
+		Assert.Equal("1.0.4", MGServerData.instance.getString("version", "none"));
+		Assert.Equal("none", MGServerData.instance.getString("updateNotes", "none"));
+		Assert.Equal("none", MGServerData.instance.getString("versionParagraph", "none"));
 	}
 
 	// A newer install than the last one seen shows its notes and pays the update reward once; a newer

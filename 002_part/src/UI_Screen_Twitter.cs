@@ -60,8 +60,8 @@ public class UI_Screen_Twitter : UI_Screen_Thumbdrift_Base {
 
 	private void handleFollowCheck(bool follows){
 		if (!follows) {
-			Application.OpenURL("https://twitter.com/northwindgames");
-			showFailure("Follow @northwindgames on Twitter, then try again.");
+			Application.OpenURL("http://twitter.com/examplestudio");
+			showFailure("Follow us on Twitter to get a free car");
 			return;
 		}
 		GE_Analytics.TwitterCarSuccessful();

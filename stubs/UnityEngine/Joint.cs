@@ -3,7 +3,6 @@ namespace UnityEngine
 {
 	public class Joint : Component
 	{
-		public Rigidbody connectedBody;
 		public float breakForce = float.PositiveInfinity;
 	}
 }

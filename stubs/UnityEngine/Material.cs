@@ -7,9 +7,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		Dictionary<string, Vector2> offsets = new Dictionary<string, Vector2>();
-		Dictionary<string, Vector2> scales = new Dictionary<string, Vector2>();
 
 		public Material(Shader shader) { this.shader = shader; name = ""; }
 
@@ -20,9 +17,6 @@ namespace UnityEngine
 			renderQueue = source.renderQueue;
 			floats = new Dictionary<string, float>(source.floats);
 			colors = new Dictionary<string, Color>(source.colors);
-			textures = new Dictionary<string, Texture>(source.textures);
-			offsets = new Dictionary<string, Vector2>(source.offsets);
-			scales = new Dictionary<string, Vector2>(source.scales);
 		}
 
 		public Shader shader { get; set; }
@@ -34,8 +28,7 @@ namespace UnityEngine
 		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
 		public void SetColor(string name, Color value) { colors[name] = value; }
 		public Color GetColor(string name) { Color v; return colors.TryGetValue(name, out v) ? v : new Color(0f, 0f, 0f, 0f); }
-		public void SetTexture(string name, Texture value) { textures[name] = value; }
-		public void SetTextureOffset(string name, Vector2 value) { offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { Vector2 v; return offsets.TryGetValue(name, out v) ? v : Vector2.zero; }
+		public void SetTexture(string name, Texture value) { }
+		public void SetTextureOffset(string name, Vector2 value) { }
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 		public bool isKinematic;
 		public bool useGravity = true;
 		public bool detectCollisions = true;
-		public float mass = 1;
 		public RigidbodyInterpolation interpolation;
 
 		public Vector3 position { get { return transform.position; } }

@@ -110,6 +110,25 @@ public class LevelTests
 		Assert.False(GE_GameSettings.isDaytonaAvailable);
 		Play.wait(5);
 		Assert.Single(pieces());
+
+		// A crash there submits the distance to Daytona's own board.
+		Play.tap(new Vector3(540, 300, 0));
+		EngineHost.KeyDown(KeyCode.RightArrow);
+		Play.waitForCrash(e.activeCar);
+		Assert.Contains("SUBMIT SCORE to best_daytona", Play.log.ToString());
+	}
+
+	[Fact]
+	public void aRunTakesTheGraphicsQualityFromTheSettings()
+	{
+		int skybox = 1 << LayerMask.NameToLayer("skybox");
+		foreach (int quality in new[] { GE_GameSettings.PERFORMANCE_LOW, GE_GameSettings.PERFORMANCE_HIGH })
+		{
+			GE_GameEngine e = Play.run("TsubomashiEMO", p => PlayerPrefs.SetInt("performanceLevel", quality));
+			Assert.Equal(quality == GE_GameSettings.PERFORMANCE_LOW ? e.currentLevel.farClipPlaneLow : e.currentLevel.farClipPlaneHigh, e.gameCamera.farClipPlane);
+			Assert.Equal(0, e.gameCamera.cullingMask & skybox);
+			Assert.True(e.skyboxCamera.gameObject.activeInHierarchy && (e.skyboxCamera.cullingMask & skybox) != 0);
+		}
 	}
 
 	[Fact]
@@ -217,17 +236,24 @@ public class LevelTests
 		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<GE_SkidLine>());
 		Assert.Contains(UnityEngine.Object.FindObjectsOfType<GE_TrackSmokeParticle>(), p => p.gameObject.activeInHierarchy);
 
-		// The arrow keys turn the way they say.
-		float before = yaw;
-		EngineHost.KeyDown(KeyCode.RightArrow);
-		Play.frames(10);
-		EngineHost.KeyUp(KeyCode.RightArrow);
-		Assert.True(yaw > before + 10);
-
 		float flipped = turnAfterDrag(p => PlayerPrefs.SetInt("invertSteer", 0), 40);
 		Assert.Equal(-plain, flipped, 1);
 		float sensitive = turnAfterDrag(p => PlayerPrefs.SetFloat("steerSensitivity", 1), 40);
 		Assert.True(sensitive < plain - 10, plain + " vs " + sensitive);
+
+		// A tap of an arrow key turns the car a few degrees the way it says.
+		Play.tutorial();
+		Play.tap(new Vector3(540, 300, 0));
+		Play.frames(30);
+		foreach (KeyCode key in new[] { KeyCode.RightArrow, KeyCode.LeftArrow })
+		{
+			float before = yaw;
+			EngineHost.KeyDown(key);
+			Play.frames(1);
+			EngineHost.KeyUp(key);
+			Play.frames(30);
+			Assert.InRange((yaw - before) * (key == KeyCode.RightArrow ? 1 : -1), 2f, 20f);
+		}
 	}
 
 	[Fact]

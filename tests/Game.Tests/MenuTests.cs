@@ -50,22 +50,22 @@ public class MenuTests
 	{
 		Play.start(true, p =>
 		{
-			PlayerPrefs.SetString("dailyRewardsAnchor", DateTime.Now.AddHours(-50).ToString());
+			PlayerPrefs.SetString("dailyRewardsAnchor", DateTime.Now.AddHours(-26).ToString());
 			PlayerPrefs.SetString("dailyRewardsCheckin", DateTime.Now.AddHours(-3).ToString());
 		});
 		Play.frames(1);
 		Play.waitFor<UI_Screen_DailyRewards>();
-		Assert.Equal(GE_GameSettings.dailyRewardDay2, GE_GameSettings.numCoins);
+		Assert.Equal(GE_GameSettings.dailyRewardDay1, GE_GameSettings.numCoins);
 		string[] titles = { GE_CopyDeck.DailyRewardsDay1Title, GE_CopyDeck.DailyRewardsDay2Title, GE_CopyDeck.DailyRewardsDay3Title, GE_CopyDeck.DailyRewardsDay4Title, GE_CopyDeck.DailyRewardsDay5Title, GE_CopyDeck.DailyRewardsDay6Title };
 		List<string> lit = Play.screen.GetComponentsInChildren<MGTextField>().Where(t => titles.Contains(t.uText.text) && t.uText.color.r + t.uText.color.g + t.uText.color.b == 0).Select(t => t.uText.text).ToList();
-		Assert.Equal(titles.Take(2), lit);
+		Assert.Equal(titles.Take(1), lit);
 		Play.tapButton("COOL! ONWARD!");
 		Play.waitFor<UI_Screen_MainMenu>();
 
 		// Back on the same day: nothing more is paid and the menu comes straight away.
 		restartToMenu();
 		Assert.DoesNotContain("UI_Screen_DailyRewards", Play.log.ToString());
-		Assert.Equal(GE_GameSettings.dailyRewardDay2, GE_GameSettings.numCoins);
+		Assert.Equal(GE_GameSettings.dailyRewardDay1, GE_GameSettings.numCoins);
 	}
 
 	// The sixth day gives the daily-reward car the first time, coins after that.

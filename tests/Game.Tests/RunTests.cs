@@ -142,7 +142,7 @@ public class RunTests
 	[Fact]
 	public void afterTheRunDoubleCoinsByVideoThenGameOverWithItsButtons()
 	{
-		GE_GameEngine e = Play.run("WongMobile");
+		GE_GameEngine e = Play.run("WongMobile", p => PlayerPrefs.SetInt("numCoins", 113));
 		drive(60, () => e.getNumCoinsCollected() >= 5);
 		crash();
 		int coins = e.getNumCoinsTotal();
@@ -155,13 +155,15 @@ public class RunTests
 		Play.tapButton("gBtnMiniBlack");
 		UI_Screen_Gameover over = Play.waitFor<UI_Screen_Gameover>(10);
 		Assert.Contains("FINISHED WATCHING AD? True", Play.log.ToString());
-		Assert.Equal(coins * 2, PlayerPrefs.GetInt("numCoins"));
+		// The count-up starts from the balance the run began with.
+		Assert.Equal(113 + coins * 2, PlayerPrefs.GetInt("numCoins"));
+		Assert.Contains("113", Play.texts());
 		Assert.Contains("+" + coins * 2, Play.texts());
 		Assert.True(Play.field<MGBaseObject>(over, "_recordBase").visible);
 		Assert.Contains(GE_CopyDeck.NewRecord.ToUpper(), Play.texts());
 		Assert.Equal(2, Play.texts().Count(t => t == e.getDisplayPlayerDist().ToString("n0")));
 		Play.wait(2.5f + coins * 2 / 60f);
-		Assert.Contains((coins * 2).ToString("n0"), Play.texts());
+		Assert.Contains((113 + coins * 2).ToString("n0"), Play.texts());
 		Assert.DoesNotContain("+1", Play.texts());
 
 		// Restart: a new run on the same track; a crash without coins goes straight to game over, no record.

@@ -73,7 +73,11 @@ public class MGAtlasLoader
 
 		// Must run after the duplicate check so an already loaded atlas is not fetched again.
 		Texture targetAtlasTex = Resources.Load(basePath + texName, typeof(Texture)) as Texture;
-		targetAtlasTex.filterMode = FilterMode.Bilinear;
+		// A missing texture is reported below; the sprites still load.
+		if (targetAtlasTex != null)
+		{
+			targetAtlasTex.filterMode = FilterMode.Bilinear;
+		}
 
 		Shader shader = unlitShader;
 
@@ -179,12 +183,12 @@ public class MGAtlasLoader
 
 			// A nonzero manual size overrides the texture size for UV division, for data authored
 			// against another resolution.
-			int texWidth = (int)(targetAtlasTex.width / 1.0f);
+			int texWidth = targetAtlasTex != null ? (int)(targetAtlasTex.width / 1.0f) : 0;
 
 			if (manualTexWidth != 0)
 				texWidth = manualTexWidth;
 
-			int texHeight = (int)(targetAtlasTex.height / 1.0f);
+			int texHeight = targetAtlasTex != null ? (int)(targetAtlasTex.height / 1.0f) : 0;
 			
 			if (manualTexHeight != 0)
 				texHeight = manualTexHeight;
@@ -292,12 +296,15 @@ public class MGAtlasLoader
 			if (tempSD_a == inBaseExclude)
 				continue;
 			
+			// A frame is the base name with a frame suffix "_f" and its number, so "gTire_smoke_f0002"
+			// is a frame of "gTire_smoke" and "gTire_shadow" is no frame of "gTire".
 			string str = tempSD_a.spriteName;
-			string[] spriteStringArray = str.Split("_"[0]);
+			int suffixIndex = str.LastIndexOf("_f");
+			int frameNum;
 			
-			if (spriteStringArray.Length > 1)
+			if (suffixIndex > 0 && int.TryParse(str.Substring(suffixIndex + 2), out frameNum))
 			{
-				string targetStr = spriteStringArray[0];
+				string targetStr = str.Substring(0, suffixIndex);
 				
 				if (targetStr.Length == inStringMatch.Length)
 				{

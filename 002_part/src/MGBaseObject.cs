@@ -430,9 +430,8 @@ public class MGBaseObject : MonoBehaviour
         }
 
         set {
-            // The setter multiplies by scale rather than dividing, so reading back gives
-            // value*scale*scale; only at scale 1 does a set round-trip.
-            _w = value * transform.localScale.x;
+            // The base width is the value without the scale, so a set reads back the same.
+            _w = value / transform.localScale.x;
         }
     }
     
@@ -442,7 +441,7 @@ public class MGBaseObject : MonoBehaviour
         }
         
         set {
-            _h = value * transform.localScale.y;
+            _h = value / transform.localScale.y;
         }
     }
 
@@ -1041,9 +1040,10 @@ public class MGBaseObject : MonoBehaviour
             Debug.LogError("swapMeshByRef failed, object has no MeshFilter: " + this);
             return;
         }
-        // Shares the other filter's mesh rather than copying it; with clearMeshOnDestruct set,
-        // destroying this object also frees that shared mesh.
+        // Shares the other filter's mesh rather than copying it, so destroying this object must
+        // not free that mesh.
         mf.sharedMesh = inMesh.sharedMesh;
+        clearMeshOnDestruct = false;
     }
 
     public virtual BoxCollider addCustomBoxCollider() {

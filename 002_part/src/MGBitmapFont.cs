@@ -92,12 +92,16 @@ public class MGBitmapFontLoader
 		string texName = texPath.Split('.')[0];
 
 		Texture targetAtlasTex = Resources.Load(basePath + texName, typeof(Texture)) as Texture;
-		targetAtlasTex.filterMode = FilterMode.Bilinear;
+		// A missing page is reported below; the glyphs still load.
+		if (targetAtlasTex != null)
+		{
+			targetAtlasTex.filterMode = FilterMode.Bilinear;
+		}
 
 		// Texture size is the default UV scale; scaleW and scaleH in the common element override
 		// it when present.
-		int scaleW = targetAtlasTex.width;
-		int scaleH = targetAtlasTex.height;
+		int scaleW = targetAtlasTex != null ? targetAtlasTex.width : 0;
+		int scaleH = targetAtlasTex != null ? targetAtlasTex.height : 0;
 
 		if (xmlDoc.GetElementsByTagName("common") != null)
 		{
@@ -381,12 +385,12 @@ public class MGFontSheet
 	public float LineHeight { get; set; }
 	public float CharacterHeightDifference { get; set; }
 	public Dictionary<int, MGBitmapFontCharacter> FontDictionary { get; set; }
-	private Dictionary<int, float> KerningPairs;
+	private Dictionary<long, float> KerningPairs;
 
 	public MGFontSheet()
 	{
 		FontDictionary = new Dictionary<int, MGBitmapFontCharacter>();
-		KerningPairs = new Dictionary<int, float>();
+		KerningPairs = new Dictionary<long, float>();
 		LineHeight = -1.0f;
 		CharacterHeightDifference = 0;
 	}
@@ -417,19 +421,17 @@ public class MGFontSheet
 		return FontDictionary.ContainsKey(key);
 	}
 
-	// support 1k kerns from the first character, which is effectively limitless...
+	// Key is kc1 in the high 32 bits and kc2 in the low 32 bits, so every pair of codes has its own key.
 	public void AddKerningPair(int kc1, int kc2, float val)
 	{
-		// Key is kc1*1000+kc2, so pairs collide when kc2 reaches 1000: (1,1000) and (2,0) both
-		// give 2000. Large codes can also overflow int.
-		KerningPairs[kc1 * 1000 + kc2] = val;
+		KerningPairs[((long)kc1 << 32) | (uint)kc2] = val;
 	}
 
 	public float GetKerning(int kc1, int kc2)
 	{
-		if (KerningPairs.ContainsKey(kc1 * 1000 + kc2))
+		if (KerningPairs.ContainsKey(((long)kc1 << 32) | (uint)kc2))
 		{
-			return KerningPairs[kc1 * 1000 + kc2];
+			return KerningPairs[((long)kc1 << 32) | (uint)kc2];
 		}
 		return 0.0f;
 	}

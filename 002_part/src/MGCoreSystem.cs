@@ -285,10 +285,11 @@ public class MGCoreSystem : MonoBehaviour
 		(sprite).setParentSystem(this);
 		sprite.createSpriteData((MGSpriteData)MGBitmapFontLoader.getSpriteForKeycode(keyCode, inFont));
 
-		// If the keycode has no character data, null is returned and the created GameObject is
-		// left in place without a parent.
+		// If the keycode has no character data, the created GameObject is destroyed and null is
+		// returned.
 		if (sprite.charData == null)
 		{
+			UnityEngine.Object.Destroy(obj);
 			return null;
 		}
 
@@ -659,9 +660,11 @@ public class MGCoreSystem : MonoBehaviour
 
 		if (_screenTrail.Count > 0)
 		{
-			// Opening the previous screen does not add it to the trail again because its type is
-			// already the last entry; with [A], A stays and false is returned on the next call.
-			openUIScreen(_screenTrail[_screenTrail.Count - 1]);
+			// Opening the previous screen adds it to the trail again, so its entry is taken off
+			// first; with [A], A opens and the trail is [A] again.
+			Type previousScreen = _screenTrail[_screenTrail.Count - 1];
+			_screenTrail.RemoveAt(_screenTrail.Count - 1);
+			openUIScreen(previousScreen);
 			return true;
 		}
 
@@ -736,9 +739,9 @@ public class MGCoreSystem : MonoBehaviour
 						// root is not needed to tell a pinch open from a pinch close.
 						float startDist = (tOne.position - tTwo.position).sqrMagnitude;
 						float currDist = (tOne.position + tOne.deltaPosition - (tTwo.position + tTwo.deltaPosition)).sqrMagnitude;
-						// Summed finger speeds, also scaled against a 1024-wide screen: deltas of
-						// 10 and 6 on a 512-wide screen give 8.
-						float asyMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (Screen.width / 1024.0f);
+						// Summed finger speeds, also scaled to a 1024-wide screen: deltas of
+						// 10 and 6 on a 2048-wide screen give 8.
+						float asyMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / (float)Screen.width);
 
 						Debug.Log("multitouch >> mag: " + asyMag);
 

@@ -84,11 +84,15 @@ public class MGEncryptor
 
 			// deencrypt byte
 			var deencrypted = new byte[encrypted.Length];
-			cs.Read(deencrypted, 0, deencrypted.Length);
+			// Read until the stream ends: one read may return only part of the text.
+			int readLength = 0, read;
+			while ((read = cs.Read(deencrypted, readLength, deencrypted.Length - readLength)) > 0) {
+				readLength += read;
+			}
 
-			// output result
+			// output result (only the bytes read: the padding is not part of the text)
 			var encoder = Encoding.UTF8;
-			resultStr = encoder.GetString(deencrypted);
+			resultStr = encoder.GetString(deencrypted, 0, readLength);
 
 			cs.Close();
 			ms.Close();

@@ -32,4 +32,39 @@ public class FrameworkTests
 		Play.tap(new Vector3((min.x + max.x) / 2, min.y + 15, 0));
 		Play.waitFor<UI_Screen_Settings>();
 	}
+
+	// Text put through the cipher reads back as the same text, with nothing after it.
+	[Fact]
+	public void cipherReadsBackTheTextItWrote()
+	{
+		string text = "{\"numCoins\":1250,\"selectedCar\":\"WongMobile\"}";
+		Assert.Equal(text, MGEncryptor.decrypt(MGEncryptor.encrypt(text)));
+	}
+
+	// Back steps through the screens visited, one at a time, to the menu.
+	[Fact]
+	public void backStepsThroughTheScreensVisited()
+	{
+		Play.menu();
+		Play.tapButton("gBtnAbout");
+		Play.waitFor<UI_Screen_About>();
+		MGMenuSystem.instance.openUIScreen<UI_Screen_GameSocial>();
+		Play.waitFor<UI_Screen_GameSocial>();
+		Play.tapButton("gBtnBack");
+		Play.waitFor<UI_Screen_About>();
+		Play.tapButton("gBtnBack");
+		Play.waitFor<UI_Screen_MainMenu>();
+	}
+
+	// A sprite drawn with another's mesh leaves that mesh to its owner when it is destroyed.
+	[Fact]
+	public void destroyingASpriteSharingAMeshKeepsTheOwnersMesh()
+	{
+		Play.menu();
+		MGBaseObject owner = Play.screen.createSprite("gCoinIcon"), user = Play.screen.createSprite("gCoinIcon");
+		user.swapMeshByRef(owner.GetComponent<MeshFilter>());
+		user.destruct();
+		Play.frames(1);
+		Assert.True(owner.GetComponent<MeshFilter>().sharedMesh != null);
+	}
 }

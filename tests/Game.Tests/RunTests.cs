@@ -286,6 +286,9 @@ public class RunTests
 		Play.tapButton("gIconGameOverShare_android");
 		UI_Screen_Replay r = Play.waitFor<UI_Screen_Replay>(10);
 		Assert.Equal(1, PlayerPrefs.GetInt("hasUsedReplay"));
+		// The scaled share button, its sprite swapped, keeps the size it is drawn at.
+		MGBaseObject share = Play.field<MGBaseObject>(r, "_btnShareConfirm");
+		Assert.Equal(share.GetComponent<Renderer>().bounds.size.x, share.w, 1);
 		Play.wait(1);
 		Assert.Equal(ENGINE_MODE.replay, e.engineMode);
 		Assert.NotNull(e.activeCar);

@@ -74,6 +74,7 @@ public class MGReplaySystem
 
     static void RKHandleActionRecordStartedIOS(Result res)
     {
+        ISN_ReplayKit.ActionRecordStarted -= RKHandleActionRecordStartedIOS;
         if (res.IsSucceeded)
         {
             Debug.Log("Record was sucssesfully started");
@@ -107,6 +108,7 @@ public class MGReplaySystem
 
     static void HandleActionRecordStopedIOS(Result res)
     {
+        ISN_ReplayKit.ActionRecordStoped -= HandleActionRecordStopedIOS;
         if (res.IsSucceeded)
         {
             Debug.Log("Record was sucssesfully stopped");
@@ -121,6 +123,7 @@ public class MGReplaySystem
 
     static void HandleActionRecordDiscardIOS()
     {
+        ISN_ReplayKit.ActionRecordDiscard -= HandleActionRecordDiscardIOS;
         Debug.Log("Record was discarded");
         _isSetRecording = false;
     }
@@ -141,6 +144,7 @@ public class MGReplaySystem
 
     static void HandleActionShareDialogFinishedIOS(ReplayKitVideoShareResult res)
     {
+        ISN_ReplayKit.ActionShareDialogFinished -= HandleActionShareDialogFinishedIOS;
         if (res.Sources.Length > 0)
         {
             foreach (string src in res.Sources)
@@ -153,7 +157,7 @@ public class MGReplaySystem
             Debug.Log("Fail: User declined video sharing!");
         }
 
-        if (_isSetRecording == true && restartRecordingAutomaticallyAfterShare)
+        if (_isSetRecording == false && restartRecordingAutomaticallyAfterShare)
         {
             MGReplaySystem.StartRecording();
         }

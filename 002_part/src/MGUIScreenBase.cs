@@ -103,6 +103,8 @@ public class MGUIScreenBase : MGCoreSystem
         if (_timeSections.Count > 0)
         {
             _timeSections.RemoveAt(0);
+            _sectionTimer = 0;
+            handleTimeSectionLabelChange(currentTimeSectionLabel);
         }
     }
 
@@ -340,7 +342,7 @@ public class MGUIScreenBase : MGCoreSystem
         }
         else
         {
-            Debug.Log(new object[] { "#### ERROR: getLayoutObjectWidth() > failed to find a layout object nameed: " + objName });
+            Debug.Log("#### ERROR: getLayoutObjectWidth() > failed to find a layout object nameed: " + objName);
             return 100;
         }
     }
@@ -355,7 +357,7 @@ public class MGUIScreenBase : MGCoreSystem
         }
         else
         {
-            Debug.Log(new object[] { "#### ERROR: transferLayoutObjectToScreenObject() > failed to find a layout object nameed: " + objName });
+            Debug.Log("#### ERROR: transferLayoutObjectToScreenObject() > failed to find a layout object nameed: " + objName);
             return null;
         }
     }
@@ -443,9 +445,8 @@ public class MGUIScreenBase : MGCoreSystem
             sliderBar.sliderLabel = label;
 
         }
-		// The hit area is on the base sprite but is expanded by hitExpandHandle, and hitExpandBase
-		// goes unused.
-		setObjectInteraction(baseSprite, sliderDrag, MGUIInteraction.interactionPhase.all, hitExpandHandle);
+		// The hit area is on the base sprite, expanded by hitExpandBase.
+		setObjectInteraction(baseSprite, sliderDrag, MGUIInteraction.interactionPhase.all, hitExpandBase);
 		
 		//set events
 		sliderBar.changeCallback = inChangeCallback;
@@ -912,12 +913,11 @@ public class MGUIScreenBase : MGCoreSystem
 		tPosition = ScreenPositionToUIPosition(tPosition);
 		//sort through the possible hits. among known interactables, sort by z and fire first/front object to the player
 		RaycastHit[] inter;
-		// Only colliders on the "MGUI" layer are hit-tested. XOR toggles the "MGUIMask" layer bit
-		// (index wrapped to 0..31 by & 0x1f), so that layer is dropped when the MGUI bit already
-		// excludes it and added when it does not.
+		// Only colliders on the "MGUI" layer are hit-tested; the "MGUIMask" layer bit (index
+		// wrapped to 0..31 by & 0x1f) is cleared, so mask colliders are never hit.
 		int mask = 1 << LayerMask.NameToLayer("MGUI");
 		//exclude the mask using a subtraction
-		mask = mask ^ (1 << (LayerMask.NameToLayer("MGUIMask") & 0x1f));
+		mask = mask & ~(1 << (LayerMask.NameToLayer("MGUIMask") & 0x1f));
 		inter = Physics.RaycastAll(mouseRay, float.MaxValue, mask);
 		// Hits are ordered by ascending world z, so index 0 is the hit with the smallest z. UI
 		// objects are stacked toward negative z by _zStack, which makes index 0 the front-most
@@ -938,12 +938,12 @@ public class MGUIScreenBase : MGCoreSystem
 					{
 						//record the current phase
 						tInteraction.currentPhase = MGUIInteraction.interactionPhase.down;
+						tInteraction.touchID = tID;
 						//trigger determines if the interaction method happens now or on a later interaction phase
 						if(tInteraction.triggerPhase == MGUIInteraction.interactionPhase.down || tInteraction.triggerPhase == MGUIInteraction.interactionPhase.all)
 						{
 							if(tInteraction.methodCall != null)
 							{
-								tInteraction.touchID = tID;
 								tInteraction.touchPosition = tPosition;
 								tInteraction.methodCall(tInteraction);
 							}
@@ -1082,7 +1082,7 @@ public class MGUIScreenBase : MGCoreSystem
 		RaycastHit[] inter;
 		int mask = 1 << LayerMask.NameToLayer("MGUI");
 		//exclude the mask using a subtraction
-		mask = mask ^ (1 << (LayerMask.NameToLayer("MGUIMask") & 0x1f));
+		mask = mask & ~(1 << (LayerMask.NameToLayer("MGUIMask") & 0x1f));
 		inter = Physics.RaycastAll(mouseRay, float.MaxValue, mask);
 		System.Array.Sort(inter, sortHitsByZ);
 		if(inter.Length > 0)

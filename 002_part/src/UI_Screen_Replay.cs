@@ -277,8 +277,9 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		if (isPortrait)
 		{
 			// Portrait captures a Screen.width square and landscape a Screen.height square; the
-			// source rect is offset by half of (height - width) so the square is centred
-			// vertically. Example: 1080x1920 portrait gives a 1080x1080 square read from y = 420.
+			// source rect is offset by half the difference of the sides so the square is centred,
+			// vertically in portrait and horizontally in landscape. Example: 1080x1920 portrait
+			// gives a 1080x1080 square read from y = 420.
 			_shareImage = new Texture2D(Screen.width, Screen.width);
 		}
 		else
@@ -287,7 +288,7 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		}
 
 		// SQUARE SCREEN
-		_shareImage.ReadPixels(new Rect(0,whDiff / 2,_shareImage.width, _shareImage.height), 0, 0);
+		_shareImage.ReadPixels(new Rect(Mathf.Max(0, -whDiff / 2), Mathf.Max(0, whDiff / 2), _shareImage.width, _shareImage.height), 0, 0);
 		_shareImage.Apply(); 				
 
 		Debug.LogWarning("Car was "+GE_GameSettings.selectedCar.ToLower());
@@ -416,8 +417,7 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		
 		Debug.Log("SHARED MESSAGE: "+shareString);
 
-		// The handler is added each time a capture runs, so repeated shares register
-		// OnShareComplete again.
+		// The handler is added each time a capture runs and removed when the share completes.
 		MGSocial.ShareComplete += new Action(OnShareComplete);
 		
 		MGSocial.ShareImage(shareString, _shareImage);
@@ -436,6 +436,7 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 
 	void OnShareComplete()
 	{
+		MGSocial.ShareComplete -= OnShareComplete;
 		StartCoroutine(WaitToFinishShareProcess());
 	}
 
@@ -498,10 +499,10 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 
 		if (_cameraDrag)
 		{
-			// Any camera drag stops the automatic orbit for the rest of this screen.
+			// Any camera drag stops the automatic orbit, on this and later visits.
 			_doAutoOrbit = false;
 
-			MGLocalStorage.getFloat("didAutoShareOrbit",1);
+			MGLocalStorage.setFloat("didAutoShareOrbit",1);
 
 			GE_GameEngine.instance.replayOrbitAdjustTarget += tVec.x * 0.001f;
 			

@@ -32,4 +32,17 @@ public class FrameworkTests
 		Play.tap(new Vector3((min.x + max.x) / 2, min.y + 15, 0));
 		Play.waitFor<UI_Screen_Settings>();
 	}
+
+	// An interaction that fires on move gets the finger's moves once it is pressed.
+	[Fact]
+	public void moveTriggeredInteractionFiresWhileDragged()
+	{
+		UI_Screen_MainMenu menu = Play.menu();
+		MGUIInteraction cog = Play.buttons().Find(i => i.parentObj.name.Contains("gBtnCog"));
+		int moves = 0;
+		menu.setObjectInteraction(cog.parentObj, uii => moves++, MGUIInteraction.interactionPhase.move);
+		Vector3 at = menu.screenCamera.WorldToScreenPoint(cog.collider.bounds.center);
+		Play.drag(at, at + new Vector3(10, 0, 0), 5);
+		Assert.Equal(5, moves);
+	}
 }

@@ -218,21 +218,21 @@ public class GE_Advertising : MonoBehaviour
     public void RDidClose()
     {
         Debug.LogWarning("IronSource: Reward Ad CLOSED");
-        OnRewardAdFinished.Invoke();
+        OnRewardAdFinished?.Invoke();
     }
     
     //Invoked when the video ad was opened.
     public void RDidOpen()
     {
         Debug.LogWarning("IronSource: Reward Ad OPENED");
-        OnRewardAdOpened.Invoke();
+        OnRewardAdOpened?.Invoke();
     }
     
     //Invoked when the user completed the video and should be rewarded.
     public void RDidReward(IronSourcePlacement obj)
     {
         Debug.LogWarning("IronSource: Reward Ad REWARDED - " + obj.getPlacementName());
-        OnRewardAdRewarded.Invoke();
+        OnRewardAdRewarded?.Invoke();
     }
     
     //Invoked when there is a change in the ad availability status.

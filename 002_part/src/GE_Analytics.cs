@@ -25,44 +25,50 @@ public class GE_Analytics
 
 	private static void LogEvent(string eventCategory, string eventAction, string label)
 	{
-		_analytics.LogEvent(eventCategory, eventAction, label);
+		if(_enabled)
+			_analytics.LogEvent(eventCategory, eventAction, label);
 	}
 
 	private static void LogEvent(string eventCategory, string eventAction, string label, int value)
 	{
-		if(_analytics != null)
+		if(_enabled && _analytics != null)
 			_analytics.LogEvent(eventCategory, eventAction, label, value);
 	}
 
 	private static void LogException(string desc, bool isFatal)
 	{
-		_analytics.LogException(desc, isFatal);
+		if(_enabled)
+			_analytics.LogException(desc, isFatal);
 	}
 
 	private static void LogItem(string itemID, string name, string sku, string category, double price, long quantity)
 	{
-		_analytics.LogItem(itemID, name, sku, category, price, quantity);
+		if(_enabled)
+			_analytics.LogItem(itemID, name, sku, category, price, quantity);
 	}
 
 	private static void LogScreen(string title)
 	{
-		if(_analytics != null)
+		if(_enabled && _analytics != null)
 			_analytics.LogScreen(title);
 	}
 
 	private static void LogSocial(string socialNetwork, string socialAction, string socialTarget)
 	{
-		_analytics.LogSocial(socialNetwork, socialAction, socialTarget);
+		if(_enabled)
+			_analytics.LogSocial(socialNetwork, socialAction, socialTarget);
 	}
 
 	private static void LogTiming(string timingCategory, long timingInterval, string timingName, string timingLabel)
 	{
-		_analytics.LogTiming(timingCategory, timingInterval, timingName, timingLabel);
+		if(_enabled)
+			_analytics.LogTiming(timingCategory, timingInterval, timingName, timingLabel);
 	}
 
 	private static void LogTransaction(string transID, string affiliation, double revenue, double tax, double shipping)
 	{
-		_analytics.LogTransaction(transID, affiliation, revenue, tax, shipping);
+		if(_enabled)
+			_analytics.LogTransaction(transID, affiliation, revenue, tax, shipping);
 	}
 
 	private static void GACurrencySource(string currency, int amount, string itemType, string itemId)
@@ -185,8 +191,8 @@ public class GE_Analytics
 			LogEvent("iAP", "Purchase - " + sku, status);
 
 
-			LogTransaction(transInt.ToString(), "Thumbdrift", 1.99, 0, 0);
-			LogItem(transInt.ToString(), iAP_name, sku, iAP_type, 1.99, 1);
+			LogTransaction(transInt.ToString(), "Thumbdrift", price, 0, 0);
+			LogItem(transInt.ToString(), iAP_name, sku, iAP_type, price, 1);
 			PlayerPrefs.SetInt("transactionID", transInt);
 		}
 		else

@@ -267,14 +267,14 @@ public class GE_GameEngine : MGCoreSystem
 		
 		Transform carToBuild = null;
 
-		// Random selection reuses a stored random car so restarts keep the same car. Otherwise it
-		// picks an owned car other than "Random", loads it and stores it. If loading fails, it
-		// picks from already loaded owned cars.
+		// Random selection reuses a stored random car that is still loaded so restarts keep the
+		// same car. Otherwise it picks an owned car other than "Random", loads it and stores it.
+		// If loading fails, it picks from already loaded owned cars.
 		if (GE_GameSettings.selectedCar == "Random")
 		{
 			string currentRandomCar = MGLocalStorage.getString("randomCarLoaded", string.Empty);
 
-			if (!string.IsNullOrEmpty(currentRandomCar))
+			if (!string.IsNullOrEmpty(currentRandomCar) && GE_Assets.instance.loadedCars.ContainsKey(currentRandomCar))
 			{
 				Debug.Log("[GE_GameEngine] Already have a loaded car: " + currentRandomCar + " | ContainsKey: " + GE_Assets.instance.loadedCars.ContainsKey(currentRandomCar));
 				carToBuild = GE_Assets.instance.loadedCars[currentRandomCar].transform;
@@ -623,7 +623,10 @@ public class GE_GameEngine : MGCoreSystem
 	
 	public override void destructObjects()
 	{
-		_smokePool.clearPool();
+		if (_smokePool != null)
+		{
+			_smokePool.clearPool();
+		}
 		
 		base.destructObjects();
 	}
@@ -2045,11 +2048,11 @@ public class GE_GameEngine : MGCoreSystem
 			
 			
 
-            if (!followRagdollOnDeath)
+            if (!followRagdollOnDeath && !isPaused)
             {
                 // Outside the focus freeze, timescale eases back 5% per frame toward 1 and snaps
-                // at 0.99, so any pause or slow-motion ends smoothly. A ragdoll death leaves it to
-                // UpdateRagdollCamera.
+                // at 0.99, so any slow-motion ends smoothly; a pause holds until resumed. A ragdoll
+                // death leaves it to UpdateRagdollCamera.
                 Time.timeScale += (1 - Time.timeScale) * 0.05f;
                 if (Time.timeScale > 0.99f)
                 {
@@ -2276,7 +2279,7 @@ public class GE_GameEngine : MGCoreSystem
 					_steerPointCurrent = Mathf.MoveTowards(_steerPointCurrent, _steerPointAnchor, 10);
 				}
 				
-				_playerCar.visible = false;
+				_playerCar.visible = true;
 				
 				if (_inputTurn != 0)
 				{
@@ -2677,7 +2680,7 @@ public class GE_GameEngine : MGCoreSystem
 	{
 		if (ragdoll != null || altRagdollCamFocus != null)
 		{
-			if (followRagdollOnDeath)
+			if (followRagdollOnDeath && !isPaused)
 			{
 				UpdateRagdollCamera();
 			}

@@ -406,20 +406,20 @@ public class GE_GameSettings
         GE_Analytics.PassMission( missionNum ); 
         
 
-        // The mission number is advanced before the achievement checks, so they count missions
-        // completed, not the one just passed.
+        // The mission number is advanced before the achievement checks; numbering starts at 1,
+        // so the missions completed are one fewer than it.
         missionNum ++;
         MGLocalStorage.setInt( "missionNum", missionNum );
 
 
 
-        if ( missionNum >= 25 )
+        if ( missionNum > 25 )
             {
             MGGameServices.SetAchievement( Data.achievement.missions_25, true );
             }
 
 
-        if ( missionNum >= 5 )
+        if ( missionNum > 5 )
             {
             MGGameServices.SetAchievement( Data.achievement.missions_5, true );
             }
@@ -1558,11 +1558,11 @@ public class GE_GameSettings
             TimeSpan countDown = GetFreebieWaitPeriod();
 
             TimeSpan retVal = countDown - timeSinceFreebieTime;
-            // A timer more than 22 hours from zero in either direction is treated as a clock jump.
-            // The anchor is reset to now and the wait is clamped to 22 hours, so a device clock
-            // set back cannot leave the freebie locked for days. A clock pushed forward cannot
-            // make many freebies due at once either.
-            if ( retVal.Duration() > new TimeSpan( 22, 0, 0 ) )
+            // A wait of more than 22 hours still to go is treated as a clock set back. The anchor
+            // is reset to now and the wait is clamped to 22 hours, so a device clock set back
+            // cannot leave the freebie locked for days. A wait that ended long ago leaves the
+            // freebie due.
+            if ( retVal > new TimeSpan( 22, 0, 0 ) )
                 {
                 Debug.LogWarning( "CLAMP TIMER, time duration was " + retVal.Duration() );
 

@@ -235,7 +235,7 @@ public class GE_MissionItem
         int leftOver = coreVal % multiplier;
         int retVal = coreVal - leftOver;
 
-        if ((multiplier - retVal) < (multiplier / 2))
+        if ((multiplier - leftOver) < (multiplier / 2))
         {
             retVal += (multiplier / 2);
         }

@@ -170,6 +170,11 @@ public class GarageTests
 		Assert.Equal(0, GE_GameSettings.numCoins);
 		Assert.Contains("Notification scheduled in 1799 s", Play.log.ToString());
 		Assert.Equal("00:29:5", Play.field<MGTextField>(s, "_freeCarTextTime").uText.text.Substring(0, 7));
+
+		// Back three days after the last free car, the next one is free at once.
+		start(0, () => PlayerPrefs.SetString("lastFreebieDate", DateTime.Now.AddDays(-3).ToString()), "TsubomashiEMO");
+		garage();
+		Assert.Contains("Available!", Play.texts());
 	}
 
 	[Fact]

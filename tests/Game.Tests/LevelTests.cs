@@ -153,6 +153,7 @@ public class LevelTests
 
 		for (int i = 0; i < 80 && e.engineMode == ENGINE_MODE.intro; i++) Play.wait(0.1f);
 		Assert.Equal(ENGINE_MODE.gameplay, e.engineMode);
+		Assert.True(e.activeCar.visible);
 		Assert.True(e.activeCar.transform.position.z > 45);
 		Assert.True(music.isPlaying);
 		Assert.Equal("td_gameloop", music.clip.name);

@@ -200,6 +200,21 @@ public class MenuTests
 		typeCode("tutorial");
 		Play.waitFor<UI_Screen_Gameplay>();
 		Assert.Equal(Data.Tracks.tutorial, GE_Main.instance.currentLevel);
+
+		// Random, with the car an earlier run picked no longer loaded: a loaded car is picked again.
+		restartToMenu(p => { PlayerPrefs.SetString("selectedCar", "Random"); PlayerPrefs.SetString("randomCarLoaded", "TsubomashiEMO"); });
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		typeCode("tutorial");
+		Play.waitFor<UI_Screen_Gameplay>();
+		Assert.True(GE_GameSettings.isCarOwned(GE_GameEngine.instance.activeCar.carDataID));
+
+		// A saved car the game does not have builds no run: the main menu comes back.
+		restartToMenu(p => PlayerPrefs.SetString("selectedCar", "NoSuchCar"));
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		typeCode("tutorial");
+		Play.waitFor<UI_Screen_MainMenu>();
 	}
 
 	[Fact]

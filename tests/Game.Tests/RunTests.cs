@@ -128,6 +128,12 @@ public class RunTests
 		List<QueuedAchievement> ach = (List<QueuedAchievement>)typeof(MGGameServices).GetField("_queuedAchievements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
 		Assert.Contains(ach, a => a.id == Data.achievement.crash_100.ToString());
 
+		// A pause while the driver flies holds until it is resumed.
+		Play.tapButton("gBtnBack");
+		Play.wait(1);
+		Assert.Equal(0, Time.timeScale);
+		Play.tapButton("gPauseGraphic");
+
 		// Game over follows the crash; a second run that falls short keeps the record.
 		toGameover();
 		Play.tapButton("gBtnplayBase");
@@ -187,6 +193,11 @@ public class RunTests
 		Play.tapButton("gIconGameOverHome");
 		Play.waitFor<UI_Screen_MainMenu>();
 		Assert.Null(UnityEngine.Object.FindObjectsOfType<GE_GameEngine>().FirstOrDefault());
+
+		// A rewarded video that no screen waits for opens, rewards and closes without an error.
+		GE_Advertising.Instance.ShowRewardVideo();
+		Play.frames(4);
+		Assert.Contains("IronSource: Reward Ad CLOSED", Play.log.ToString());
 	}
 
 	[Fact]
@@ -215,6 +226,7 @@ public class RunTests
 		float z = e.activeCar.transform.position.z;
 		Play.wait(1);
 		Assert.Equal(z, e.activeCar.transform.position.z);
+		Assert.Equal(0, Time.timeScale);
 		Play.tapButton("gPauseGraphic");
 		Assert.False(e.isPaused);
 		Play.wait(0.5f);
@@ -318,5 +330,15 @@ public class RunTests
 		Play.wait(0.5f);
 		Play.tap(new Vector3(540, 960, 0));
 		Play.waitFor<UI_Screen_Gameover>();
+	}
+
+	// A cumulative goal is the next whole step above the running total (a total within half a step
+	// of it gets half a step more): mission 1 steps by 5000 units, 500 m on display.
+	[Fact]
+	public void cumulativeMissionGoalIsTheNextStepAboveTheTotal()
+	{
+		Play.start(true, p => PlayerPrefs.SetInt("totalDistance", 5500));
+		Play.frames(1);
+		Assert.Equal("Drive 1,000 m in total (550)", GE_GameSettings.getCurrentMission().getDescription());
 	}
 }

@@ -114,4 +114,27 @@ public class StartupTests
 		Play.waitFor<UI_Screen_Launch>(1);
 		Assert.DoesNotContain("CALLED ACTIVATED", Play.log.ToString());
 	}
+
+	// A purchase is reported at its own price; once switched off, nothing more is sent.
+	[Fact]
+	public void analyticsReportsThePurchasePriceAndStopsWhenDisabled()
+	{
+		Play.start();
+		Play.frames(1);
+		GE_Analytics.PurchaseEnd("succeeded", "Piggy Bank", "Car", 0.99f, "piggybank");
+		Assert.Contains("Analytics: transaction 1/Thumbdrift/" + (double)0.99f + "/0/0", Play.log.ToString());
+		Assert.Contains("Analytics: item 1/Piggy Bank/piggybank/Car/" + (double)0.99f + "/1", Play.log.ToString());
+		GE_Analytics.disable();
+		try
+		{
+			int sent = Regex.Matches(Play.log.ToString(), "Analytics: ").Count;
+			Play.waitFor<UI_Screen_MainMenu>();
+			GE_Analytics.PurchaseEnd("succeeded", "Piggy Bank", "Car", 0.99f, "piggybank");
+			Assert.Equal(sent, Regex.Matches(Play.log.ToString(), "Analytics: ").Count);
+		}
+		finally
+		{
+			typeof(GE_Analytics).GetField("_enabled", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, true);
+		}
+	}
 }

@@ -255,7 +255,7 @@ public class GE_Assets : MonoBehaviour
 					(loadIfCarCode == true && car != null && car.sponsorUnlockCode != string.Empty) || (!string.IsNullOrEmpty(specialUnlockID) && car.specialUnlockID == specialUnlockID))
 				{
                     // Cars already loaded are not added again to the list or the dictionary.
-                    // Instead they fall through and their slot in cars is cleared.
+                    // They keep their slot in cars below.
                     if (loadedCars.ContainsKey(car.carDataID) == false)
                     {
                         loadedCarsList.Add(car);
@@ -268,6 +268,8 @@ public class GE_Assets : MonoBehaviour
                         continue;
                     }
 				}
+				// Cars loaded by an earlier call keep their slot, so UnloadUnusedCars can still remove them.
+				if(loadedCars.ContainsKey(car.carDataID)) continue;
 				car = null;
 				cars[i] = null;
 				Resources.UnloadAsset(cars[i]);

@@ -767,9 +767,8 @@ public class GE_BaseGameLevel : MGCoreSystem
 			{
 				foreach (var anchor in tp.distanceNodeList)
 				{
-					// Distance is measured to the piece origin, not the anchor, so the last anchor
-					// of the closest piece wins.
-					float localDist = (tp.transform.position - GE_GameEngine.instance.activeCar.transform.position).sqrMagnitude;
+					// Distance is measured to each anchor, so the nearest anchor wins.
+					float localDist = (anchor.transform.position - GE_GameEngine.instance.activeCar.transform.position).sqrMagnitude;
 					if (localDist < dist)
 					{
 						dist = localDist;
@@ -964,12 +963,12 @@ public class GE_BaseGameLevel : MGCoreSystem
                 if (shader)
                 {
                     // Materials are copied once per source and shared, so every piece using the
-                    // same material gets the same replacement.
+                    // same material gets the same replacement; a replacement is not copied again.
                     if (dictMaterials.ContainsKey(mr.sharedMaterial))
                     {
                         mr.sharedMaterial = dictMaterials[mr.sharedMaterial];
                     }
-                    else
+                    else if (!dictMaterials.ContainsValue(mr.sharedMaterial))
                     {
                         dictMaterials.Add(mr.sharedMaterial, new Material(mr.sharedMaterial));
 

@@ -721,14 +721,14 @@ public class GE_PlayerCar : MGBaseObject {
 				_ragdoll.transform.SetParent(mechanicalGibs != null ? mechanicalGibs.transform : hullGibs != null ? hullGibs.transform : carBoom.transform);
 				_ragdoll.transform.localPosition = Vector3.zero + Vector3.up * 0.5f;
                 if(!GE_GameEngine.instance.followRagdollOnDeath) {
-                    // The forces are scaled by deltaTime even though they are impulses, so the
-                    // launch strength depends on the frame rate.
-                    _ragdoll.chestRoot.AddForce(transform.forward * GE_Ragdoll.crashForce_forward * MGTime.deltaTime + transform.up * (Random.Range(GE_Ragdoll.crashForce_up / 2, GE_Ragdoll.crashForce_up) * MGTime.deltaTime), ForceMode.Impulse);
+                    // The impulses are one 60 fps frame of the crash forces, so the launch
+                    // strength is the same at any frame rate.
+                    _ragdoll.chestRoot.AddForce(transform.forward * GE_Ragdoll.crashForce_forward / 60f + transform.up * (Random.Range(GE_Ragdoll.crashForce_up / 2, GE_Ragdoll.crashForce_up) / 60f), ForceMode.Impulse);
                 } else {
 					GE_GameEngine.instance.SetRagdollCamFOV();
 					// When the camera follows the ragdoll, the driver is thrown towards the camera
 					// instead of along the car's forward direction.
-					_ragdoll.chestRoot.AddForce((GE_GameEngine.instance.gameCamera.transform.position - _ragdoll.transform.position).normalized * GE_Ragdoll.crashForce_forward * MGTime.deltaTime + transform.up * (Random.Range(GE_Ragdoll.crashForce_up / 2, GE_Ragdoll.crashForce_up) * MGTime.deltaTime), ForceMode.Impulse);
+					_ragdoll.chestRoot.AddForce((GE_GameEngine.instance.gameCamera.transform.position - _ragdoll.transform.position).normalized * GE_Ragdoll.crashForce_forward / 60f + transform.up * (Random.Range(GE_Ragdoll.crashForce_up / 2, GE_Ragdoll.crashForce_up) / 60f), ForceMode.Impulse);
 				}
 				_ragdoll.chestRoot.AddTorque(Vector3.one * GE_Ragdoll.crashForce_torque, ForceMode.Impulse);
 
@@ -736,7 +736,7 @@ public class GE_PlayerCar : MGBaseObject {
 				// sideways, so they do not stack on top of each other.
 				if(i > 0) {
 					_ragdoll.transform.localPosition = Vector3.zero + Vector3.up * 0.5f + Vector3.left * Random.value;
-					_ragdoll.chestRoot.AddForce(transform.right * Random.value * GE_Ragdoll.crashForce_forward * MGTime.deltaTime, ForceMode.Impulse);
+					_ragdoll.chestRoot.AddForce(transform.right * Random.value * GE_Ragdoll.crashForce_forward / 60f, ForceMode.Impulse);
 				}
 			}
 
@@ -824,9 +824,9 @@ public class GE_PlayerCar : MGBaseObject {
 		}
         
 		// Maps the angle between the velocity and the car's facing to a drift value: 0 when moving
-		// straight ahead, 48 at 90 degrees, and up to 96 when moving backwards. At zero velocity,
-		// normalized gives a zero vector, so drift reads 48.
-		drift = (1 - Vector3.Dot(velocity.normalized, transform.forward)) / 0.5f * 24f;
+		// straight ahead, 48 at 90 degrees, and up to 96 when moving backwards. A car standing
+		// still does not slide, so drift reads 0.
+		drift = velocity == Vector3.zero ? 0 : (1 - Vector3.Dot(velocity.normalized, transform.forward)) / 0.5f * 24f;
 
 		if(w_model_fr_parent != null && w_model_fl != null && w_model_fr != null && !replayMode) {
 			var old = w_model_fr_parent.transform.rotation;

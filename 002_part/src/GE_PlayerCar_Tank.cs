@@ -9,6 +9,7 @@ public class GE_PlayerCar_Tank : GE_PlayerCar
     public GameObject _turretObject;
 
     float _treadOffset;
+    int _cannonMark;
 
     public bool _turretIndependent = true;
     public float _turrentRotationSpeed = 1.0f;
@@ -24,10 +25,12 @@ public class GE_PlayerCar_Tank : GE_PlayerCar
             if( (GE_GameEngine.instance._currentMode == ENGINE_MODE.gameplay) ||
                 (GE_GameEngine.instance._currentMode == ENGINE_MODE.dead) )
             {
-                // FireCannon
-                if( ((int)GE_GameEngine.instance.getPlayerDist() % 1000) == 0 &&
+                // FireCannon once for each thousand mark passed, even when a frame steps over it
+                int cannonMark = (int)GE_GameEngine.instance.getPlayerDist() / 1000;
+                if( cannonMark > _cannonMark &&
                      (GE_GameEngine.instance.getPlayerDist() > 900) )
                 {
+                    _cannonMark = cannonMark;
                     FireCannon();
                 }
 

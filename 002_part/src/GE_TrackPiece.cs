@@ -101,10 +101,10 @@ public class GE_TrackPiece : MGBaseObject {
 
             SphereCollider[] spheres = GetComponentsInChildren<SphereCollider>();
             foreach (SphereCollider box in spheres) {
-                // A unit sphere scaled by lossyScale times the radius. Non-uniform scale therefore
-                // shows as an ellipsoid.
+                // A unit sphere at the collider's center, scaled by lossyScale times the radius.
+                // Non-uniform scale therefore shows as an ellipsoid.
                 var s = box.transform.lossyScale * box.radius;
-                Gizmos.matrix = Matrix4x4.TRS(box.transform.position, box.transform.rotation, s);
+                Gizmos.matrix = Matrix4x4.TRS(box.transform.TransformPoint(box.center), box.transform.rotation, s);
                 Gizmos.DrawWireSphere(Vector3.zero, 1f);
             }
             // Reset so that the gizmos drawn after this are back in world space.

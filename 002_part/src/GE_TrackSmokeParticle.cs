@@ -19,8 +19,9 @@ public class GE_TrackSmokeParticle : MGBaseObject {
         
         base.refresh();
 
-        // A recycled particle starts again with a full lifespan.
+        // A recycled particle starts again with a full lifespan and no time off screen.
         _lifespan = 1f;
+        _invisTimer = 0f;
     }
 
     public override void Update() {
@@ -53,7 +54,7 @@ public class GE_TrackSmokeParticle : MGBaseObject {
 			z += vz * MGTime.delta50;
 
 			vx += (0f - vx) * (0.01f * MGTime.deltaP);
-			vy += (0f - vy) * (0.01f * MGTime.deltaP);
+			vz += (0f - vz) * (0.01f * MGTime.deltaP);
 
 			// Drains at twice real time, so a full lifespan of 1 lasts about 0.5 seconds.
 			_lifespan -= (MGTime.deltaTime * 2f);

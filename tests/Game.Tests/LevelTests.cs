@@ -305,4 +305,21 @@ public class LevelTests
 		drive(2, () => roadAhead(0), () => e.isOnTrack);
 		Assert.True(e.isOnTrack);
 	}
+
+	[Fact]
+	public void aSmokePuffTakenAgainFromThePoolLivesPastItsFirstFrameOffScreen()
+	{
+		// The stand-in draws everything active, so a hidden renderer stands for a puff off screen.
+		GE_GameEngine e = Play.run("TsubomashiEMO");
+		Play.waitForMode(ENGINE_MODE.gameplay);
+		List<GE_TrackSmokeParticle> puffs = new List<GE_TrackSmokeParticle>();
+		for (GE_TrackSmokeParticle p; (p = e.getSmokeParticle()) != null; puffs.Add(p)) p.visible = false;
+		Play.frames(20);
+		Assert.All(puffs, p => Assert.False(p.gameObject.activeSelf));
+		puffs.ForEach(p => p.visible = true);
+		GE_TrackSmokeParticle again = e.getSmokeParticle();
+		again.visible = false;
+		Play.frames(1);
+		Assert.True(again.gameObject.activeSelf);
+	}
 }

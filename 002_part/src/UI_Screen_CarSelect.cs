@@ -294,7 +294,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 						tCoin2.s = 0.3f;
 						tCoin2.x = tCoin1.x + tCoin1.w2 + 2;
 						tCoin2.y = tCoin1.y + 10;
-						tCoin1.z -= 52;
+						tCoin2.z -= 52;
 						tCoin2.transform.SetParent(tBundle.transform);
 						
 						
@@ -597,7 +597,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 				GE_PlayerCar cCar = (GE_PlayerCar) uii.parentObj;
 				
 				/* Interacting With The Same Car */
-				if(cCar.carDataID == _currentCar.carDataID)
+				if(_currentCar != null && cCar.carDataID == _currentCar.carDataID)
 				{
 					handleCarSelect(uii);
 				} 
@@ -1911,7 +1911,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 				// slower than 50 units per frame, or when a rebuild is requested; a half-second
 				// delay keeps fast scrolling from building a car for every one passed.
 				if(
-				  ((tNearestCar.carDisplayName != _currentDisplayedName) && (_currentDragDiff.x < 50f)) || _rebuildSelectedCarDisplay)
+				  ((tNearestCar.carDisplayName != _currentDisplayedName) && (Mathf.Abs(_currentDragDiff.x) < 50f)) || _rebuildSelectedCarDisplay)
 				{
 					// The old large car is destroyed at once, even before the delay runs out, so
 					// nothing stale shows while scrolling.

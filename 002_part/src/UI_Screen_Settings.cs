@@ -240,7 +240,7 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			mGButton2.s = 0.75f;
 		}
 		mGButton2.label.rz = 0f;
-		mGButton2.y = mGButton.y + mGButton.h2 + mGButton.h2 + 35f;
+		mGButton2.y = mGButton.y + mGButton.h2 + mGButton2.h2 + 35f;
 		if (Screen.width > Screen.height)
 		{
 			mGButton2.x = MGUIScreenBase.rightBorder - mGButton2.w2 - 20f;
@@ -267,9 +267,9 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		// Stat E is lifetime coins minus current coins, i.e. coins spent. For example, 5000 earned
 		// and 1200 held gives "E: 3800".
 		string text = "A: " + GE_GameSettings.totalDistanceAdjusted + " | B: " + GE_GameSettings.getMissionNum() + " | C: " + GE_GameSettings.missionsSkipped + " | D: " + GE_GameSettings.totalCoinsAllTime + " | E: " + (GE_GameSettings.totalCoinsAllTime - GE_GameSettings.numCoins) + " | F: " + GE_GameSettings.numCarsOwned + " | G: " + GE_GameSettings.totalDeaths;
-		// The Notifications and Remove Ads entries print the negation of the stored flags. With
-		// useAds false the line reads "Remove Ads: True".
-		string s2 = "Build: " + GE_Main.instance.vnum + "\nOS: " + SystemInfo.operatingSystem + "\nModel: " + SystemInfo.deviceModel + "\nNotifications: " + !MGNotifications.isNotificationsAllowed + "\nRemove Ads: " + !GE_GameSettings.useAds + "\nLang: " + Application.systemLanguage + "/" + GE_GameSettings.chosenLanguage + "\nNetwork: " + NetChecker.Instance.isNetVerified() + "\nStats: [" + text + "]";
+		// The Remove Ads entry prints the negation of the stored flag. With useAds false the line
+		// reads "Remove Ads: True".
+		string s2 = "Build: " + GE_Main.instance.vnum + "\nOS: " + SystemInfo.operatingSystem + "\nModel: " + SystemInfo.deviceModel + "\nNotifications: " + MGNotifications.isNotificationsAllowed + "\nRemove Ads: " + !GE_GameSettings.useAds + "\nLang: " + Application.systemLanguage + "/" + GE_GameSettings.chosenLanguage + "\nNetwork: " + NetChecker.Instance.isNetVerified() + "\nStats: [" + text + "]";
 		// The header line and the device block come before the placeholder message, so the user
 		// types below the technical info.
 		string body = MyEscapeURL("[Thumbdrift Technical Support Info. Do not remove]\n" + s2 + "\n-----------------------\n" + msg);
@@ -588,10 +588,12 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 	public override void Update()
 	{
 		base.Update();
+#if UNITY_EDITOR
 		if (Input.GetKeyDown(KeyCode.D))
 		{
 			EnteredUnlockCode("mrmaNgO");
 		}
+#endif
 		if (_keyboard != null)
 		{
 			// While the keyboard is open, the latest text is copied every frame. The code is

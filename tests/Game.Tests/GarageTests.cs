@@ -182,6 +182,7 @@ public class GarageTests
 		Play.wait(3);
 		Assert.Equal(4000, GE_GameSettings.numCoins);
 		Assert.Equal(1, PlayerPrefs.GetInt("carOwned_RadRexV8"));
+		Assert.Equal(2, PlayerPrefs.GetInt("numCarsOwned"));
 		Assert.Contains("4,000", Play.texts());
 
 		// 6000 coins with 4000 held: shown red, the tap is refused.

@@ -184,6 +184,14 @@ public class MenuTests
 		Play.menu(played);
 		Play.tapButton("gBtnCog");
 		Play.waitFor<UI_Screen_Settings>();
+		// The D key submits no code in a player build.
+		EngineHost.KeyDown(KeyCode.D);
+		Play.frames(1);
+		EngineHost.KeyUp(KeyCode.D);
+		Play.wait(1);
+		Assert.DoesNotContain("Toast: " + GE_CopyDeck.CarCodeFail, Play.log.ToString());
+		Assert.IsType<UI_Screen_Settings>(Play.screen);
+		Assert.Equal("TsubomashiEMO", GE_GameSettings.selectedCar);
 		typeCode("nocar");
 		Assert.Contains("Toast: " + GE_CopyDeck.CarCodeFail, Play.log.ToString());
 		Assert.IsType<UI_Screen_Settings>(Play.screen);

@@ -162,7 +162,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 			GE_GameEngine.instance.gameObject.SetActive (false);
 		}
 
-		GE_Analytics.DoubleCoins(GE_GameEngine.instance.getNumCoinsTotal(), GE_GameSettings.numCoins, GE_GameSettings.numCarsOwned);
+		GE_Analytics.DoubleCoins(GE_GameEngine.instance != null ? GE_GameEngine.instance.getNumCoinsTotal() : 0, GE_GameSettings.numCoins, GE_GameSettings.numCarsOwned);
 		GE_Main.instance.timeSinceLastAd = 0;
 
 		GE_GameSettings.currentNumAdlessRaces = 0;
@@ -194,7 +194,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 	}
 
 	private void handleSkip(){
-      GE_Analytics.SkipCoinDoubler(GE_GameEngine.instance.getNumCoinsTotal(), GE_GameSettings.numCoins, GE_GameSettings.numCarsOwned);
+      GE_Analytics.SkipCoinDoubler(GE_GameEngine.instance != null ? GE_GameEngine.instance.getNumCoinsTotal() : 0, GE_GameSettings.numCoins, GE_GameSettings.numCarsOwned);
 		// Skipping raises both counters; doubling resets them to 0.
 		GE_GameSettings.runsBetweenDoubleCoinOffer++;
 

@@ -32,7 +32,8 @@ public class UI_Screen_FullScreenAd : UI_Screen_Thumbdrift_Base {
         _rewardCallbackSuccess = false;
 
         // Handlers are attached before ShowRewardVideo so events raised during the call are
-        // caught; each handler detaches itself after its first call.
+        // caught; each handler detaches itself after its first call, and all of them when the
+        // screen goes on to what follows the ad.
         GE_Advertising.Instance.OnRewardAdOpened += handleStart;
         GE_Advertising.Instance.OnRewardAdFinished += handleFinish;
         GE_Advertising.Instance.OnRewardAdRewarded += handleRewarded;
@@ -88,9 +89,13 @@ public class UI_Screen_FullScreenAd : UI_Screen_Thumbdrift_Base {
 	}
 	private void GoToFollowupScreen(bool watchedAdEntirely = true){
         Debug.LogWarning("FINISHED WATCHING AD? " + watchedAdEntirely);
+        // The ad is over for this screen, so a later ad event no longer reaches it.
+        GE_Advertising.Instance.OnRewardAdOpened -= handleStart;
+        GE_Advertising.Instance.OnRewardAdFinished -= handleFinish;
+        GE_Advertising.Instance.OnRewardAdRewarded -= handleRewarded;
 
         // Undoes the doubling set before the ad.
-        if (watchedAdEntirely == false){
+        if (watchedAdEntirely == false && GE_GameEngine.instance != null){
 			GE_GameEngine.instance.coinMultiplier = 1;	
         }
 

@@ -7,6 +7,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 	private MGBaseObject _tapToContinue;
 
 	private float _animationRate;
+	private float _doublerOffset;
 	private float _timeWaitBeforeSkip = 0.5f;
 	public override void init(){
 		base.init();
@@ -18,6 +19,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 
 	protected override void createScreenArrangement(){
 		_spawnTimer = 0f;
+		_doublerOffset = 0;
 		resetAnimationData();
 		// The engine is switched back on because handleDouble switches it off, and the coin counts
 		// are read from it.
@@ -231,8 +233,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 		}
 	}
 	private void AnimateDoubler(){
-		// The offset is added to the current position each frame, so the shifts add up; cosine
-		// sums to about zero over a cycle, giving a sway rather than a drift.
+		// Only the change of the offset since the last frame is added, so the button sways 1 unit.
 		Vector3 originalDoublerLocalPos = _btnDoubleCoins.transform.localPosition;
 		Vector3 originalDoublerLocalRot = _btnDoubleCoins.transform.localEulerAngles;
 
@@ -240,7 +241,9 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 		_btnDoubleCoins.transform.localEulerAngles = originalDoublerLocalRot;
 
 
-		_btnDoubleCoins.transform.localPosition = originalDoublerLocalPos + new Vector3(Mathf.Cos(_animationRate)*1, 0, 0);
+		float offset = Mathf.Cos(_animationRate)*1;
+		_btnDoubleCoins.transform.localPosition = originalDoublerLocalPos + new Vector3(offset - _doublerOffset, 0, 0);
+		_doublerOffset = offset;
 		// 3.125 rad/s, about one sway every 2 s.
 		_animationRate += 6.25f/2*Time.deltaTime;
 	}

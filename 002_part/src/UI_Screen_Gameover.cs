@@ -19,6 +19,7 @@ public class UI_Screen_Gameover: UI_Screen_Thumbdrift_Base
 	MGBaseObject _recordBase;
 	
 	private float _animationRate = 0;
+	private float _jigglyOffset;
 	
 	private MGButton _removeAdsBtn;
 	
@@ -41,6 +42,7 @@ public class UI_Screen_Gameover: UI_Screen_Thumbdrift_Base
 		
 		_coinAnimationTimer = 0;
 		_coinAnimationSubTimer = 0;
+		_jigglyOffset = 0;
 		
 		if(GE_GameEngine.instance != null)
 		{
@@ -259,9 +261,8 @@ public class UI_Screen_Gameover: UI_Screen_Thumbdrift_Base
 
 		if(GE_Assets.instance.getNumLockedCarsFromSheet() > 0)
 		{		
-			// The notifier needs strictly more coins than carCost, so having exactly carCost does
-			// not show it.
-			if(GE_GameSettings.numCoins > GE_GameSettings.carCost || (GE_GameSettings.freebieAvailable == true && GE_Timer.instance.statusOk() == true))
+			// The notifier shows once the coins pay for carCost.
+			if(GE_GameSettings.numCoins >= GE_GameSettings.carCost || (GE_GameSettings.freebieAvailable == true && GE_Timer.instance.statusOk() == true))
 			{
 				_customizeNotifier = createSprite("gWarningMarker");
 				_customizeNotifier.s = 0.75f; 
@@ -575,7 +576,9 @@ public class UI_Screen_Gameover: UI_Screen_Thumbdrift_Base
 		localEulerAngles.z = 10f + Mathf.Sin(this._animationRate) * 1f;
 		t.localEulerAngles = localEulerAngles;
 
-		t.localPosition = localPosition + new Vector3(Mathf.Cos(this._animationRate) * 1f, 0f, 0f);
+		float offset = Mathf.Cos(this._animationRate) * 1f;
+		t.localPosition = localPosition + new Vector3(offset - _jigglyOffset, 0f, 0f);
+		_jigglyOffset = offset;
 		
 		// Both animations add to _animationRate, so when the banner and the notifier are both
 		// visible the phase advances faster.

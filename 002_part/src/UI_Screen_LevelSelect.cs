@@ -671,6 +671,7 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 
 
 	public override bool handleUp(int tID, Vector3 tPosition) {
+		_scrollEngaged = false;
 		return base.handleUp(tID, tPosition);
 	}
 

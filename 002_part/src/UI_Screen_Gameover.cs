@@ -534,10 +534,9 @@ public class UI_Screen_Gameover: UI_Screen_Thumbdrift_Base
 				{	
 					_coinAnimationSubTimer += MGTime.deltaTime;
 			
-					// The sub-timer is never reset, so after the first 0.15 seconds one coin moves
-					// every frame; 100 coins take about 100 frames.
 					if(_coinAnimationSubTimer > 0.15f)
 					{
+						_coinAnimationSubTimer = 0;
 						_numCoinsEarned = _numCoinsEarned - 1; 
 						_numCoinsPre = _numCoinsPre + 1;
 					

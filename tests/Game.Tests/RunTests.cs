@@ -162,7 +162,8 @@ public class RunTests
 		Assert.True(Play.field<MGBaseObject>(over, "_recordBase").visible);
 		Assert.Contains(GE_CopyDeck.NewRecord.ToUpper(), Play.texts());
 		Assert.Equal(2, Play.texts().Count(t => t == e.getDisplayPlayerDist().ToString("n0")));
-		Play.wait(2.5f + coins * 2 / 60f);
+		// One coin moves every 0.15 s (ten frames).
+		Play.wait(2.5f + coins * 2 / 6f);
 		Assert.Contains((113 + coins * 2).ToString("n0"), Play.texts());
 		Assert.DoesNotContain("+1", Play.texts());
 

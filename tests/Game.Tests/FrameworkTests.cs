@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The framework rules the menus rest on: version numbers and hit-testing.
+// The framework rules the menus rest on: version numbers, hit-testing, back navigation, shared meshes and the cipher.
 [Collection("engine")]
 public class FrameworkTests
 {

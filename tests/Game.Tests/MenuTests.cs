@@ -45,6 +45,15 @@ public class MenuTests
 		Play.frames(2);
 	}
 
+	// A new start of the player on the same save, then the tutorial code typed in Settings.
+	static void restartAndTypeTutorialCode(Action<string> prefs = null)
+	{
+		restartToMenu(prefs);
+		Play.tapButton("gBtnCog");
+		Play.waitFor<UI_Screen_Settings>();
+		typeCode("tutorial");
+	}
+
 	[Fact]
 	public void dailyRewardPaidOnceWithRowsLitByDaysAway()
 	{
@@ -202,26 +211,17 @@ public class MenuTests
 		Assert.Equal("Outatime", GE_GameSettings.selectedCar);
 		Assert.True(GE_GameSettings.isCarOwned("Outatime"));
 
-		restartToMenu();
-		Play.tapButton("gBtnCog");
-		Play.waitFor<UI_Screen_Settings>();
-		typeCode("tutorial");
+		restartAndTypeTutorialCode();
 		Play.waitFor<UI_Screen_Gameplay>();
 		Assert.Equal(Data.Tracks.tutorial, GE_Main.instance.currentLevel);
 
 		// Random, with the car an earlier run picked no longer loaded: a loaded car is picked again.
-		restartToMenu(p => { PlayerPrefs.SetString("selectedCar", "Random"); PlayerPrefs.SetString("randomCarLoaded", "TsubomashiEMO"); });
-		Play.tapButton("gBtnCog");
-		Play.waitFor<UI_Screen_Settings>();
-		typeCode("tutorial");
+		restartAndTypeTutorialCode(p => { PlayerPrefs.SetString("selectedCar", "Random"); PlayerPrefs.SetString("randomCarLoaded", "TsubomashiEMO"); });
 		Play.waitFor<UI_Screen_Gameplay>();
 		Assert.True(GE_GameSettings.isCarOwned(GE_GameEngine.instance.activeCar.carDataID));
 
 		// A saved car the game does not have builds no run: the main menu comes back.
-		restartToMenu(p => PlayerPrefs.SetString("selectedCar", "NoSuchCar"));
-		Play.tapButton("gBtnCog");
-		Play.waitFor<UI_Screen_Settings>();
-		typeCode("tutorial");
+		restartAndTypeTutorialCode(p => PlayerPrefs.SetString("selectedCar", "NoSuchCar"));
 		Play.waitFor<UI_Screen_MainMenu>();
 	}
 

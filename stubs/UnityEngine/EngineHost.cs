@@ -28,7 +28,7 @@ namespace UnityEngine
 			foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
 				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
 				{
-					string p = Path.Combine(d.FullName, "002_part", "Resources");
+					string p = Path.Combine(d.FullName, "Game", "Resources");
 					if (Directory.Exists(p)) return p;
 				}
 			return Path.Combine(Directory.GetCurrentDirectory(), "Resources");

@@ -36,7 +36,7 @@ public static class Play
 	{
 		EngineHost.Reset();
 		EngineHost.prefsFile = _prefs;
-		EngineHost.resourcesPath = Path.Combine(root, "002_part", "Resources");
+		EngineHost.resourcesPath = Path.Combine(root, "Game", "Resources");
 		EngineHost.serverFolder = online ? Path.Combine(root, "stubs", "server") : Path.GetTempPath();
 		// Every start draws the same random numbers, so a run takes the same track every time.
 		UnityEngine.Random.seed = 1;

@@ -1,5 +1,5 @@
-// Stand-in for the SA Android native UI SDK: the alert dialog types the 001 interface AN_iAppAPI names (nothing uses them).
-namespace JALMENIA.Android.App
+// Stand-in for the SA Android native UI SDK: the alert dialog types the interface AN_iAppAPI names (nothing uses them).
+namespace SA.Android.App
 {
 	public class AN_AlertDialog
 	{

@@ -1,5 +1,5 @@
-// Stand-in for the SA Android native UI SDK: the progress dialog type the 001 interface AN_iAppAPI names (nothing uses it).
-namespace JALMENIA.Android.App
+// Stand-in for the SA Android native UI SDK: the progress dialog type the interface AN_iAppAPI names (nothing uses it).
+namespace SA.Android.App
 {
 	public class AN_ProgressDialog
 	{

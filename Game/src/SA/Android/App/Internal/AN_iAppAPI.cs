@@ -1,4 +1,4 @@
-namespace JALMENIA.Android.App.Internal {
+namespace SA.Android.App.Internal {
 
 	/// <summary>
 	/// Contract for native dialogs; every call names the dialog it acts on.

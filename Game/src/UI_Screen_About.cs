@@ -137,28 +137,28 @@ public class UI_Screen_About : UI_Screen_Thumbdrift_Base
 
     private void handleYT(MGUIInteraction uii) {
         GE_Analytics.Linkout("youtube");
-        Magic.Wand.OpenGmg("http://www.youtube.com/user/examplestudio");
+        Application.OpenURL("http://www.youtube.com/user/examplestudio");
     }
 
     private void handleFB(MGUIInteraction uii) {
         GE_Analytics.Linkout("facebook");
-        Magic.Wand.OpenGmg("http://www.facebook.com/examplestudio");
+        Application.OpenURL("http://www.facebook.com/examplestudio");
     }
 
     private void handleTwitter(MGUIInteraction uii) {
         GE_Analytics.Linkout("twitter");
-        Magic.Wand.OpenGmg("http://twitter.com/examplestudio");
+        Application.OpenURL("http://twitter.com/examplestudio");
     }
 
     private void handleSite(MGUIInteraction uii) {
         GE_Analytics.Linkout("calvavex site");
-        Magic.Wand.OpenGmg("http://www.studio.example");
+        Application.OpenURL("http://www.studio.example");
     }
 
     private void handleBatterie(MGUIInteraction uii)
     {
         GE_Analytics.Linkout("batterie");
-        Magic.Wand.OpenGmg("http://batterie.com.au/listen");
+        Application.OpenURL("http://batterie.com.au/listen");
     }
 
     public override void Update()

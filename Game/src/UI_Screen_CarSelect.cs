@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Magic;
 
 public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 {
@@ -549,7 +548,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 		}
 		private string lastURL = "";
 		public void OpenLink(){
-			Magic.Wand.OpenGmg(lastURL);
+			Application.OpenURL(lastURL);
 		}
 		
 	
@@ -900,7 +899,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 								}
 						}
 						if (hintURL != string.Empty) {
-							Wand.OpenGmg(hintURL);
+							Application.OpenURL(hintURL);
 						}
 				} else if(!_currentCar.isOwned && _currentCar.isUnlockedWithTwitter) {
 					handleTwitterFollow(uii);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Magic;
 
 internal class UI_Screen_Languages : UI_Screen_Thumbdrift_Base
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Magic;
 using System;
 
 public partial class UI_Screen_Launch : UI_Screen_Thumbdrift_Base
@@ -161,7 +160,7 @@ proceedToMenu(latestV);
 private void handleUpdateOK(MGUIInteraction uii)
 {
 GE_Analytics.Linkout("game update");
-Magic.Wand.OpenGmg("https://play.google.com/store/apps/details?id=com.zentatix.thumbdrift");
+Application.OpenURL("https://play.google.com/store/apps/details?id=com.zentatix.thumbdrift");
 }
 
 /// <summary>

@@ -411,7 +411,7 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 		/* Opens tutorial video in YouTube through Link from GE_GameSettings */
 		GE_Analytics.Linkout("tutorial video");
 		Debug.Log("Open video link: " + GE_GameSettings.tutorialVideoURL);
-		Magic.Wand.OpenGmg (GE_GameSettings.tutorialVideoURL);
+		Application.OpenURL(GE_GameSettings.tutorialVideoURL);
 	}
 	void handleFailyBtnClick(MGUIInteraction uii = null){
 		/* Opens Failybrakes in Play Store through Link.*/
@@ -419,7 +419,7 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 		string urlToOpen;
 		urlToOpen = GE_GameSettings.failyBrakesURLAndroid;
 
-		Magic.Wand.OpenGmg(urlToOpen);
+		Application.OpenURL(urlToOpen);
 	}
 	void handleBetaShow(MGUIInteraction uii = null){
 
@@ -438,7 +438,7 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 	void handleMoreGames(MGUIInteraction uii)
 	{
 		GE_Analytics.Linkout("more games");
-		Magic.Wand.OpenGmg("http://www.studio.example/games");
+		Application.OpenURL("http://www.studio.example/games");
 	}
 	
 	void showUpdateRequiredOverlay()

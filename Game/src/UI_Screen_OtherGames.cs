@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using Magic;
 
 public class UI_Screen_OtherGames : UI_Screen_Thumbdrift_Base
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6-10: level select, starting a run, the tutorial, driving and the endless track.
+// Level select, starting a run, the tutorial, driving and the endless track.
 [Collection("engine")]
 public class LevelTests
 {

@@ -5,8 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 3, 4, 27-32, 34: daily rewards, main menu and Play, settings, languages, stats, about,
-// notifications and the save.
+// Daily rewards, main menu and Play, settings, languages, stats, about, notifications and the save.
 [Collection("engine")]
 public class MenuTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 11-20: coins, missions, the crash, the end of a run, pause and the replay, played like a person.
+// Coins, missions, the crash, the end of a run, pause and the replay, played like a person.
 [Collection("engine")]
 public class RunTests
 {

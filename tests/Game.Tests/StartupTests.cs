@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1 and 2: cross promotion, launch screen, server data, version check, loading screen, main menu.
+// Cross promotion, launch screen, server data, version check, loading screen, main menu.
 [Collection("engine")]
 public class StartupTests
 {
@@ -27,7 +27,7 @@ public class StartupTests
 		return dir;
 	}
 
-	// Issue 8: the scene the player builds goes through the start-up screens to the main menu; the main
+	// The scene the player builds goes through the start-up screens to the main menu; the main
 	// assets load after half a second.
 	[Fact]
 	public void startupPathReachesMainMenu()

@@ -1430,16 +1430,16 @@ public class GE_GameEngine : MGCoreSystem
 
 		_camSideVec = Vector3.zero;
 		
-		float pidea = MathLib.getXZVec3DiffRadians(_playerCar.transform.position, _playerCar.transform.position -_playerCar.transform.forward * 50);
+		float carRearRadians = MathLib.getXZVec3DiffRadians(_playerCar.transform.position, _playerCar.transform.position -_playerCar.transform.forward * 50);
 
-		float t_dist = MathLib.getXZVec3DiffRadians(_camTargetDiff, Vector3.zero);
+		float moveRearRadians = MathLib.getXZVec3DiffRadians(_camTargetDiff, Vector3.zero);
 		
 		//dampen this number over time
 		float xzVel = _camTargetDiffSmooth.magnitude/2;
 
 		if (snap)
 		{
-			camRadianCurrent = pidea;
+			camRadianCurrent = carRearRadians;
 		}
 
 		// Landscape screens get a 33% longer rear distance, and below the camera is dropped 0.75
@@ -1494,8 +1494,8 @@ public class GE_GameEngine : MGCoreSystem
 		// (_camTargetDiff), weighted by squared smoothed speed capped at 0.5 and by _easedSpeed,
 		// then a fixed 20% of the remaining gap toward the car's rear heading. The first pull lets
 		// the camera lag into a drift, the second keeps it from drifting away behind the car.
-		camRadianCurrent -= MathLib.getShortestAngleDiff(camRadianCurrent, t_dist) * 0.2f * xzVel * _easedSpeed;
-		camRadianCurrent -= MathLib.getShortestAngleDiff(camRadianCurrent, pidea) * 0.2f;
+		camRadianCurrent -= MathLib.getShortestAngleDiff(camRadianCurrent, moveRearRadians) * 0.2f * xzVel * _easedSpeed;
+		camRadianCurrent -= MathLib.getShortestAngleDiff(camRadianCurrent, carRearRadians) * 0.2f;
 
 		
 		// Before the first touch the car is held at zero drift and the rumble is cancelled, so the
@@ -1991,9 +1991,9 @@ public class GE_GameEngine : MGCoreSystem
 			
 			// The first frame is forced to index 0; setFocusLossRestore clears the shown index so
 			// the count starts at "3".
-			int sessionID = _restoreFocusTimer != 0 ? (int)(_restoreFocusTimer / _restoreDuation * 3) : 0;
+			int countIndex = _restoreFocusTimer != 0 ? (int)(_restoreFocusTimer / _restoreDuation * 3) : 0;
 			
-			if (_displayedRestoreIndex != sessionID &&
+			if (_displayedRestoreIndex != countIndex &&
 				MGMenuSystem.instance.getCurrentScreen() == UI_Screen_Gameplay.instance)
 			{
 				if (UI_Screen_Gameplay.instance.restoreFocusCountInTimer != null)
@@ -2003,7 +2003,7 @@ public class GE_GameEngine : MGCoreSystem
 				
 				UI_Screen_Thumbdrift_Base.animatedUIEnabledOnNewObjects = false;
 				
-				switch(sessionID)
+				switch(countIndex)
 				{
 					case 0 :
 						UI_Screen_Gameplay.instance.restoreFocusCountInTimer = UI_Screen_Gameplay.instance.createText("3", MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white, GE_Assets.instance.currentFont, 164);
@@ -2027,7 +2027,7 @@ public class GE_GameEngine : MGCoreSystem
 				UI_Screen_Gameplay.instance.restoreFocusCountInTimer.x = 0;
 				UI_Screen_Gameplay.instance.restoreFocusCountInTimer.y = 100;
 				
-				_displayedRestoreIndex = sessionID;
+				_displayedRestoreIndex = countIndex;
 			}
 			
 			_restoreFocusTimer += MGTime.deltaTimeUnscaled;
@@ -2295,7 +2295,7 @@ public class GE_GameEngine : MGCoreSystem
 						}
 					}
 					
-					float fovAdjust = MathLib.rsplit * 0.005f + Mathf.Sin(_camRumbleSin*2)*0.005f * (0.5f + tDp * 0.25f);
+					float bodyRumble = MathLib.rsplit * 0.005f + Mathf.Sin(_camRumbleSin*2)*0.005f * (0.5f + tDp * 0.25f);
 					
 					
 					float tSidePercentage = 0;
@@ -2310,7 +2310,7 @@ public class GE_GameEngine : MGCoreSystem
 					
 					_playerCar.inerPivot.transform.localRotation = Quaternion.Euler(new Vector3(0,0, _bodyLean));
 					
-					_playerCar.inerPivot.transform.localPosition = new Vector3(0, (tSidePercentage * Mathf.Abs(_inputTurn) * (-0.025f * _playerCar.bodyLean)) + fovAdjust, 0);
+					_playerCar.inerPivot.transform.localPosition = new Vector3(0, (tSidePercentage * Mathf.Abs(_inputTurn) * (-0.025f * _playerCar.bodyLean)) + bodyRumble, 0);
 					
 					
 					
@@ -2393,14 +2393,14 @@ public class GE_GameEngine : MGCoreSystem
 				// Finger travel maps linearly to turn force, reaching full force at
 				// 100/steerSensitivty scaled pixels. With sensitivity 2, a 50-pixel drag is
 				// already full lock; the sign is put back afterwards.
-				float _inputTurnForce = Mathf.Clamp(Mathf.Abs(xPointDelt) / (100 / _playerCar.steerSensitivty), 0, 1);
+				float inputTurnForce = Mathf.Clamp(Mathf.Abs(xPointDelt) / (100 / _playerCar.steerSensitivty), 0, 1);
 				
 				if (xPointDelt < 0)
 				{
-					_inputTurnForce *= -1;
+					inputTurnForce *= -1;
 				}
 				
-				float val = (_inputTurnForce * 4);
+				float val = (inputTurnForce * 4);
 				
 				// inputEase sets how much of the old turn value is kept each frame: at the default
 				// 0.5, half the gap to the new target closes per frame. The result is then clamped
@@ -2417,7 +2417,7 @@ public class GE_GameEngine : MGCoreSystem
 				// to 1250).
 				float timeSpeedBoost = _raceTimer / GE_GameSettings.timeTilMaxSpeed;
 				
-				float coinBasedSpeedBoost = Mathf.Clamp((GE_GameSettings.getDistanceRecord(GE_Main.instance.currentLevel) - 2500) / 10000f, 0, 1);	//To 100m (*10) to 10000m (*10)
+				float recordSpeedBoost = Mathf.Clamp((GE_GameSettings.getDistanceRecord(GE_Main.instance.currentLevel) - 2500) / 10000f, 0, 1);	//To 100m (*10) to 10000m (*10)
 				
 				// While bad runs are counted and total distance is still below the forest unlock,
 				// the record boost is divided by the counter and reduced by counter*step. The
@@ -2425,10 +2425,10 @@ public class GE_GameEngine : MGCoreSystem
 				// begin/end lerps can fall below their begin values.
 				if (GE_GameSettings.badRunCounter > 0 && GE_GameSettings.totalDistance < Data.Tracks.forest.unlockDistance*10)
 				{
-					coinBasedSpeedBoost = coinBasedSpeedBoost / GE_GameSettings.badRunCounter  - GE_GameSettings.badRunCounter * GE_GameSettings.badRunSpeedStep; //A buff for the player on a roll to jump up in speed slightly.
+					recordSpeedBoost = recordSpeedBoost / GE_GameSettings.badRunCounter  - GE_GameSettings.badRunCounter * GE_GameSettings.badRunSpeedStep; //A buff for the player on a roll to jump up in speed slightly.
 				}
 				
-				timeSpeedBoost = Mathf.Clamp(timeSpeedBoost + coinBasedSpeedBoost, -1 + GE_GameSettings.badRunMinSpeedPercent, 1);
+				timeSpeedBoost = Mathf.Clamp(timeSpeedBoost + recordSpeedBoost, -1 + GE_GameSettings.badRunMinSpeedPercent, 1);
 				
 				float current_speed_mod = speed_begin + (speed_end - speed_begin) * timeSpeedBoost;
 				

@@ -716,7 +716,7 @@ public class GE_GameEngine : MGCoreSystem
 
 		// The previous level subsystem is removed before the new prefab loads. It must have its
 		// parent set and init run before initLevel.
-		_currentGameLevel = (GE_BaseGameLevel)GameObject.Instantiate(Resources.Load<GE_BaseGameLevel>("Tracks/" + inLevel.prefabName));
+		_currentGameLevel = GameObject.Instantiate(Resources.Load<GE_BaseGameLevel>("Tracks/" + inLevel.prefabName));
 		_currentGameLevel.setParentSystem(this);
 		_currentGameLevel.init();
 		_currentGameLevel.transform.parent = transform;
@@ -1564,9 +1564,7 @@ public class GE_GameEngine : MGCoreSystem
 	
 	void updateCameraIntro()
 	{
-		float tIntroActivator = Mathf.Clamp(((_playerCar.z + 250) / 250), 0, 1);
-		
-		float tNearCam = tIntroActivator;
+		float tNearCam = Mathf.Clamp(((_playerCar.z + 250) / 250), 0, 1);
 		
 		
 		if (_baseCamHeight < 0.75f + (1 * tNearCam))

@@ -726,9 +726,9 @@ public class GE_GameEngine : MGCoreSystem
 	
 	public void SetQualitySettings()
 	{
-		if (GE_GameSettings.performanceLevel == 1 || GE_GameSettings.performanceLevel == 2)
+		if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_MED || GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_LOW)
 		{
-			if (GE_GameSettings.performanceLevel == 2)
+			if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_LOW)
 			{
 				gameCamera.farClipPlane = currentLevel.farClipPlaneLow;
 			}
@@ -2370,17 +2370,17 @@ public class GE_GameEngine : MGCoreSystem
 				// flag) when frame rate drops below 45 during live play.
 				if (!qualitySwitched && !_carIsDead && MGTime.fps < 45)
 				{
-					if (GE_GameSettings.performanceLevel == 0)
+					if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_HIGH)
 					{
 						qualitySwitched = true;
 						
-						if (GE_GameSettings.AutoSwitchPerformance(1))
+						if (GE_GameSettings.AutoSwitchPerformance(GE_GameSettings.PERFORMANCE_MED))
 						{
 							Debug.LogWarning("SWITCHED QUALITY DOWN");
 							GE_GameSettings.runsSinceAutoSwitch = 0;
 						}
 					}
-					else if (GE_GameSettings.performanceLevel == 1)
+					else if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_MED)
 					{
 						qualitySwitched = true;
 					}

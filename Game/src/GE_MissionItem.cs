@@ -33,7 +33,7 @@ public class GE_MissionItem
     /// <summary>
     /// Shared by all missions and filled only once, so every mission reads the same order.
     /// </summary>
-    private static List<int> _rnums = new List<int>();
+    private static List<int> _missionTypeOrder = new List<int>();
 
     //============================================================
     public int getReward()
@@ -70,7 +70,7 @@ public class GE_MissionItem
         int failSafe = 0;
         // The loop builds 500 types that never repeat back to back, drawing each type once before
         // refilling the pool.
-        if(_rnums.Count < 1)
+        if(_missionTypeOrder.Count < 1)
         for (int r = 0; r < 500; r++)
         {
             if(iteratedMissionTypes.Count < 1)
@@ -83,7 +83,7 @@ public class GE_MissionItem
 
             if(currType != priorType)
             {
-                _rnums.Add((int)currType);
+                _missionTypeOrder.Add((int)currType);
             }
             else
             {
@@ -102,12 +102,12 @@ public class GE_MissionItem
         int modder = 0;
         // Past the end of the list the index wraps; e.g. with 500 entries mission 503 reads entry
         // 3.
-        if (_rnums.Count - 1 < _missionNum)
+        if (_missionTypeOrder.Count - 1 < _missionNum)
         {
-            modder = (_missionNum / _rnums.Count) * _rnums.Count;
+            modder = (_missionNum / _missionTypeOrder.Count) * _missionTypeOrder.Count;
         }
 
-        int num = _rnums[_missionNum - modder];
+        int num = _missionTypeOrder[_missionNum - modder];
         missionType = (MISSION_TYPE)num;
         switch (missionType)
         {
@@ -134,20 +134,20 @@ public class GE_MissionItem
             case MISSION_TYPE.cumulativeCoins:
                 // The cumulative goal is stored per mission, so it stays fixed across restarts and
                 // regeneration.
-                int anchorValC = MGLocalStorage.getInt("cumulativeCoinsAnchor_" + _missionNum, 0);
+                int coinsAnchor = MGLocalStorage.getInt("cumulativeCoinsAnchor_" + _missionNum, 0);
 
                 // Zero means no goal has been stored yet, so one is computed from the current
                 // total.
-                if(anchorValC == 0)
+                if(coinsAnchor == 0)
                 {
-                    anchorValC = generateCumulativeRollOverValue(
+                    coinsAnchor = generateCumulativeRollOverValue(
                         GE_GameSettings.totalCoinsAllTime,
                         200 * (1 + missionNum / 10));
 
-                    MGLocalStorage.setInt("cumulativeCoinsAnchor_" + _missionNum, anchorValC);
+                    MGLocalStorage.setInt("cumulativeCoinsAnchor_" + _missionNum, coinsAnchor);
                 }
 
-                _goalParam = anchorValC;
+                _goalParam = coinsAnchor;
                 if(_goalParam < 0)
                 {
                     _goalParam = 50;
@@ -164,18 +164,18 @@ public class GE_MissionItem
 
             case MISSION_TYPE.cumulativeDistance:
 
-                int anchorVal = MGLocalStorage.getInt("cumulativeDistAnchor_" + _missionNum, 0);
+                int distAnchor = MGLocalStorage.getInt("cumulativeDistAnchor_" + _missionNum, 0);
 
-                if (anchorVal == 0)
+                if (distAnchor == 0)
                 {
-                    anchorVal = generateCumulativeRollOverValue(
+                    distAnchor = generateCumulativeRollOverValue(
                         GE_GameSettings.totalDistance,
                         5000 * (1 + missionNum / 10));
 
-                    MGLocalStorage.setInt("cumulativeDistAnchor_" + _missionNum, anchorVal);
+                    MGLocalStorage.setInt("cumulativeDistAnchor_" + _missionNum, distAnchor);
                 }
 
-                _goalParam = anchorVal;
+                _goalParam = distAnchor;
                 if (_goalParam <= 0)
                 {
                     _goalParam = 400;
@@ -189,18 +189,18 @@ public class GE_MissionItem
                 break;
 
             case MISSION_TYPE.cumulativeDrifting:
-                int anchorVal2 = MGLocalStorage.getInt("cumulativeDriftAnchor_" + _missionNum, 0);
+                int driftAnchor = MGLocalStorage.getInt("cumulativeDriftAnchor_" + _missionNum, 0);
 
-                if (anchorVal2 == 0)
+                if (driftAnchor == 0)
                 {
-                    anchorVal2 = generateCumulativeRollOverValue(
+                    driftAnchor = generateCumulativeRollOverValue(
                         (int)GE_GameSettings.totalDriftingTime,
                         40 * (1 + missionNum / 10));
 
-                    MGLocalStorage.setInt("cumulativeDriftAnchor_" + _missionNum, anchorVal2);
+                    MGLocalStorage.setInt("cumulativeDriftAnchor_" + _missionNum, driftAnchor);
                 }
 
-                _goalParam = anchorVal2;
+                _goalParam = driftAnchor;
                 if(_goalParam <= 0)
                 {
                     _goalParam = 25;
@@ -263,7 +263,7 @@ public class GE_MissionItem
     public string getDescription()
     {
         string ret = string.Empty;
-        int runningVal = _goalParam;
+        int goalShown = _goalParam;
 
         switch (missionType)
         {
@@ -278,7 +278,7 @@ public class GE_MissionItem
             case MISSION_TYPE.distance:
                 ret = GE_CopyDeck.MissionTypeDistance;
                 // Single-run distance goals are shown divided by ten.
-                runningVal = (int)Mathf.Floor(_goalParam / 10f);
+                goalShown = (int)Mathf.Floor(_goalParam / 10f);
                 break;
 
             case MISSION_TYPE.timeDrifting:
@@ -292,7 +292,7 @@ public class GE_MissionItem
 
             case MISSION_TYPE.cumulativeDistance:
                 _progress = GE_GameSettings.totalDistanceAdjusted;
-                runningVal = _goalParam / 10;
+                goalShown = _goalParam / 10;
                 ret = GE_CopyDeck.MissionTypeCumulativeDistance;
                 break;
 
@@ -305,7 +305,7 @@ public class GE_MissionItem
         // "#" in the text is replaced by progress and "^" by the goal, each written with thousands
         // separators.
         ret = ret.Replace("#", _progress.ToString("n0"));
-        ret = ret.Replace("^", runningVal.ToString("n0"));
+        ret = ret.Replace("^", goalShown.ToString("n0"));
         return ret;
     }
 

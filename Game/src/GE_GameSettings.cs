@@ -1182,18 +1182,18 @@ public class GE_GameSettings
             {
             DateTime now = UnbiasedTime.Instance.Now();
 
-            string dailyRewardsAnchor = MGLocalStorage.getString("dailyRewardsCheckin", string.Empty);
+            string dailyRewardsCheckin = MGLocalStorage.getString("dailyRewardsCheckin", string.Empty);
 
             // A missing check-in resets the daily rewards anchor, not the check-in key. The
             // check-in key stays empty until updateDailyRewardsCheckin is called, so every read
             // repeats this reset.
-            if (dailyRewardsAnchor == string.Empty)
+            if (dailyRewardsCheckin == string.Empty)
                 {
                 resetDailyRewardsAnchorPoint();
                 }
             else
                 {
-                DateTime.TryParse(dailyRewardsAnchor, out now);
+                DateTime.TryParse(dailyRewardsCheckin, out now);
                 }
 
             TimeSpan timeSinceAnchor = UnbiasedTime.Instance.Now() - now;
@@ -1538,14 +1538,14 @@ public class GE_GameSettings
         get
             {
             DateTime now = UnbiasedTime.Instance.Now();
-            string betaStartString = MGLocalStorage.getString("lastFreebieDate", string.Empty);
+            string lastFreebieDate = MGLocalStorage.getString("lastFreebieDate", string.Empty);
 
             if ( !_isFreebieTimeCached )
                 {
-                DateTime.TryParse( betaStartString, out _cachedFreebieTime );
+                DateTime.TryParse( lastFreebieDate, out _cachedFreebieTime );
 
                 // if key doesn't exist, or if parsing key fails
-                if ( betaStartString == string.Empty || _cachedFreebieTime == DateTime.MinValue )
+                if ( lastFreebieDate == string.Empty || _cachedFreebieTime == DateTime.MinValue )
                     {
                     MGLocalStorage.setString( "lastFreebieDate", now.ToString() );
                     _cachedFreebieTime = now;
@@ -2545,7 +2545,7 @@ public class GE_GameSettings
         {
 
         // this tells you the time since anchor
-        int retVal = ( (int)Math.Floor( timeSinceDailyRewardsAnchorPoint.TotalHours ) );
+        int hoursSinceAnchor = ( (int)Math.Floor( timeSinceDailyRewardsAnchorPoint.TotalHours ) );
 
         // this tells you how long it's been since they last checked in
         int timeSinceCheckin = (int)Math.Floor( timeSinceDailyLastRewardsCheckin.TotalHours );
@@ -2554,7 +2554,7 @@ public class GE_GameSettings
         // A streak only counts while the last check-in is under 24 hours old. Example: 50 hours
         // since the anchor with a check-in 3 hours ago gives 50 / 24 = 2 days. A check-in 30 hours
         // ago gives 0.
-        int dayCount = timeSinceCheckin < 24 ? retVal / 24 : 0;
+        int dayCount = timeSinceCheckin < 24 ? hoursSinceAnchor / 24 : 0;
 
         Debug.LogWarning("daily reward days: " + dayCount + ", since anchor: " + timeSinceDailyRewardsAnchorPoint.ToString() + ", since checkin: " + timeSinceDailyLastRewardsCheckin.ToString() );
 

@@ -691,8 +691,7 @@ public class GE_CopyDeck
         {
             // Random.Range with int bounds excludes the maximum, so any index is valid, but an
             // empty quote array throws here.
-            DataTypes.Quote q = Data.quote[Random.Range(0, Data.quote.Length)];
-            return q;
+            return Data.quote[Random.Range(0, Data.quote.Length)];
         } //end of get
     }
     //////////////////////////////////////////

@@ -651,8 +651,7 @@ public class GE_GameSettings
         {
         get
             {
-            string retVal = totalDistanceAdjusted.ToString("n0");
-            return retVal;
+            return totalDistanceAdjusted.ToString("n0");
             }
         }
 
@@ -770,8 +769,7 @@ public class GE_GameSettings
         {
         // This total is not reset by any code shown. The per-car counter "distanceInCar_" is a
         // separate key.
-        int currentVal = MGLocalStorage.getInt( "distanceInCarAlltime_" + carName, 0 );
-        return currentVal;
+        return MGLocalStorage.getInt( "distanceInCarAlltime_" + carName, 0 );
         }
 
 
@@ -924,8 +922,7 @@ public class GE_GameSettings
     //
     public static int getDistanceRecordAdjusted( Tracks track )
     {
-        int retVal = divideDistanceValue( MGLocalStorage.getInt( "distanceRecord_" + track.id, 0 ) );
-        return retVal;
+        return divideDistanceValue( MGLocalStorage.getInt( "distanceRecord_" + track.id, 0 ) );
     }
 
 
@@ -1135,9 +1132,8 @@ public class GE_GameSettings
         get
             {
             float    seconds        = MGLocalStorage.getFloat( "timeSpentPlaying", 0 );
-            TimeSpan timeSpentSpent = TimeSpan.FromSeconds( (double) seconds );
 
-            return timeSpentSpent;
+            return TimeSpan.FromSeconds( (double) seconds );
             }
         }
 
@@ -1410,8 +1406,7 @@ public class GE_GameSettings
             DateTime     now         = UnbiasedTime.Instance.Now();
             DateTime     unlockDate  = GetDaytonaUnlockTime();
 
-            TimeSpan retVal = unlockDate - now;
-            return retVal;
+            return unlockDate - now;
             }
         }
 
@@ -1454,8 +1449,7 @@ public class GE_GameSettings
 
             DateTime     now         = UnbiasedTime.Instance.Now();
 
-            TimeSpan retVal = unlockDateWithDuration - now;
-            return retVal;
+            return unlockDateWithDuration - now;
             }
         }
 
@@ -1757,9 +1751,7 @@ public class GE_GameSettings
             }
         get
             {
-            int temp = 3;
-
-            return MGLocalStorage.getInt("showCrossPromoEvery", temp);
+            return MGLocalStorage.getInt("showCrossPromoEvery", 3);
             }
         }
     

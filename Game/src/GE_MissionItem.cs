@@ -40,9 +40,7 @@ public class GE_MissionItem
     {
         // The reward rises once every two missions, so missions 0 and 1 pay the same; e.g.
         // missionNum 5 gives base + 2 * inc.
-        int reward = GE_GameSettings.missionRewardBase + ((missionNum / 2) * GE_GameSettings.missionRewardInc);
-
-        return reward;
+        return GE_GameSettings.missionRewardBase + ((missionNum / 2) * GE_GameSettings.missionRewardInc);
     }
 
     //============================================================
@@ -107,8 +105,7 @@ public class GE_MissionItem
             modder = (_missionNum / _missionTypeOrder.Count) * _missionTypeOrder.Count;
         }
 
-        int num = _missionTypeOrder[_missionNum - modder];
-        missionType = (MISSION_TYPE)num;
+        missionType = (MISSION_TYPE)_missionTypeOrder[_missionNum - modder];
         switch (missionType)
         {
             case MISSION_TYPE.coinCollected:

@@ -651,8 +651,7 @@ public class GE_GameSettings
         {
         get
             {
-            string retVal = totalDistanceAdjusted.ToString("n0");
-            return retVal;
+            return totalDistanceAdjusted.ToString("n0");
             }
         }
 
@@ -770,8 +769,7 @@ public class GE_GameSettings
         {
         // This total is not reset by any code shown. The per-car counter "distanceInCar_" is a
         // separate key.
-        int currentVal = MGLocalStorage.getInt( "distanceInCarAlltime_" + carName, 0 );
-        return currentVal;
+        return MGLocalStorage.getInt( "distanceInCarAlltime_" + carName, 0 );
         }
 
 
@@ -924,8 +922,7 @@ public class GE_GameSettings
     //
     public static int getDistanceRecordAdjusted( Tracks track )
     {
-        int retVal = divideDistanceValue( MGLocalStorage.getInt( "distanceRecord_" + track.id, 0 ) );
-        return retVal;
+        return divideDistanceValue( MGLocalStorage.getInt( "distanceRecord_" + track.id, 0 ) );
     }
 
 
@@ -1135,9 +1132,8 @@ public class GE_GameSettings
         get
             {
             float    seconds        = MGLocalStorage.getFloat( "timeSpentPlaying", 0 );
-            TimeSpan timeSpentSpent = TimeSpan.FromSeconds( (double) seconds );
 
-            return timeSpentSpent;
+            return TimeSpan.FromSeconds( (double) seconds );
             }
         }
 
@@ -1182,18 +1178,18 @@ public class GE_GameSettings
             {
             DateTime now = UnbiasedTime.Instance.Now();
 
-            string dailyRewardsAnchor = MGLocalStorage.getString("dailyRewardsCheckin", string.Empty);
+            string dailyRewardsCheckin = MGLocalStorage.getString("dailyRewardsCheckin", string.Empty);
 
             // A missing check-in resets the daily rewards anchor, not the check-in key. The
             // check-in key stays empty until updateDailyRewardsCheckin is called, so every read
             // repeats this reset.
-            if (dailyRewardsAnchor == string.Empty)
+            if (dailyRewardsCheckin == string.Empty)
                 {
                 resetDailyRewardsAnchorPoint();
                 }
             else
                 {
-                DateTime.TryParse(dailyRewardsAnchor, out now);
+                DateTime.TryParse(dailyRewardsCheckin, out now);
                 }
 
             TimeSpan timeSinceAnchor = UnbiasedTime.Instance.Now() - now;
@@ -1410,8 +1406,7 @@ public class GE_GameSettings
             DateTime     now         = UnbiasedTime.Instance.Now();
             DateTime     unlockDate  = GetDaytonaUnlockTime();
 
-            TimeSpan retVal = unlockDate - now;
-            return retVal;
+            return unlockDate - now;
             }
         }
 
@@ -1454,8 +1449,7 @@ public class GE_GameSettings
 
             DateTime     now         = UnbiasedTime.Instance.Now();
 
-            TimeSpan retVal = unlockDateWithDuration - now;
-            return retVal;
+            return unlockDateWithDuration - now;
             }
         }
 
@@ -1538,14 +1532,14 @@ public class GE_GameSettings
         get
             {
             DateTime now = UnbiasedTime.Instance.Now();
-            string betaStartString = MGLocalStorage.getString("lastFreebieDate", string.Empty);
+            string lastFreebieDate = MGLocalStorage.getString("lastFreebieDate", string.Empty);
 
             if ( !_isFreebieTimeCached )
                 {
-                DateTime.TryParse( betaStartString, out _cachedFreebieTime );
+                DateTime.TryParse( lastFreebieDate, out _cachedFreebieTime );
 
                 // if key doesn't exist, or if parsing key fails
-                if ( betaStartString == string.Empty || _cachedFreebieTime == DateTime.MinValue )
+                if ( lastFreebieDate == string.Empty || _cachedFreebieTime == DateTime.MinValue )
                     {
                     MGLocalStorage.setString( "lastFreebieDate", now.ToString() );
                     _cachedFreebieTime = now;
@@ -1757,9 +1751,7 @@ public class GE_GameSettings
             }
         get
             {
-            int temp = 3;
-
-            return MGLocalStorage.getInt("showCrossPromoEvery", temp);
+            return MGLocalStorage.getInt("showCrossPromoEvery", 3);
             }
         }
     
@@ -2545,7 +2537,7 @@ public class GE_GameSettings
         {
 
         // this tells you the time since anchor
-        int retVal = ( (int)Math.Floor( timeSinceDailyRewardsAnchorPoint.TotalHours ) );
+        int hoursSinceAnchor = ( (int)Math.Floor( timeSinceDailyRewardsAnchorPoint.TotalHours ) );
 
         // this tells you how long it's been since they last checked in
         int timeSinceCheckin = (int)Math.Floor( timeSinceDailyLastRewardsCheckin.TotalHours );
@@ -2554,7 +2546,7 @@ public class GE_GameSettings
         // A streak only counts while the last check-in is under 24 hours old. Example: 50 hours
         // since the anchor with a check-in 3 hours ago gives 50 / 24 = 2 days. A check-in 30 hours
         // ago gives 0.
-        int dayCount = timeSinceCheckin < 24 ? retVal / 24 : 0;
+        int dayCount = timeSinceCheckin < 24 ? hoursSinceAnchor / 24 : 0;
 
         Debug.LogWarning("daily reward days: " + dayCount + ", since anchor: " + timeSinceDailyRewardsAnchorPoint.ToString() + ", since checkin: " + timeSinceDailyLastRewardsCheckin.ToString() );
 

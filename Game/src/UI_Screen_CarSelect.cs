@@ -1205,7 +1205,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 						
 						_goButton.y = -290;
 					}else{
-						float colorBarsYOffset = 115;
+						float swatchSpacing = 115;
 						
 						_odometerBase.x = 200;
 						_milesInCar.y = -40;
@@ -1331,14 +1331,14 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 								
 								setObjectInteraction(_carColorSwatches[i], HandleCarRecolorSelected, MGUIInteraction.interactionPhase.all, 1.25f, string.Empty, i);
 								_carColorSwatches[i].transform.SetParent(cColorContainer.transform);
-								_carColorSwatches[i].lx = ((i % 3) - 1) * colorBarsYOffset;
-								_carColorSwatches[i].ly = (-(i / 3) + 1) * colorBarsYOffset;
+								_carColorSwatches[i].lx = ((i % 3) - 1) * swatchSpacing;
+								_carColorSwatches[i].ly = (-(i / 3) + 1) * swatchSpacing;
 							} else {
 								
 								_carColorSwatches.Add(createSprite("gColorSwatch", Color.black, true, true, true));
 								_carColorSwatches[i].transform.SetParent(cColorContainer.transform);
-								_carColorSwatches[i].lx = ((i % 3) - 1) * colorBarsYOffset;
-								_carColorSwatches[i].ly = (-(i / 3) + 1) * colorBarsYOffset;
+								_carColorSwatches[i].lx = ((i % 3) - 1) * swatchSpacing;
+								_carColorSwatches[i].ly = (-(i / 3) + 1) * swatchSpacing;
 								
 								MGBaseObject cLock = createSprite("gLockIconSmall", null, true, true, false);
 								cLock.transform.SetParent(_carColorSwatches[i].transform);
@@ -1490,18 +1490,18 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 					tPrice.y = goldCoin.y;
 					tPrice.z -= 100;
 					
-					MGTextField tLocationText = createText(
+					MGTextField tUnlockText = createText(
 						GE_CopyDeck.Unlock,
 						MGTextField.hAlign.right, MGTextField.vAlign.center, 
 						tEnoughMoney ? Color.white : Color.red,
 						GE_Assets.instance.englishFont, 36);
 					
-					tLocationText.transform.SetParent(_purchaseBtn.transform);
-					tLocationText.LPZ();
-					tLocationText.transform.rotation = Quaternion.identity;
-					tLocationText.x = goldCoin.x - goldCoin.w2 - 10;
-					tLocationText.y = goldCoin.y;
-					tLocationText.z -= 100;
+					tUnlockText.transform.SetParent(_purchaseBtn.transform);
+					tUnlockText.LPZ();
+					tUnlockText.transform.rotation = Quaternion.identity;
+					tUnlockText.x = goldCoin.x - goldCoin.w2 - 10;
+					tUnlockText.y = goldCoin.y;
+					tUnlockText.z -= 100;
 					
 					if(tEnoughMoney)
 					{
@@ -1870,7 +1870,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 				_currentDisplayedName = string.Empty;
 			}
 				
-			float _curCarRotateDelta = 0.0f;
+			float tDriftDistance = 0.0f;
 			
 			if(tNearestCar != null)
 			{
@@ -1923,7 +1923,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 				}
 				else if(_currentCar != null)
 				{
-					_curCarRotateDelta = Vector3.Distance(_currentCar.basePivot.transform.localPosition, Vector3.zero);
+					tDriftDistance = Vector3.Distance(_currentCar.basePivot.transform.localPosition, Vector3.zero);
 					
 					if(_timeToStartDrifting <= 0)
 					{
@@ -1934,7 +1934,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 						// travelling in, between 0.02 and 10 units from its rest point; once it
 						// arrives the idle turntable takes over for owned cars after three seconds
 						// without a touch.
-						if(_curCarRotateDelta > 0.02f && _curCarRotateDelta < 10f)
+						if(tDriftDistance > 0.02f && tDriftDistance < 10f)
 						{
 							_currentCar.basePivot.transform.localRotation =
 							
@@ -1951,7 +1951,7 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 			}
 			
 			/* Let the display car turn */
-			if(_currentCar != null && _currentCar.isOwned && _curCarRotateDelta <= 0.02f)
+			if(_currentCar != null && _currentCar.isOwned && tDriftDistance <= 0.02f)
 			{
 				_currentCar.basePivot.transform.Rotate(new Vector3(0, Mathf.Clamp(-_currentDragDiff_Car.x * 0.15f, -20f, 20f), 0));
 			}
@@ -1969,10 +1969,10 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 				
 				cPlayerCar.turnTableSpeed *= 0.9f;
 				
-				Quaternion tResetPos = cPlayerCar.basePivot.transform.rotation;
+				Quaternion tResetRot = cPlayerCar.basePivot.transform.rotation;
 				// The step is a tenth of the angle to a slightly different rotation than the one
 				// moved toward, so thumbnails ease back toward a resting pose.
-				cPlayerCar.basePivot.transform.rotation = Quaternion.RotateTowards(tResetPos, Quaternion.Euler(new Vector3(10, 225, 10)), Quaternion.Angle(tResetPos, Quaternion.Euler(new Vector3(0,225,0))) * 0.1f);
+				cPlayerCar.basePivot.transform.rotation = Quaternion.RotateTowards(tResetRot, Quaternion.Euler(new Vector3(10, 225, 10)), Quaternion.Angle(tResetRot, Quaternion.Euler(new Vector3(0,225,0))) * 0.1f);
 			}
 			
 			_autoScrollTimer -= MGTime.deltaTime;
@@ -2107,12 +2107,12 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 			if(_btnBuyRandomThing != null)
 			{
 			Vector3 cPosition = _btnBuyRandomThing.transform.localPosition;
-			Vector3 cPositionB = _btnBuyRandomThing.transform.localEulerAngles;
+			Vector3 cAngles = _btnBuyRandomThing.transform.localEulerAngles;
 	
 			// Sways the free-car button by one degree and one unit on a sine and cosine at about
 			// 3.125 radians per second, roughly one cycle every two seconds.
-			cPositionB.z = Mathf.Sin(_freeCarAnimationRate) * 1f;
-			_btnBuyRandomThing.transform.localEulerAngles = cPositionB;
+			cAngles.z = Mathf.Sin(_freeCarAnimationRate) * 1f;
+			_btnBuyRandomThing.transform.localEulerAngles = cAngles;
 			_btnBuyRandomThing.transform.localPosition = cPosition + (new Vector3(Mathf.Cos(_freeCarAnimationRate) * 1f, 0, 0));
 			_freeCarAnimationRate += 3.1249998f * Time.deltaTime;
 			}

@@ -139,11 +139,11 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 
         // The screen position must be read after the camera's final LookAt and offsets, or the
         // shift is measured against the wrong framing.
-        Vector3 carL = cam.WorldToScreenPoint(car.transform.position);
+        Vector3 carScreenPos = cam.WorldToScreenPoint(car.transform.position);
 
-		// This is how far the car sits left of screen x 100, capped at 100. For example, carL.x 40
+		// This is how far the car sits left of screen x 100, capped at 100. For example, carScreenPos.x 40
 		// gives clamp(-60) and a shift of 60, while any x at or above 100 gives 0.
-		float shiftOutwards = Mathf.Abs(Mathf.Clamp(carL.x - 100f, -100f, 0f));
+		float shiftOutwards = Mathf.Abs(Mathf.Clamp(carScreenPos.x - 100f, -100f, 0f));
 
         car.transform.position += slantForward * shiftOutwards;
 
@@ -370,16 +370,16 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 		// Record distance is divided by 10 and rounded for display. For example, 12346 shows as
 		// 1,235.
 		float recordDist = Mathf.Round((float)GE_GameSettings.getDistanceRecord(track)/10);
-        MGTextField timeText = createText("" + recordDist.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 58);
-		timeText.transform.SetParent(parentObj.transform);
-		timeText.uText.alignment = TextAnchor.UpperLeft;
-		timeText.lx = pinObj.lx + 80;
-		timeText.ly = pinObj.ly - pinObj.h2 - timeText.h2 - 15;
-		timeText.lz -= 60;
-		UnityEngine.UI.Shadow shadow = timeText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+        MGTextField recordText = createText("" + recordDist.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 58);
+		recordText.transform.SetParent(parentObj.transform);
+		recordText.uText.alignment = TextAnchor.UpperLeft;
+		recordText.lx = pinObj.lx + 80;
+		recordText.ly = pinObj.ly - pinObj.h2 - recordText.h2 - 15;
+		recordText.lz -= 60;
+		UnityEngine.UI.Shadow shadow = recordText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 		shadow.effectColor = new Color(0,0,0,0.5f);
 		shadow.effectDistance = new Vector2(2.5f, -4.0f);
-		_subButtonsCurrent.Add(timeText);
+		_subButtonsCurrent.Add(recordText);
 
 		// The leaderboard fields exist only when game services are ready. Otherwise DisplayScores
 		// finds no keys for this track and skips it.

@@ -385,78 +385,78 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 		// finds no keys for this track and skips it.
 		if(MGGameServices.isReady) {
 			//Daily best
-			MGTextField pilotText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
-			pilotText.transform.SetParent(parentObj.transform);
-			pilotText.uText.alignment = TextAnchor.UpperLeft;
-			pilotText.lx = 20;
-			pilotText.ly = 51;
-			pilotText.lz = -63;
-			containTextInFrame(pilotText, rightBorder*0.42f, pilotText.h);
-			shadow = pilotText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField dailyTitleText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
+			dailyTitleText.transform.SetParent(parentObj.transform);
+			dailyTitleText.uText.alignment = TextAnchor.UpperLeft;
+			dailyTitleText.lx = 20;
+			dailyTitleText.ly = 51;
+			dailyTitleText.lz = -63;
+			containTextInFrame(dailyTitleText, rightBorder*0.42f, dailyTitleText.h);
+			shadow = dailyTitleText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField pilotTimeText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
-			pilotTimeText.transform.SetParent(parentObj.transform);
-			pilotTimeText.uText.alignment = TextAnchor.UpperLeft;
-			pilotTimeText.lx = 20;
-			pilotTimeText.ly = -14;
-			pilotTimeText.lz = -63;
-			shadow = pilotTimeText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField dailyScoreText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
+			dailyScoreText.transform.SetParent(parentObj.transform);
+			dailyScoreText.uText.alignment = TextAnchor.UpperLeft;
+			dailyScoreText.lx = 20;
+			dailyScoreText.ly = -14;
+			dailyScoreText.lz = -63;
+			shadow = dailyScoreText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField dateText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
-			dateText.transform.SetParent(parentObj.transform);
-			dateText.uText.alignment = TextAnchor.UpperLeft;
-			dateText.lx = 10;
-			dateText.ly = -82;
-			dateText.lz = -63;
-			shadow = dateText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField dailyNameText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
+			dailyNameText.transform.SetParent(parentObj.transform);
+			dailyNameText.uText.alignment = TextAnchor.UpperLeft;
+			dailyNameText.lx = 10;
+			dailyNameText.ly = -82;
+			dailyNameText.lz = -63;
+			shadow = dailyNameText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
 			//All time best
-			MGTextField allTimePilotText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
-			allTimePilotText.transform.SetParent(parentObj.transform);
-			allTimePilotText.uText.alignment = TextAnchor.UpperLeft;
-			allTimePilotText.lx = 300;
-			allTimePilotText.ly = 51;	
-			allTimePilotText.lz = -63;
-			containTextInFrame(allTimePilotText, rightBorder*0.63f, allTimePilotText.h);
-			shadow = allTimePilotText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField allTimeTitleText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
+			allTimeTitleText.transform.SetParent(parentObj.transform);
+			allTimeTitleText.uText.alignment = TextAnchor.UpperLeft;
+			allTimeTitleText.lx = 300;
+			allTimeTitleText.ly = 51;	
+			allTimeTitleText.lz = -63;
+			containTextInFrame(allTimeTitleText, rightBorder*0.63f, allTimeTitleText.h);
+			shadow = allTimeTitleText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField allTimePilotTimeText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
-			allTimePilotTimeText.transform.SetParent(parentObj.transform);
-			allTimePilotTimeText.uText.alignment = TextAnchor.UpperLeft;
-			allTimePilotTimeText.lx = 300;
-			allTimePilotTimeText.ly = -14;
-			allTimePilotTimeText.lz = -63;
-			shadow = allTimePilotTimeText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField allTimeScoreText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
+			allTimeScoreText.transform.SetParent(parentObj.transform);
+			allTimeScoreText.uText.alignment = TextAnchor.UpperLeft;
+			allTimeScoreText.lx = 300;
+			allTimeScoreText.ly = -14;
+			allTimeScoreText.lz = -63;
+			shadow = allTimeScoreText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField allTimeDateText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
-			allTimeDateText.transform.SetParent(parentObj.transform);
-			allTimeDateText.uText.alignment = TextAnchor.UpperLeft;
-			allTimeDateText.lx = 290;
-			allTimeDateText.ly = -82;
-			allTimeDateText.lz = -63;
-			shadow = allTimeDateText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField allTimeNameText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
+			allTimeNameText.transform.SetParent(parentObj.transform);
+			allTimeNameText.uText.alignment = TextAnchor.UpperLeft;
+			allTimeNameText.lx = 290;
+			allTimeNameText.ly = -82;
+			allTimeNameText.lz = -63;
+			shadow = allTimeNameText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
 			// Both daily and all-time fields are registered under the leaderboard name. Tracks
 			// sharing a leaderboard end up with only the last banner's fields.
 			var leaderboardType = Data.leaderboard[track.leaderboardID];
-			RepopulateTextEntry(_allTimeBestTitle, leaderboardType, allTimePilotText);
-			RepopulateTextEntry(_allTimeBest, leaderboardType, allTimePilotTimeText);
-			RepopulateTextEntry(_allTimeBestName, leaderboardType, allTimeDateText);
-			RepopulateTextEntry(_dailyBestTitle, leaderboardType, pilotText);
-			RepopulateTextEntry(_dailyBest, leaderboardType, pilotTimeText);
-			RepopulateTextEntry(_dailyBestName, leaderboardType, dateText);
+			RepopulateTextEntry(_allTimeBestTitle, leaderboardType, allTimeTitleText);
+			RepopulateTextEntry(_allTimeBest, leaderboardType, allTimeScoreText);
+			RepopulateTextEntry(_allTimeBestName, leaderboardType, allTimeNameText);
+			RepopulateTextEntry(_dailyBestTitle, leaderboardType, dailyTitleText);
+			RepopulateTextEntry(_dailyBest, leaderboardType, dailyScoreText);
+			RepopulateTextEntry(_dailyBestName, leaderboardType, dailyNameText);
 		}
 	}
 

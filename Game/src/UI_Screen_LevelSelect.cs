@@ -688,8 +688,7 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 
 			if(_allTimeBest.ContainsKey(leaderboardKey)) {
 				string currentAllTimeDate = _allTimeBestName[leaderboardKey].uText.text;
-				string tNewAllTimeDate = MGGameServices.GetAllTimeBestPlayer((string)levelType);
-				string newAllTimeDate = tNewAllTimeDate;
+				string newAllTimeDate = MGGameServices.GetAllTimeBestPlayer((string)levelType);
 				Debug.Log("BEST: _" + newAllTimeDate + "_");
 
 				// Filled only from an empty state. When the name comes back empty, the score and
@@ -718,9 +717,8 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 				// Double quotes in the player name are replaced with spaces before display and
 				// comparison.
 				string newDay = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');
-				string tNewDay = newDay;
-				Debug.Log("BEST: _" + tNewDay + "_");
-				if(currentDay != tNewDay && currentDay == string.Empty)
+				Debug.Log("BEST: _" + newDay + "_");
+				if(currentDay != newDay && currentDay == string.Empty)
 				{
 
 					_dailyBestName[leaderboardKey].uText.text = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');

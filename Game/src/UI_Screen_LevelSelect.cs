@@ -687,17 +687,17 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 			var leaderboardKey = levelType.ToString();
 
 			if(_allTimeBest.ContainsKey(leaderboardKey)) {
-				string currentAllTimeDate = _allTimeBestName[leaderboardKey].uText.text;
-				string newAllTimeDate = MGGameServices.GetAllTimeBestPlayer((string)levelType);
-				Debug.Log("BEST: _" + newAllTimeDate + "_");
+				string currentAllTimeName = _allTimeBestName[leaderboardKey].uText.text;
+				string newAllTimeName = MGGameServices.GetAllTimeBestPlayer((string)levelType);
+				Debug.Log("BEST: _" + newAllTimeName + "_");
 
 				// Filled only from an empty state. When the name comes back empty, the score and
 				// title are cleared too, so no orphan title shows.
-				if(currentAllTimeDate != newAllTimeDate && currentAllTimeDate == string.Empty)
+				if(currentAllTimeName != newAllTimeName && currentAllTimeName == string.Empty)
 				{
 
-					_allTimeBestName[leaderboardKey].uText.text = newAllTimeDate;
-					Debug.Log(newAllTimeDate);
+					_allTimeBestName[leaderboardKey].uText.text = newAllTimeName;
+					Debug.Log(newAllTimeName);
 					if(_allTimeBestName[leaderboardKey].uText.text != string.Empty) {
 						_allTimeBest[leaderboardKey].uText.text = string.Empty + MGGameServices.GetAllTimeBest((string)levelType).ToString("n0");
 						if(_allTimeBestTitle[leaderboardKey].uText.text != GE_CopyDeck.AllTime) {
@@ -713,12 +713,12 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 			}
 
 			if(_dailyBest.ContainsKey(leaderboardKey)) {
-				string currentDay = _dailyBestName[leaderboardKey].uText.text;
+				string currentDailyName = _dailyBestName[leaderboardKey].uText.text;
 				// Double quotes in the player name are replaced with spaces before display and
 				// comparison.
-				string newDay = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');
-				Debug.Log("BEST: _" + newDay + "_");
-				if(currentDay != newDay && currentDay == string.Empty)
+				string newDailyName = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');
+				Debug.Log("BEST: _" + newDailyName + "_");
+				if(currentDailyName != newDailyName && currentDailyName == string.Empty)
 				{
 
 					_dailyBestName[leaderboardKey].uText.text = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');

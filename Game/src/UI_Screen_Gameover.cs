@@ -114,8 +114,8 @@ public class UI_Screen_Gameover: UI_Screen_Thumbdrift_Base
 		textCurDistText.y = topBorder * 0.15f + statsY + 50;
 		textCurDistText.s = 1;
 		
-		string getRecord = Mathf.Round(GE_GameSettings.getDistanceRecord(GE_Main.instance.currentLevel)/10f).ToString("n0");
-		MGTextField textDistRecordDistText = createText(getRecord, MGTextField.hAlign.left, MGTextField.vAlign.center, Color.white, GE_Assets.instance.englishFont, 74);
+		string recordDistString = Mathf.Round(GE_GameSettings.getDistanceRecord(GE_Main.instance.currentLevel)/10f).ToString("n0");
+		MGTextField textDistRecordDistText = createText(recordDistString, MGTextField.hAlign.left, MGTextField.vAlign.center, Color.white, GE_Assets.instance.englishFont, 74);
 		textDistRecordDistText.x = rightBorder * 0.2f + 12;
 		
 		// Adding slantForward.y times x keeps the text on the same slanted line as the distance

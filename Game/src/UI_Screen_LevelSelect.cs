@@ -139,11 +139,11 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 
         // The screen position must be read after the camera's final LookAt and offsets, or the
         // shift is measured against the wrong framing.
-        Vector3 carL = cam.WorldToScreenPoint(car.transform.position);
+        Vector3 carScreenPos = cam.WorldToScreenPoint(car.transform.position);
 
-		// This is how far the car sits left of screen x 100, capped at 100. For example, carL.x 40
+		// This is how far the car sits left of screen x 100, capped at 100. For example, carScreenPos.x 40
 		// gives clamp(-60) and a shift of 60, while any x at or above 100 gives 0.
-		float shiftOutwards = Mathf.Abs(Mathf.Clamp(carL.x - 100f, -100f, 0f));
+		float shiftOutwards = Mathf.Abs(Mathf.Clamp(carScreenPos.x - 100f, -100f, 0f));
 
         car.transform.position += slantForward * shiftOutwards;
 
@@ -370,93 +370,93 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 		// Record distance is divided by 10 and rounded for display. For example, 12346 shows as
 		// 1,235.
 		float recordDist = Mathf.Round((float)GE_GameSettings.getDistanceRecord(track)/10);
-        MGTextField timeText = createText("" + recordDist.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 58);
-		timeText.transform.SetParent(parentObj.transform);
-		timeText.uText.alignment = TextAnchor.UpperLeft;
-		timeText.lx = pinObj.lx + 80;
-		timeText.ly = pinObj.ly - pinObj.h2 - timeText.h2 - 15;
-		timeText.lz -= 60;
-		UnityEngine.UI.Shadow shadow = timeText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+        MGTextField recordText = createText("" + recordDist.ToString("n0"), MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 58);
+		recordText.transform.SetParent(parentObj.transform);
+		recordText.uText.alignment = TextAnchor.UpperLeft;
+		recordText.lx = pinObj.lx + 80;
+		recordText.ly = pinObj.ly - pinObj.h2 - recordText.h2 - 15;
+		recordText.lz -= 60;
+		UnityEngine.UI.Shadow shadow = recordText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 		shadow.effectColor = new Color(0,0,0,0.5f);
 		shadow.effectDistance = new Vector2(2.5f, -4.0f);
-		_subButtonsCurrent.Add(timeText);
+		_subButtonsCurrent.Add(recordText);
 
 		// The leaderboard fields exist only when game services are ready. Otherwise DisplayScores
 		// finds no keys for this track and skips it.
 		if(MGGameServices.isReady) {
 			//Daily best
-			MGTextField pilotText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
-			pilotText.transform.SetParent(parentObj.transform);
-			pilotText.uText.alignment = TextAnchor.UpperLeft;
-			pilotText.lx = 20;
-			pilotText.ly = 51;
-			pilotText.lz = -63;
-			containTextInFrame(pilotText, rightBorder*0.42f, pilotText.h);
-			shadow = pilotText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField dailyTitleText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
+			dailyTitleText.transform.SetParent(parentObj.transform);
+			dailyTitleText.uText.alignment = TextAnchor.UpperLeft;
+			dailyTitleText.lx = 20;
+			dailyTitleText.ly = 51;
+			dailyTitleText.lz = -63;
+			containTextInFrame(dailyTitleText, rightBorder*0.42f, dailyTitleText.h);
+			shadow = dailyTitleText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField pilotTimeText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
-			pilotTimeText.transform.SetParent(parentObj.transform);
-			pilotTimeText.uText.alignment = TextAnchor.UpperLeft;
-			pilotTimeText.lx = 20;
-			pilotTimeText.ly = -14;
-			pilotTimeText.lz = -63;
-			shadow = pilotTimeText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField dailyScoreText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
+			dailyScoreText.transform.SetParent(parentObj.transform);
+			dailyScoreText.uText.alignment = TextAnchor.UpperLeft;
+			dailyScoreText.lx = 20;
+			dailyScoreText.ly = -14;
+			dailyScoreText.lz = -63;
+			shadow = dailyScoreText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField dateText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
-			dateText.transform.SetParent(parentObj.transform);
-			dateText.uText.alignment = TextAnchor.UpperLeft;
-			dateText.lx = 10;
-			dateText.ly = -82;
-			dateText.lz = -63;
-			shadow = dateText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField dailyNameText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
+			dailyNameText.transform.SetParent(parentObj.transform);
+			dailyNameText.uText.alignment = TextAnchor.UpperLeft;
+			dailyNameText.lx = 10;
+			dailyNameText.ly = -82;
+			dailyNameText.lz = -63;
+			shadow = dailyNameText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
 			//All time best
-			MGTextField allTimePilotText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
-			allTimePilotText.transform.SetParent(parentObj.transform);
-			allTimePilotText.uText.alignment = TextAnchor.UpperLeft;
-			allTimePilotText.lx = 300;
-			allTimePilotText.ly = 51;	
-			allTimePilotText.lz = -63;
-			containTextInFrame(allTimePilotText, rightBorder*0.63f, allTimePilotText.h);
-			shadow = allTimePilotText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField allTimeTitleText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, null, 34);
+			allTimeTitleText.transform.SetParent(parentObj.transform);
+			allTimeTitleText.uText.alignment = TextAnchor.UpperLeft;
+			allTimeTitleText.lx = 300;
+			allTimeTitleText.ly = 51;	
+			allTimeTitleText.lz = -63;
+			containTextInFrame(allTimeTitleText, rightBorder*0.63f, allTimeTitleText.h);
+			shadow = allTimeTitleText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField allTimePilotTimeText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
-			allTimePilotTimeText.transform.SetParent(parentObj.transform);
-			allTimePilotTimeText.uText.alignment = TextAnchor.UpperLeft;
-			allTimePilotTimeText.lx = 300;
-			allTimePilotTimeText.ly = -14;
-			allTimePilotTimeText.lz = -63;
-			shadow = allTimePilotTimeText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField allTimeScoreText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 36);
+			allTimeScoreText.transform.SetParent(parentObj.transform);
+			allTimeScoreText.uText.alignment = TextAnchor.UpperLeft;
+			allTimeScoreText.lx = 300;
+			allTimeScoreText.ly = -14;
+			allTimeScoreText.lz = -63;
+			shadow = allTimeScoreText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
-			MGTextField allTimeDateText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
-			allTimeDateText.transform.SetParent(parentObj.transform);
-			allTimeDateText.uText.alignment = TextAnchor.UpperLeft;
-			allTimeDateText.lx = 290;
-			allTimeDateText.ly = -82;
-			allTimeDateText.lz = -63;
-			shadow = allTimeDateText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
+			MGTextField allTimeNameText = createText(string.Empty, MGTextField.hAlign.left, MGTextField.vAlign.center, copyTextColor, GE_Assets.instance.englishFont, 24);
+			allTimeNameText.transform.SetParent(parentObj.transform);
+			allTimeNameText.uText.alignment = TextAnchor.UpperLeft;
+			allTimeNameText.lx = 290;
+			allTimeNameText.ly = -82;
+			allTimeNameText.lz = -63;
+			shadow = allTimeNameText.gameObject.AddComponent<UnityEngine.UI.Shadow>();
 			shadow.effectColor = new Color(0,0,0,0.5f);
 			shadow.effectDistance = new Vector2(2.5f, -4.0f);
 
 			// Both daily and all-time fields are registered under the leaderboard name. Tracks
 			// sharing a leaderboard end up with only the last banner's fields.
 			var leaderboardType = Data.leaderboard[track.leaderboardID];
-			RepopulateTextEntry(_allTimeBestTitle, leaderboardType, allTimePilotText);
-			RepopulateTextEntry(_allTimeBest, leaderboardType, allTimePilotTimeText);
-			RepopulateTextEntry(_allTimeBestName, leaderboardType, allTimeDateText);
-			RepopulateTextEntry(_dailyBestTitle, leaderboardType, pilotText);
-			RepopulateTextEntry(_dailyBest, leaderboardType, pilotTimeText);
-			RepopulateTextEntry(_dailyBestName, leaderboardType, dateText);
+			RepopulateTextEntry(_allTimeBestTitle, leaderboardType, allTimeTitleText);
+			RepopulateTextEntry(_allTimeBest, leaderboardType, allTimeScoreText);
+			RepopulateTextEntry(_allTimeBestName, leaderboardType, allTimeNameText);
+			RepopulateTextEntry(_dailyBestTitle, leaderboardType, dailyTitleText);
+			RepopulateTextEntry(_dailyBest, leaderboardType, dailyScoreText);
+			RepopulateTextEntry(_dailyBestName, leaderboardType, dailyNameText);
 		}
 	}
 
@@ -687,18 +687,17 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 			var leaderboardKey = levelType.ToString();
 
 			if(_allTimeBest.ContainsKey(leaderboardKey)) {
-				string currentAllTimeDate = _allTimeBestName[leaderboardKey].uText.text;
-				string tNewAllTimeDate = MGGameServices.GetAllTimeBestPlayer((string)levelType);
-				string newAllTimeDate = tNewAllTimeDate;
-				Debug.Log("BEST: _" + newAllTimeDate + "_");
+				string currentAllTimeName = _allTimeBestName[leaderboardKey].uText.text;
+				string newAllTimeName = MGGameServices.GetAllTimeBestPlayer((string)levelType);
+				Debug.Log("BEST: _" + newAllTimeName + "_");
 
 				// Filled only from an empty state. When the name comes back empty, the score and
 				// title are cleared too, so no orphan title shows.
-				if(currentAllTimeDate != newAllTimeDate && currentAllTimeDate == string.Empty)
+				if(currentAllTimeName != newAllTimeName && currentAllTimeName == string.Empty)
 				{
 
-					_allTimeBestName[leaderboardKey].uText.text = newAllTimeDate;
-					Debug.Log(newAllTimeDate);
+					_allTimeBestName[leaderboardKey].uText.text = newAllTimeName;
+					Debug.Log(newAllTimeName);
 					if(_allTimeBestName[leaderboardKey].uText.text != string.Empty) {
 						_allTimeBest[leaderboardKey].uText.text = string.Empty + MGGameServices.GetAllTimeBest((string)levelType).ToString("n0");
 						if(_allTimeBestTitle[leaderboardKey].uText.text != GE_CopyDeck.AllTime) {
@@ -714,13 +713,12 @@ public class UI_Screen_LevelSelect : UI_Screen_Thumbdrift_Base {
 			}
 
 			if(_dailyBest.ContainsKey(leaderboardKey)) {
-				string currentDay = _dailyBestName[leaderboardKey].uText.text;
+				string currentDailyName = _dailyBestName[leaderboardKey].uText.text;
 				// Double quotes in the player name are replaced with spaces before display and
 				// comparison.
-				string newDay = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');
-				string tNewDay = newDay;
-				Debug.Log("BEST: _" + tNewDay + "_");
-				if(currentDay != tNewDay && currentDay == string.Empty)
+				string newDailyName = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');
+				Debug.Log("BEST: _" + newDailyName + "_");
+				if(currentDailyName != newDailyName && currentDailyName == string.Empty)
 				{
 
 					_dailyBestName[leaderboardKey].uText.text = string.Empty + MGGameServices.GetDailyBestPlayer((string)levelType).Replace('"', ' ');

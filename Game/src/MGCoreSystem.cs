@@ -283,7 +283,7 @@ public class MGCoreSystem : MonoBehaviour
 		var obj = new GameObject("fontCharacter_" + char.ConvertFromUtf32(keyCode));
 		MGFontCharacterSprite sprite = obj.AddComponent<MGFontCharacterSprite>();
 		(sprite).setParentSystem(this);
-		sprite.createSpriteData((MGSpriteData)MGBitmapFontLoader.getSpriteForKeycode(keyCode, inFont));
+		sprite.createSpriteData(MGBitmapFontLoader.getSpriteForKeycode(keyCode, inFont));
 
 		// If the keycode has no character data, the created GameObject is destroyed and null is
 		// returned.
@@ -359,7 +359,7 @@ public class MGCoreSystem : MonoBehaviour
 
 	public virtual MGBaseObject createObj(Transform prefab)
 	{
-		Transform newObject = (Transform)UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
+		Transform newObject = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
 		GameObject obj = newObject.gameObject;
 
 		MGBaseObject mgObj = obj.GetComponent<MGBaseObject>();
@@ -394,7 +394,7 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		GameObject obj = new GameObject(objName);
 		MGBaseObject mgObj = obj.AddComponent<MGBaseObject>();
-		((UnityEngine.Object)mgObj).name = ((UnityEngine.Object)obj).name;
+		mgObj.name = obj.name;
 		
 		mgObj.setParentSystem(this);
 		mgObj.w = 1f;
@@ -425,7 +425,7 @@ public class MGCoreSystem : MonoBehaviour
 
 	public virtual T createObj<T>(Transform prefab) where T : MGBaseObject
 	{
-		Transform newObject = (Transform)UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
+		Transform newObject = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
 		var obj = newObject.gameObject;
 
 		T mgObj = obj.GetComponent<T>();
@@ -457,7 +457,7 @@ public class MGCoreSystem : MonoBehaviour
 	public virtual T createDynamicMesh<T>(string inName, Material inMaterial, int triangleCount = -1) where T : MGBaseObject
 	{
 		GameObject obj = new GameObject("dynamicMesh_" + inName);
-		T mgObj = (T)obj.AddComponent<T>();
+		T mgObj = obj.AddComponent<T>();
 
 		if (mgObj == null)
 		{
@@ -516,8 +516,8 @@ public class MGCoreSystem : MonoBehaviour
 			return null;
 		}
 
-		Transform newObject = (Transform)UnityEngine.Object.Instantiate(inPrefab, Vector3.zero, Quaternion.identity);
-		T subSystem = (T)newObject.gameObject.GetComponent<T>();
+		Transform newObject = UnityEngine.Object.Instantiate(inPrefab, Vector3.zero, Quaternion.identity);
+		T subSystem = newObject.gameObject.GetComponent<T>();
 
 		if (subSystem == null)
 		{
@@ -741,7 +741,7 @@ public class MGCoreSystem : MonoBehaviour
 						float currDist = (tOne.position + tOne.deltaPosition - (tTwo.position + tTwo.deltaPosition)).sqrMagnitude;
 						// Summed finger speeds, also scaled to a 1024-wide screen: deltas of
 						// 10 and 6 on a 2048-wide screen give 8.
-						float asyMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / (float)Screen.width);
+						float asyMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / Screen.width);
 
 						Debug.Log("multitouch >> mag: " + asyMag);
 
@@ -782,7 +782,7 @@ public class MGCoreSystem : MonoBehaviour
 						finalTouchRatio = 1.0f;
 						// The touch delta is scaled to a 1024-pixel-wide reference, so a 10 pixel
 						// move on a 2048-wide screen is passed as 5.
-						inputHandled = handleMoved((Vector3)touch.deltaPosition * (1024.0f / (float)Screen.width) * finalTouchRatio, touch.fingerId, touch.position) || inputHandled;
+						inputHandled = handleMoved((Vector3)touch.deltaPosition * (1024.0f / Screen.width) * finalTouchRatio, touch.fingerId, touch.position) || inputHandled;
 					}
 
 					if (touch.phase == TouchPhase.Ended ||

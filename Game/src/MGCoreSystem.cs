@@ -77,8 +77,7 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		foreach (var kvp in _uiScreens)
 		{
-			var screen = kvp.Value;
-			(screen).calculateViewPortScale();
+			kvp.Value.calculateViewPortScale();
 		}
 	}
 	#region OBJECT CREATION/DESTRUCTION
@@ -925,8 +924,7 @@ public class MGCoreSystem : MonoBehaviour
 		// initialised once.
 		for (int i = 0; i < _newObjects.Count; i++)
 		{
-			MGBaseObject obj = _newObjects[i];
-			(obj).secondaryInit();
+			_newObjects[i].secondaryInit();
 		}
 		_newObjects.Clear();
 

@@ -372,11 +372,11 @@ public class MGCoreSystem : MonoBehaviour
 		mgObj.name = prefab.name;
 		(mgObj).setParentSystem(this);
 
-		MeshRenderer mlObj = (mgObj).GetComponent<MeshRenderer>();
-		if (mlObj != null)
+		MeshRenderer meshRenderer = (mgObj).GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			(mgObj).w = mlObj.bounds.size.x;
-			(mgObj).h = mlObj.bounds.size.y;
+			(mgObj).w = meshRenderer.bounds.size.x;
+			(mgObj).h = meshRenderer.bounds.size.y;
 		}
 
 		// The instance keeps the prefab's layer, whereas the generic overload uses this system's
@@ -438,11 +438,11 @@ public class MGCoreSystem : MonoBehaviour
 		mgObj.name = prefab.name;
 		mgObj.setParentSystem(this);
 
-		MeshRenderer mlObj = mgObj.GetComponent<MeshRenderer>();
-		if (mlObj != null)
+		MeshRenderer meshRenderer = mgObj.GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			mgObj.w = mlObj.bounds.size.x;
-			mgObj.h = mlObj.bounds.size.y;
+			mgObj.w = meshRenderer.bounds.size.x;
+			mgObj.h = meshRenderer.bounds.size.y;
 		}
 
 		obj.layer = gameObject.layer;
@@ -592,12 +592,12 @@ public class MGCoreSystem : MonoBehaviour
 			addUIScreen(inScreenClass);
 		}
 
-		MGUIScreenBase currScreen = _currentScreen;
+		MGUIScreenBase outgoingScreen = _currentScreen;
 		MGUIScreenBase newScreen = _uiScreens[inScreenClass];
 
 		// Reopening the screen that is already current and open is a no-op, so it is not pushed
 		// onto the trail twice and is not reset.
-		if (currScreen == newScreen && currScreen.isOpen)
+		if (outgoingScreen == newScreen && outgoingScreen.isOpen)
 			return;
 
 		// Only screens flagged as valid are recorded; opening a screen repeatedly adds one trail
@@ -629,11 +629,11 @@ public class MGCoreSystem : MonoBehaviour
 		_currentScreen.setCustomInputVal(customInputVal);
 		_currentScreen.openScreen();
 		
-		// if currScreen is null then this is the first screen to open
-		if (currScreen != null && currScreen != _currentScreen)
+		// if outgoingScreen is null then this is the first screen to open
+		if (outgoingScreen != null && outgoingScreen != _currentScreen)
 		{
-			currScreen.closeScreen();
-			currScreen.gameObject.SetActive(false);
+			outgoingScreen.closeScreen();
+			outgoingScreen.gameObject.SetActive(false);
 		}
 
 		_currentScreen.screenCamera.gameObject.SetActive(true);
@@ -740,9 +740,9 @@ public class MGCoreSystem : MonoBehaviour
 						float currDist = (tOne.position + tOne.deltaPosition - (tTwo.position + tTwo.deltaPosition)).sqrMagnitude;
 						// Summed finger speeds, also scaled to a 1024-wide screen: deltas of
 						// 10 and 6 on a 2048-wide screen give 8.
-						float asyMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / Screen.width);
+						float pinchMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / Screen.width);
 
-						Debug.Log("multitouch >> mag: " + asyMag);
+						Debug.Log("multitouch >> mag: " + pinchMag);
 
 						float angularDiff = Vector2.Dot(tOne.deltaPosition, tTwo.deltaPosition);
 
@@ -757,11 +757,11 @@ public class MGCoreSystem : MonoBehaviour
 
 						if (currDist > startDist)
 						{
-							inputHandled = handlePinchOpen(asyMag, ratio, centroid) || inputHandled;
+							inputHandled = handlePinchOpen(pinchMag, ratio, centroid) || inputHandled;
 						}
 						else
 						{
-							inputHandled = handlePinchClose(asyMag, ratio, centroid) || inputHandled;
+							inputHandled = handlePinchClose(pinchMag, ratio, centroid) || inputHandled;
 						}
 					}
 

@@ -252,11 +252,11 @@ public class MGUIScreenBase : MGCoreSystem
 		_viewPortScale = Screen.height/1536.0f;
 		if(Screen.width > Screen.height)
 		{
-			float shortestSide = (float)Screen.height/(float)Screen.width;
+			float heightOverWidth = (float)Screen.height/(float)Screen.width;
 			// In landscape the scale is divided by height/width, which equals multiplying by
 			// width/1536. For example, 2048x1536 gives 1536/1536 * 2048/1536 ≈ 1.333, so 1536
 			// units span the short side.
-			_viewPortScale /= shortestSide;
+			_viewPortScale /= heightOverWidth;
 		}
 	}
 	
@@ -612,21 +612,21 @@ public class MGUIScreenBase : MGCoreSystem
         // Each axis shrinks the scale so the text fills at most 90% of the frame, and it never
         // grows. For example, text 200 wide in a 100 frame gets a 0.45 scale. The height ratio is
         // measured after the width shrink, so the two factors compound.
-        float inMod = (width / inText.w) * 0.9f;
+        float fitScale = (width / inText.w) * 0.9f;
 
-        if (inMod > 1)
+        if (fitScale > 1)
         {
-            inMod = 1;
+            fitScale = 1;
         }
-        inText.s *= inMod;
+        inText.s *= fitScale;
 
-        inMod = (height / inText.h) * 0.9f;
+        fitScale = (height / inText.h) * 0.9f;
 
-        if (inMod > 1)
+        if (fitScale > 1)
         {
-            inMod = 1;
+            fitScale = 1;
         }
-        inText.s *= inMod;
+        inText.s *= fitScale;
     }
 
     //create a coloured button, not an actual mask button (stencil buffered)
@@ -912,26 +912,26 @@ public class MGUIScreenBase : MGCoreSystem
 		Ray mouseRay = screenCamera.ScreenPointToRay(tPosition);
 		tPosition = ScreenPositionToUIPosition(tPosition);
 		//sort through the possible hits. among known interactables, sort by z and fire first/front object to the player
-		RaycastHit[] inter;
+		RaycastHit[] hits;
 		// Only colliders on the "MGUI" layer are hit-tested; the "MGUIMask" layer bit (index
 		// wrapped to 0..31 by & 0x1f) is cleared, so mask colliders are never hit.
 		int mask = 1 << LayerMask.NameToLayer("MGUI");
 		//exclude the mask using a subtraction
 		mask = mask & ~(1 << (LayerMask.NameToLayer("MGUIMask") & 0x1f));
-		inter = Physics.RaycastAll(mouseRay, float.MaxValue, mask);
+		hits = Physics.RaycastAll(mouseRay, float.MaxValue, mask);
 		// Hits are ordered by ascending world z, so index 0 is the hit with the smallest z. UI
 		// objects are stacked toward negative z by _zStack, which makes index 0 the front-most
 		// element.
-		System.Array.Sort(inter, sortHitsByZ);
-		if(inter.Length > 0)
+		System.Array.Sort(hits, sortHitsByZ);
+		if(hits.Length > 0)
 		{
-			for(int i=0; i<inter.Length; i++)
+			for(int i=0; i<hits.Length; i++)
 			{
 				// A hit collider is matched to its interaction by collider name, which is why
 				// setObjectInteraction gives every collider a unique name.
-				if(_interactions.ContainsKey(inter[i].collider.name))
+				if(_interactions.ContainsKey(hits[i].collider.name))
 				{
-					MGUIInteraction tInteraction = _interactions[inter[i].collider.name];
+					MGUIInteraction tInteraction = _interactions[hits[i].collider.name];
 					
 					//invisible?
 					if(tInteraction.parentObj.visible)
@@ -1079,13 +1079,13 @@ public class MGUIScreenBase : MGCoreSystem
 		Ray mouseRay = screenCamera.ScreenPointToRay(tPosition);
 		tPosition = ScreenPositionToUIPosition(tPosition);
 		//sort through the possible hits. among known interactables, sort by z and fire first/front object to the player
-		RaycastHit[] inter;
+		RaycastHit[] hits;
 		int mask = 1 << LayerMask.NameToLayer("MGUI");
 		//exclude the mask using a subtraction
 		mask = mask & ~(1 << (LayerMask.NameToLayer("MGUIMask") & 0x1f));
-		inter = Physics.RaycastAll(mouseRay, float.MaxValue, mask);
-		System.Array.Sort(inter, sortHitsByZ);
-		if(inter.Length > 0)
+		hits = Physics.RaycastAll(mouseRay, float.MaxValue, mask);
+		System.Array.Sort(hits, sortHitsByZ);
+		if(hits.Length > 0)
 		{
 			//we know for sure this object is going to be told the touchUp event has won
 			//hence we don't need to process any objects behind it, nor do we need to
@@ -1093,11 +1093,11 @@ public class MGUIScreenBase : MGCoreSystem
 			
 			//step through all interactions based on Z
 			
-			for(int i=0; i<inter.Length; i++)
+			for(int i=0; i<hits.Length; i++)
 			{
-                if (_interactions.ContainsKey(inter[i].collider.name))
+                if (_interactions.ContainsKey(hits[i].collider.name))
 				{
-                    MGUIInteraction tInteraction = _interactions[inter[i].collider.name];
+                    MGUIInteraction tInteraction = _interactions[hits[i].collider.name];
 						//should we process this interaction?
 						if(tInteraction.currentPhase == MGUIInteraction.interactionPhase.down || tInteraction.currentPhase == MGUIInteraction.interactionPhase.move)
 						{
@@ -1182,9 +1182,9 @@ public class MGUIScreenBase : MGCoreSystem
 			return;
 		}
 		//translate our world object into a screen position
-		Vector3 posInUiSpace = worldCamera.WorldToScreenPoint(worldPosition);
+		Vector3 screenPos = worldCamera.WorldToScreenPoint(worldPosition);
 		//convert to screenspace uiscreen position 0,0 at centre screen
-		Vector3 tPos = new Vector3(posInUiSpace.x/_viewPortScale - rightBorder, posInUiSpace.y/_viewPortScale - topBorder, posInUiSpace.z) + inOffset;
+		Vector3 tPos = new Vector3(screenPos.x/_viewPortScale - rightBorder, screenPos.y/_viewPortScale - topBorder, screenPos.z) + inOffset;
 		//contain in frame
 		//note: there was a bug that wasn't applying the width or height, true bug; as noticed in StoryCardFacing.cs, mgtools class. This routins seems better
 		

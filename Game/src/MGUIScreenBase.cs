@@ -79,7 +79,7 @@ public class MGUIScreenBase : MGCoreSystem
         _interactions = new Dictionary<string, MGUIInteraction>();
 
         _layoutObjects = new Dictionary<string, GameObject>();
-        transitionTypeID = 0;
+        transitionTypeID = (int)eTransitionTypes.instant;
     }
     #region timing sections
     public bool isOpen

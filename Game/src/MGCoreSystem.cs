@@ -77,8 +77,7 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		foreach (var kvp in _uiScreens)
 		{
-			var screen = kvp.Value;
-			(screen).calculateViewPortScale();
+			kvp.Value.calculateViewPortScale();
 		}
 	}
 	#region OBJECT CREATION/DESTRUCTION
@@ -283,7 +282,7 @@ public class MGCoreSystem : MonoBehaviour
 		var obj = new GameObject("fontCharacter_" + char.ConvertFromUtf32(keyCode));
 		MGFontCharacterSprite sprite = obj.AddComponent<MGFontCharacterSprite>();
 		(sprite).setParentSystem(this);
-		sprite.createSpriteData((MGSpriteData)MGBitmapFontLoader.getSpriteForKeycode(keyCode, inFont));
+		sprite.createSpriteData(MGBitmapFontLoader.getSpriteForKeycode(keyCode, inFont));
 
 		// If the keycode has no character data, the created GameObject is destroyed and null is
 		// returned.
@@ -359,7 +358,7 @@ public class MGCoreSystem : MonoBehaviour
 
 	public virtual MGBaseObject createObj(Transform prefab)
 	{
-		Transform newObject = (Transform)UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
+		Transform newObject = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
 		GameObject obj = newObject.gameObject;
 
 		MGBaseObject mgObj = obj.GetComponent<MGBaseObject>();
@@ -373,11 +372,11 @@ public class MGCoreSystem : MonoBehaviour
 		mgObj.name = prefab.name;
 		(mgObj).setParentSystem(this);
 
-		MeshRenderer mlObj = (mgObj).GetComponent<MeshRenderer>();
-		if (mlObj != null)
+		MeshRenderer meshRenderer = (mgObj).GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			(mgObj).w = mlObj.bounds.size.x;
-			(mgObj).h = mlObj.bounds.size.y;
+			(mgObj).w = meshRenderer.bounds.size.x;
+			(mgObj).h = meshRenderer.bounds.size.y;
 		}
 
 		// The instance keeps the prefab's layer, whereas the generic overload uses this system's
@@ -394,7 +393,7 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		GameObject obj = new GameObject(objName);
 		MGBaseObject mgObj = obj.AddComponent<MGBaseObject>();
-		((UnityEngine.Object)mgObj).name = ((UnityEngine.Object)obj).name;
+		mgObj.name = obj.name;
 		
 		mgObj.setParentSystem(this);
 		mgObj.w = 1f;
@@ -425,7 +424,7 @@ public class MGCoreSystem : MonoBehaviour
 
 	public virtual T createObj<T>(Transform prefab) where T : MGBaseObject
 	{
-		Transform newObject = (Transform)UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
+		Transform newObject = UnityEngine.Object.Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
 		var obj = newObject.gameObject;
 
 		T mgObj = obj.GetComponent<T>();
@@ -439,11 +438,11 @@ public class MGCoreSystem : MonoBehaviour
 		mgObj.name = prefab.name;
 		mgObj.setParentSystem(this);
 
-		MeshRenderer mlObj = mgObj.GetComponent<MeshRenderer>();
-		if (mlObj != null)
+		MeshRenderer meshRenderer = mgObj.GetComponent<MeshRenderer>();
+		if (meshRenderer != null)
 		{
-			mgObj.w = mlObj.bounds.size.x;
-			mgObj.h = mlObj.bounds.size.y;
+			mgObj.w = meshRenderer.bounds.size.x;
+			mgObj.h = meshRenderer.bounds.size.y;
 		}
 
 		obj.layer = gameObject.layer;
@@ -457,7 +456,7 @@ public class MGCoreSystem : MonoBehaviour
 	public virtual T createDynamicMesh<T>(string inName, Material inMaterial, int triangleCount = -1) where T : MGBaseObject
 	{
 		GameObject obj = new GameObject("dynamicMesh_" + inName);
-		T mgObj = (T)obj.AddComponent<T>();
+		T mgObj = obj.AddComponent<T>();
 
 		if (mgObj == null)
 		{
@@ -516,8 +515,8 @@ public class MGCoreSystem : MonoBehaviour
 			return null;
 		}
 
-		Transform newObject = (Transform)UnityEngine.Object.Instantiate(inPrefab, Vector3.zero, Quaternion.identity);
-		T subSystem = (T)newObject.gameObject.GetComponent<T>();
+		Transform newObject = UnityEngine.Object.Instantiate(inPrefab, Vector3.zero, Quaternion.identity);
+		T subSystem = newObject.gameObject.GetComponent<T>();
 
 		if (subSystem == null)
 		{
@@ -593,12 +592,12 @@ public class MGCoreSystem : MonoBehaviour
 			addUIScreen(inScreenClass);
 		}
 
-		MGUIScreenBase currScreen = _currentScreen;
+		MGUIScreenBase outgoingScreen = _currentScreen;
 		MGUIScreenBase newScreen = _uiScreens[inScreenClass];
 
 		// Reopening the screen that is already current and open is a no-op, so it is not pushed
 		// onto the trail twice and is not reset.
-		if (currScreen == newScreen && currScreen.isOpen)
+		if (outgoingScreen == newScreen && outgoingScreen.isOpen)
 			return;
 
 		// Only screens flagged as valid are recorded; opening a screen repeatedly adds one trail
@@ -630,11 +629,11 @@ public class MGCoreSystem : MonoBehaviour
 		_currentScreen.setCustomInputVal(customInputVal);
 		_currentScreen.openScreen();
 		
-		// if currScreen is null then this is the first screen to open
-		if (currScreen != null && currScreen != _currentScreen)
+		// if outgoingScreen is null then this is the first screen to open
+		if (outgoingScreen != null && outgoingScreen != _currentScreen)
 		{
-			currScreen.closeScreen();
-			currScreen.gameObject.SetActive(false);
+			outgoingScreen.closeScreen();
+			outgoingScreen.gameObject.SetActive(false);
 		}
 
 		_currentScreen.screenCamera.gameObject.SetActive(true);
@@ -741,9 +740,9 @@ public class MGCoreSystem : MonoBehaviour
 						float currDist = (tOne.position + tOne.deltaPosition - (tTwo.position + tTwo.deltaPosition)).sqrMagnitude;
 						// Summed finger speeds, also scaled to a 1024-wide screen: deltas of
 						// 10 and 6 on a 2048-wide screen give 8.
-						float asyMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / (float)Screen.width);
+						float pinchMag = (tOne.deltaPosition.magnitude + tTwo.deltaPosition.magnitude) * (1024.0f / Screen.width);
 
-						Debug.Log("multitouch >> mag: " + asyMag);
+						Debug.Log("multitouch >> mag: " + pinchMag);
 
 						float angularDiff = Vector2.Dot(tOne.deltaPosition, tTwo.deltaPosition);
 
@@ -758,11 +757,11 @@ public class MGCoreSystem : MonoBehaviour
 
 						if (currDist > startDist)
 						{
-							inputHandled = handlePinchOpen(asyMag, ratio, centroid) || inputHandled;
+							inputHandled = handlePinchOpen(pinchMag, ratio, centroid) || inputHandled;
 						}
 						else
 						{
-							inputHandled = handlePinchClose(asyMag, ratio, centroid) || inputHandled;
+							inputHandled = handlePinchClose(pinchMag, ratio, centroid) || inputHandled;
 						}
 					}
 
@@ -782,7 +781,7 @@ public class MGCoreSystem : MonoBehaviour
 						finalTouchRatio = 1.0f;
 						// The touch delta is scaled to a 1024-pixel-wide reference, so a 10 pixel
 						// move on a 2048-wide screen is passed as 5.
-						inputHandled = handleMoved((Vector3)touch.deltaPosition * (1024.0f / (float)Screen.width) * finalTouchRatio, touch.fingerId, touch.position) || inputHandled;
+						inputHandled = handleMoved((Vector3)touch.deltaPosition * (1024.0f / Screen.width) * finalTouchRatio, touch.fingerId, touch.position) || inputHandled;
 					}
 
 					if (touch.phase == TouchPhase.Ended ||
@@ -925,8 +924,7 @@ public class MGCoreSystem : MonoBehaviour
 		// initialised once.
 		for (int i = 0; i < _newObjects.Count; i++)
 		{
-			MGBaseObject obj = _newObjects[i];
-			(obj).secondaryInit();
+			_newObjects[i].secondaryInit();
 		}
 		_newObjects.Clear();
 

@@ -861,7 +861,7 @@ public class GE_BaseGameLevel : MGCoreSystem
 		}
 
 		// update level shading as we speed along 
-        if (GE_GameSettings.performanceLevel != 2)
+        if (GE_GameSettings.performanceLevel != GE_GameSettings.PERFORMANCE_LOW)
         {
             
 
@@ -920,7 +920,7 @@ public class GE_BaseGameLevel : MGCoreSystem
     private void SetUnlitShader(MGBaseObject trackPiece, bool useMediumShaderIfPossible = false)
     {
         // At performance level 0 the original materials are kept.
-        if (GE_GameSettings.performanceLevel == 0) return;
+        if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_HIGH) return;
 
         if (dictMaterials == null)
         {
@@ -974,7 +974,7 @@ public class GE_BaseGameLevel : MGCoreSystem
 
                         if (isCurvedFogShader)
                         {
-                            if (GE_GameSettings.performanceLevel == 1 && useMediumShaderIfPossible)
+                            if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_MED && useMediumShaderIfPossible)
                             {
                                 dictMaterials[mr.sharedMaterial].shader = GE_Assets.instance.mediumShader;
                             }
@@ -985,7 +985,7 @@ public class GE_BaseGameLevel : MGCoreSystem
                         }
                         else if (isCurvedFogTransparent)
                         {
-                            if (GE_GameSettings.performanceLevel == 2)
+                            if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_LOW)
                             {
                                 dictMaterials[mr.sharedMaterial].shader = GE_Assets.instance.unlitTransparentShader;
                             }

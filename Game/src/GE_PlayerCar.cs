@@ -637,7 +637,7 @@ public class GE_PlayerCar : MGBaseObject {
 			// On performance levels 1 and 2, every second hull gib (every fourth on level 1) is
 			// switched off instead of pushed, which cuts the number of physics bodies.
 			int killChildrenWithInterval = 2;
-			if(GE_GameSettings.performanceLevel == 1) {
+			if(GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_MED) {
 				killChildrenWithInterval = 4;
 			}
 
@@ -645,7 +645,7 @@ public class GE_PlayerCar : MGBaseObject {
 			foreach(Transform child in hullGibsTemp.transform) {
 				child.gameObject.layer = LayerMask.NameToLayer("gibs");
 				childCount++;
-				if(GE_GameSettings.performanceLevel == 2 || GE_GameSettings.performanceLevel == 1) {
+				if(GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_LOW || GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_MED) {
 					if(childCount % killChildrenWithInterval == 0) {
 						child.gameObject.SetActive(false);
 						continue;
@@ -862,7 +862,7 @@ public class GE_PlayerCar : MGBaseObject {
 		
 		
 		int smokeBaseAmount = 5;
-		if(GE_GameSettings.performanceLevel != 0) {
+		if(GE_GameSettings.performanceLevel != GE_GameSettings.PERFORMANCE_HIGH) {
 			smokeBaseAmount = 1;
 		}
 
@@ -996,7 +996,7 @@ public class GE_PlayerCar : MGBaseObject {
 		}
 		
 		if(reInstanceTrails) {
-			if(GE_GameSettings.performanceLevel == 0 && !replayMode) {
+			if(GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_HIGH && !replayMode) {
 				// Skid lines start once drift goes above 0.5. When the drift falls back below
 				// that, the current lines move to _oldSkids and new ones start on the next slide.
 				if(drift > 0.5f) {

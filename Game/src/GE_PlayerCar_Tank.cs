@@ -74,7 +74,7 @@ public class GE_PlayerCar_Tank : GE_PlayerCar
     public void FireCannon()
     {
         // No cannon particles at performance level 2.
-        if (GE_GameSettings.performanceLevel != 2)
+        if (GE_GameSettings.performanceLevel != GE_GameSettings.PERFORMANCE_LOW)
         {
             foreach (ParticleSystem p in particleSystems)
             {

@@ -463,38 +463,38 @@ public class GE_BaseGameLevel : MGCoreSystem
 			{
 				// Each randomizer moves the first child, the primary guard, onto one placeholder:
 				// child 1 if spawnWithPrimary, otherwise one of children 2 onward.
-				foreach (GE_TrackPiece.ObjectPositionRandomizer tpLoveToken in newTrackPiece.objectPositionRandomizer)
+				foreach (GE_TrackPiece.ObjectPositionRandomizer randomizer in newTrackPiece.objectPositionRandomizer)
 				{
 					List<Transform> choices = new List<Transform>();
 					Transform primaryGuard = null;
-					bool spawnWithPrimary = Random.value < tpLoveToken.chanceOfAppearingInFirstPosition;
-					for (int j = 0; j < tpLoveToken.objectPositionPickerParent.childCount; j++)
+					bool spawnWithPrimary = Random.value < randomizer.chanceOfAppearingInFirstPosition;
+					for (int j = 0; j < randomizer.objectPositionPickerParent.childCount; j++)
 					{
 						if (j==0) 
 						{
 							//first child is primary which we do not want to invert!
-							primaryGuard = tpLoveToken.objectPositionPickerParent.GetChild(j);
+							primaryGuard = randomizer.objectPositionPickerParent.GetChild(j);
 						}
 						else if (j>1 && !spawnWithPrimary)
 						{
 							//2+ index guards are the invertables placeholders
-							choices.Add(tpLoveToken.objectPositionPickerParent.GetChild(j));
+							choices.Add(randomizer.objectPositionPickerParent.GetChild(j));
 						}
 						else if (spawnWithPrimary && j==1)
 						{
 							//index of 1 is added when spawn with primary is selected and won't allow any spawning on 0 placeholder or subsequent loop will fail
-							choices.Add(tpLoveToken.objectPositionPickerParent.GetChild(j));
+							choices.Add(randomizer.objectPositionPickerParent.GetChild(j));
 						}
 					}
 					// This assumes the picker parent has at least one child; with none,
 					// primaryGuard is null here.
-					Debug.Log(primaryGuard.gameObject.name+" spawn in primary position? "+spawnWithPrimary+" ("+(tpLoveToken.chanceOfAppearingInFirstPosition*100).ToString("n0")+"%)");
+					Debug.Log(primaryGuard.gameObject.name+" spawn in primary position? "+spawnWithPrimary+" ("+(randomizer.chanceOfAppearingInFirstPosition*100).ToString("n0")+"%)");
 					// With an empty list Random.Range(0,0) returns 0, which the check below
 					// catches.
 					int index = Random.Range(0,choices.Count);
 					if (index>=choices.Count)
 					{
-						Debug.LogWarning("Not enough choices, skipping "+tpLoveToken.objectPositionPickerParent.gameObject.name);
+						Debug.LogWarning("Not enough choices, skipping "+randomizer.objectPositionPickerParent.gameObject.name);
 						continue;
 					}
 					primaryGuard.localPosition = choices[index].localPosition;
@@ -804,7 +804,7 @@ public class GE_BaseGameLevel : MGCoreSystem
 
 			// auto-destruct pieces that we've long passed
 
-			int removeHat = 0;
+			int removeCount = 0;
 
 			float closestDist = float.MaxValue;
 
@@ -821,11 +821,11 @@ public class GE_BaseGameLevel : MGCoreSystem
 
 					// Pieces more than _cleanupBackStep behind the closest one are removed:
 					// closest at index 7 with step 5 removes two from the front.
-					removeHat = i - _cleanupBackStep;
+					removeCount = i - _cleanupBackStep;
 				}
 			}
 
-			int numCleanUp = removeHat >= 0 ? removeHat : 0;
+			int numCleanUp = removeCount >= 0 ? removeCount : 0;
             int cleanUpMax = numCleanUp;
 
 			for (; numCleanUp > 0; numCleanUp--)
@@ -947,7 +947,7 @@ public class GE_BaseGameLevel : MGCoreSystem
             }
             else if (mr.sharedMaterial != null)
             {
-                bool shader = true;
+                bool swapShader = true;
 
                 bool isCurvedFogShader = GE_Assets.instance.standardCurvedFogShaders.Find(s => s.name == mr.sharedMaterial.shader.name) != null;
                 bool isCurvedFogTransparent = false;
@@ -956,11 +956,11 @@ public class GE_BaseGameLevel : MGCoreSystem
                     isCurvedFogTransparent = GE_Assets.instance.transparentShaders.Find(s => s.name == mr.sharedMaterial.shader.name) != null;
                     if (!isCurvedFogTransparent)
                     {
-                        shader = false;
+                        swapShader = false;
                     }
                 }
 
-                if (shader)
+                if (swapShader)
                 {
                     // Materials are copied once per source and shared, so every piece using the
                     // same material gets the same replacement; a replacement is not copied again.

@@ -383,15 +383,15 @@ public class GE_PlayerCar : MGBaseObject {
     /// throw. Only the car passed in keeps its cached materials.
     /// </summary>
     public static void ClearCarMaterialsDict(string carIDToKeep = null) {
-        Dictionary<string, Material> tmp = null;
+        Dictionary<string, Material> keptMaterials = null;
         if(!string.IsNullOrEmpty(carIDToKeep) && carMaterials.ContainsKey(carIDToKeep)) {
-            tmp = carMaterials[carIDToKeep];
+            keptMaterials = carMaterials[carIDToKeep];
         }
 
         carMaterials.Clear();
 
-        if(tmp != null) {
-            carMaterials.Add(carIDToKeep, tmp);
+        if(keptMaterials != null) {
+            carMaterials.Add(carIDToKeep, keptMaterials);
         }
 
         Resources.UnloadUnusedAssets();
@@ -673,8 +673,8 @@ public class GE_PlayerCar : MGBaseObject {
 			// This goes through the gibs container's parent, not just this car's gibs, so every
 			// rigidbody under it gets interpolation, including gibs left over from earlier
 			// crashes.
-			foreach (Rigidbody gibsCollider in mechanicalGibs.transform.parent.GetComponentsInChildren<Rigidbody>()) {
-				gibsCollider.interpolation = RigidbodyInterpolation.Interpolate;
+			foreach (Rigidbody gibBody in mechanicalGibs.transform.parent.GetComponentsInChildren<Rigidbody>()) {
+				gibBody.interpolation = RigidbodyInterpolation.Interpolate;
 			}
 		}
 		
@@ -836,9 +836,9 @@ public class GE_PlayerCar : MGBaseObject {
 			target.y = w_model_fr_parent.transform.position.y;
 			w_model_fr_parent.transform.LookAt(target);
 
-			var diff = w_model_fr_parent.transform.rotation;
+			var aimedRotation = w_model_fr_parent.transform.rotation;
 
-			w_model_fr_parent.transform.rotation = Quaternion.RotateTowards(old, diff, Quaternion.Angle(old, diff) * MGTime.delta25);
+			w_model_fr_parent.transform.rotation = Quaternion.RotateTowards(old, aimedRotation, Quaternion.Angle(old, aimedRotation) * MGTime.delta25);
 
 			Quaternion curr = Quaternion.Euler(0, w_model_fr_parent.transform.localRotation.eulerAngles.y, 0);
 			float angle = Quaternion.Angle(Quaternion.identity, curr);
@@ -887,13 +887,13 @@ public class GE_PlayerCar : MGBaseObject {
 						float scaleUp = 0.5f;
 						float upspeed = 0.035f;
 						
-						float helperVal = Mathf.Clamp((GE_GameEngine.instance.carSpeed/1.9f), 0, 1);
+						float speedFactor = Mathf.Clamp((GE_GameEngine.instance.carSpeed/1.9f), 0, 1);
                         
 						// The amount ramps with carSpeed/1.9 clamped to 0–1. On performance level
 						// 0 at timeScale 1, the amount is already 5, so the ramp adds nothing
 						// there; it has an effect only in slow motion.
-						amount += (int)Mathf.Floor((smokeBaseAmount - amount) * helperVal * Time.timeScale);
-						scaleUp += (1-scaleUp) * helperVal;
+						amount += (int)Mathf.Floor((smokeBaseAmount - amount) * speedFactor * Time.timeScale);
+						scaleUp += (1-scaleUp) * speedFactor;
 						
 						if(GE_GameEngine.instance.isTutorial && Time.timeScale > 0.9f) {
 							amount = 1;
@@ -904,7 +904,7 @@ public class GE_PlayerCar : MGBaseObject {
 							amount = 0;
 						}
 						
-						upspeed += helperVal * 0.015f;
+						upspeed += speedFactor * 0.015f;
 
 						for (int i = 0; i < amount; i++)
 						{
@@ -924,7 +924,7 @@ public class GE_PlayerCar : MGBaseObject {
 								particle.scaleUp = upspeed;
 								
 								Vector3 currParticleVel = velocity * 0.5f;
-								currParticleVel += velocity * 1.5f * helperVal;
+								currParticleVel += velocity * 1.5f * speedFactor;
 								particle.vx = currParticleVel.x + MathLib.rsplit * (currParticleVel.x * 0.25f);
 								particle.vz = currParticleVel.z + MathLib.rsplit * (currParticleVel.z * 0.25f);
 								particle.vy = 0;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class GE_PlayerCar_Tractor : GE_PlayerCar
 {
-    Vector3 _bmLocalP;
+    Vector3 _bodyRestPosition;
 
     float _timer, _pipeTimer;
 
@@ -14,7 +14,7 @@ public class GE_PlayerCar_Tractor : GE_PlayerCar
 
         // The resting body position is captured once, after base init, so the bob always offsets
         // from it and never drifts.
-        _bmLocalP = bodymesh.transform.localPosition;
+        _bodyRestPosition = bodymesh.transform.localPosition;
     }
 
     public override void Update()
@@ -37,7 +37,7 @@ public class GE_PlayerCar_Tractor : GE_PlayerCar
 
                     // Past z 50 and during the first 5 seconds, speedModifier eases 0.5% per frame
                     // toward 0.025 while the body bobs. After that it eases back toward 1.
-                    bodymesh.transform.localPosition = _bmLocalP + new Vector3(0, Mathf.Sin(_timer * 0.5f) * (0.15f + Random.value * 0.1f), 0);
+                    bodymesh.transform.localPosition = _bodyRestPosition + new Vector3(0, Mathf.Sin(_timer * 0.5f) * (0.15f + Random.value * 0.1f), 0);
                 } else {
                     // normal
                     speedModifier += ((1f - speedModifier) * 0.005f);
@@ -52,7 +52,7 @@ public class GE_PlayerCar_Tractor : GE_PlayerCar
                     speedModifier += ((0.025f - speedModifier) * 0.005f);
 
                     // Same handicap as the retro track, but it lasts for the first 60 seconds.
-                    bodymesh.transform.localPosition = _bmLocalP + new Vector3(0, Mathf.Sin(_timer * 0.5f) * (0.15f + Random.value * 0.1f), 0);
+                    bodymesh.transform.localPosition = _bodyRestPosition + new Vector3(0, Mathf.Sin(_timer * 0.5f) * (0.15f + Random.value * 0.1f), 0);
                 } else {
                     // normal
                     speedModifier += ((1f - speedModifier) * 0.005f);
@@ -64,11 +64,11 @@ public class GE_PlayerCar_Tractor : GE_PlayerCar
             if (_pipeTimer > 0.33f) {
                 _pipeTimer = 0;
 
-                GE_TrackSmokeParticle _p = GE_GameEngine.instance.getSmokeParticle();
+                GE_TrackSmokeParticle puff = GE_GameEngine.instance.getSmokeParticle();
                 
                 float scaleUpFactor = 0.0035f;
 
-                if( _p != null ) {
+                if( puff != null ) {
 
                     Vector3 tsPosition;
 
@@ -77,25 +77,25 @@ public class GE_PlayerCar_Tractor : GE_PlayerCar
                     _smokePointList.Add(w_model_rr.transform.position);
                         tsPosition = MGTools.getRandomElementFromList( _smokePointList, false );
 
-                    _p.transform.position = pipeExit.transform.position;
+                    puff.transform.position = pipeExit.transform.position;
 
-                    _p.s = 0.001f + ((Random.value * Random.value) * 0.050f );
-                    _p.scaleUp = scaleUpFactor;
+                    puff.s = 0.001f + ((Random.value * Random.value) * 0.050f );
+                    puff.scaleUp = scaleUpFactor;
 
                     Vector3 vel = velocity * 0.5f;
                     // The sum is twice the car velocity (0.5 + 1.5).
                     vel += velocity  * 1.5f * 1f;
 
                     // Each horizontal axis is jittered by rsplit times a quarter of its own value.
-                    _p.vx = vel.x + (MathLib.rsplit * (vel.x * 0.25f));
-                    _p.vz = vel.z + (MathLib.rsplit * (vel.z * 0.25f));
+                    puff.vx = vel.x + (MathLib.rsplit * (vel.x * 0.25f));
+                    puff.vz = vel.z + (MathLib.rsplit * (vel.z * 0.25f));
 
-                    _p.vy = 0.5f;
+                    puff.vy = 0.5f;
 
-                    MGMeshUtil.setMeshColor( _p, new Color( 1.0f, 1.0f, 1.0f, 1f ), false, false );
+                    MGMeshUtil.setMeshColor( puff, new Color( 1.0f, 1.0f, 1.0f, 1f ), false, false );
 
                     // The puff clears its mesh on destruct because its colour was set per mesh.
-                    _p.clearMeshOnDestruct = true;
+                    puff.clearMeshOnDestruct = true;
                 }
             }
 

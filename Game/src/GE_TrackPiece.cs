@@ -100,11 +100,11 @@ public class GE_TrackPiece : MGBaseObject {
             }
 
             SphereCollider[] spheres = GetComponentsInChildren<SphereCollider>();
-            foreach (SphereCollider box in spheres) {
+            foreach (SphereCollider sphere in spheres) {
                 // A unit sphere at the collider's center, scaled by lossyScale times the radius.
                 // Non-uniform scale therefore shows as an ellipsoid.
-                var s = box.transform.lossyScale * box.radius;
-                Gizmos.matrix = Matrix4x4.TRS(box.transform.TransformPoint(box.center), box.transform.rotation, s);
+                var s = sphere.transform.lossyScale * sphere.radius;
+                Gizmos.matrix = Matrix4x4.TRS(sphere.transform.TransformPoint(sphere.center), sphere.transform.rotation, s);
                 Gizmos.DrawWireSphere(Vector3.zero, 1f);
             }
             // Reset so that the gizmos drawn after this are back in world space.

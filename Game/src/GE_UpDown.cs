@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GE_UpDown : MonoBehaviour
 {
-	private float stin;
+	private float sineValue;
 	private float startingY;
 	public float spd = 5.2f;
 	public float height = 22;
@@ -22,10 +22,10 @@ public class GE_UpDown : MonoBehaviour
 	// move it up and down 
 	transform.localPosition = new Vector3(
 		transform.localPosition.x,
-		startingY + (height * stin),
+		startingY + (height * sineValue),
 		transform.localPosition.z);
 	
 	//... while always increasing the angle so the movement is constant
-	stin = Mathf.Sin(Time.realtimeSinceStartup * spd);
+	sineValue = Mathf.Sin(Time.realtimeSinceStartup * spd);
 	}
 }

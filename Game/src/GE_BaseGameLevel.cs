@@ -89,7 +89,7 @@ public class GE_BaseGameLevel : MGCoreSystem
 
 		// _bigGround starts as the prefab reference and is replaced by its own instance here, so
 		// initLevel should run once per level object.
-		_bigGround = (MGBaseObject)Instantiate(_bigGround);
+		_bigGround = Instantiate(_bigGround);
 		_bigGround.transform.parent = transform;
 		_bigGround.transform.localPosition = Vector3.zero;
 		_bigGround.y = -0.025f;

@@ -13,8 +13,7 @@ public class GE_Billboard : MonoBehaviour
 		if(GE_GameEngine.instance != null && GE_GameEngine.instance.gameCamera != null)
 		{
 			// Copies only the camera yaw, so sprites turn to face the camera but stay upright.
-			Vector3 rot = new Vector3(0, GE_GameEngine.instance.gameCamera.transform.localEulerAngles.y, 0);
-			transform.localEulerAngles = rot;
+			transform.localEulerAngles = new Vector3(0, GE_GameEngine.instance.gameCamera.transform.localEulerAngles.y, 0);
 		}
 	}
 }

@@ -94,8 +94,7 @@ public class GE_TrackPiece : MGBaseObject {
             foreach (BoxCollider box in boxes) {
                 // Draws in each collider's own space, so rotation and lossy scale show on the wire
                 // box.
-                Matrix4x4 m = Matrix4x4.TRS(box.transform.position, box.transform.rotation, box.transform.lossyScale);
-                Gizmos.matrix = m;
+                Gizmos.matrix = Matrix4x4.TRS(box.transform.position, box.transform.rotation, box.transform.lossyScale);
                 Gizmos.DrawWireCube(box.center, box.size);
             }
 

@@ -47,8 +47,7 @@ public static class MathLib
 	// a - b wrapped to -PI..PI, so subtracting a share of it moves a toward b the short way round.
 	public static float getShortestAngleDiff(float a, float b)
 	{
-		float d = modFloat(a - b + R180, R180 * 2f) - R180;
-		return d;
+		return modFloat(a - b + R180, R180 * 2f) - R180;
 	}
 
 	public static float modFloat(float v, float m)

@@ -77,128 +77,128 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			_turnSensitivity.s = 0.75f;
 		}
 		_turnSensitivity.y = MGUIScreenBase.topBorder - 240f;
-		MGBaseObject mGBaseObject3 = createSprite("gToggleBtn");
-		setObjectInteraction(mGBaseObject3, handleToggleMusic);
-		mGBaseObject3.x = 120f;
-		mGBaseObject3.y = _turnSensitivity.y - 140f;
-		MGTextField mGTextField = createText(GE_CopyDeck.Music);
+		MGBaseObject musicToggle = createSprite("gToggleBtn");
+		setObjectInteraction(musicToggle, handleToggleMusic);
+		musicToggle.x = 120f;
+		musicToggle.y = _turnSensitivity.y - 140f;
+		MGTextField musicCaption = createText(GE_CopyDeck.Music);
 		// Each caption is pushed back along slantForward by half its own width, half the toggle's
 		// width and a 30-unit gap, so longer captions stay clear of the button.
-		mGTextField.transform.position = mGBaseObject3.transform.position - slantForward * (mGTextField.w2 + mGBaseObject3.w2 + 30f) + new Vector3(-20f, 20f, 0f);
+		musicCaption.transform.position = musicToggle.transform.position - slantForward * (musicCaption.w2 + musicToggle.w2 + 30f) + new Vector3(-20f, 20f, 0f);
 		_tmLabel = createText(GE_CopyDeck.On, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, null, 50);
-		_tmLabel.transform.position = mGBaseObject3.transform.position + new Vector3(-18f, 30f, -50f);
+		_tmLabel.transform.position = musicToggle.transform.position + new Vector3(-18f, 30f, -50f);
 		if (MGLocalStorage.getInt("musicOn", 1) <= 0)
 		{
 			_tmLabel.setString(GE_CopyDeck.Off);
 			changeTargetFadeColorOnObj(_tmLabel, Color.white);
-			mGBaseObject3.setCurrentFrame(1);
+			musicToggle.setCurrentFrame(1);
 		}
-		MGBaseObject mGBaseObject4 = createSprite("gGreyBand");
+		MGBaseObject greyBand = createSprite("gGreyBand");
 		// The band's x-scale is the full screen width (twice rightBorder) over the sprite width,
 		// plus 0.5 extra. This keeps the band reaching both edges after the 10-degree rotation.
-		mGBaseObject4.sx = MGUIScreenBase.rightBorder * 2f / mGBaseObject4.w + 0.5f;
-		mGBaseObject4.y = mGBaseObject3.y;
-		mGBaseObject4.rz = MathLib.degreesToRadians(10f);
+		greyBand.sx = MGUIScreenBase.rightBorder * 2f / greyBand.w + 0.5f;
+		greyBand.y = musicToggle.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
 		// The band sits 5 units further in z than its toggle, so it draws behind it.
-		mGBaseObject4.z = mGBaseObject3.z + 5f;
-		MGBaseObject mGBaseObject5 = createSprite("gToggleBtn");
-		setObjectInteraction(mGBaseObject5, handleToggleSFX);
-		mGBaseObject5.x = 120f;
+		greyBand.z = musicToggle.z + 5f;
+		MGBaseObject sfxToggle = createSprite("gToggleBtn");
+		setObjectInteraction(sfxToggle, handleToggleSFX);
+		sfxToggle.x = 120f;
 		// Each toggle is one full button height below the previous one, overlapped by 20 units.
-		mGBaseObject5.y = mGBaseObject3.y - mGBaseObject5.h2 - mGBaseObject5.h2 + 20f;
-		MGTextField mGTextField2 = createText(GE_CopyDeck.SoundFX);
-		mGTextField2.transform.position = mGBaseObject5.transform.position - slantForward * (mGTextField2.w2 + mGBaseObject5.w2 + 30f) + new Vector3(-20f, 20f, 0f);
+		sfxToggle.y = musicToggle.y - sfxToggle.h2 - sfxToggle.h2 + 20f;
+		MGTextField sfxCaption = createText(GE_CopyDeck.SoundFX);
+		sfxCaption.transform.position = sfxToggle.transform.position - slantForward * (sfxCaption.w2 + sfxToggle.w2 + 30f) + new Vector3(-20f, 20f, 0f);
 		_tsfxLabel = createText(GE_CopyDeck.On, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, null, 50);
-		_tsfxLabel.transform.position = mGBaseObject5.transform.position + new Vector3(-18f, 30f, -50f);
+		_tsfxLabel.transform.position = sfxToggle.transform.position + new Vector3(-18f, 30f, -50f);
 		if (MGLocalStorage.getInt("sfxOn", 1) <= 0)
 		{
 			_tsfxLabel.setString(GE_CopyDeck.Off);
 			changeTargetFadeColorOnObj(_tsfxLabel, Color.white);
-			mGBaseObject5.setCurrentFrame(1);
+			sfxToggle.setCurrentFrame(1);
 		}
-		mGBaseObject4 = createSprite("gGreyBand");
-		mGBaseObject4.sx = MGUIScreenBase.rightBorder * 2f / mGBaseObject4.w + 0.5f;
-		mGBaseObject4.y = mGBaseObject5.y;
-		mGBaseObject4.rz = MathLib.degreesToRadians(10f);
-		mGBaseObject4.z = mGBaseObject5.z + 5f;
-		MGBaseObject mGBaseObject6 = createSprite("gToggleBtn");
-		setObjectInteraction(mGBaseObject6, handleToggleControlFlip);
-		mGBaseObject6.x = 120f;
-		mGBaseObject6.y = mGBaseObject5.y - mGBaseObject5.h2 - mGBaseObject6.h2 + 20f;
-		MGTextField mGTextField3 = createText(GE_CopyDeck.FlipControls);
-		mGTextField3.transform.position = mGBaseObject6.transform.position - slantForward * (mGTextField3.w2 + mGBaseObject6.w2 + 30f) + new Vector3(-20f, 20f, 0f);
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = MGUIScreenBase.rightBorder * 2f / greyBand.w + 0.5f;
+		greyBand.y = sfxToggle.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = sfxToggle.z + 5f;
+		MGBaseObject flipToggle = createSprite("gToggleBtn");
+		setObjectInteraction(flipToggle, handleToggleControlFlip);
+		flipToggle.x = 120f;
+		flipToggle.y = sfxToggle.y - sfxToggle.h2 - flipToggle.h2 + 20f;
+		MGTextField flipCaption = createText(GE_CopyDeck.FlipControls);
+		flipCaption.transform.position = flipToggle.transform.position - slantForward * (flipCaption.w2 + flipToggle.w2 + 30f) + new Vector3(-20f, 20f, 0f);
 		_tctrlLabel = createText(GE_CopyDeck.Off, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, null, 50);
-		_tctrlLabel.transform.position = mGBaseObject6.transform.position + new Vector3(-18f, 30f, -50f);
+		_tctrlLabel.transform.position = flipToggle.transform.position + new Vector3(-18f, 30f, -50f);
 		// The stored invertSteer value is read the other way round from musicOn and sfxOn: 0 or
 		// less means flipping is On (frame 0, black text). The default of 1 therefore shows Off.
 		if (MGLocalStorage.getInt("invertSteer", 1) <= 0)
 		{
 			_tctrlLabel.setString(GE_CopyDeck.On);
 			changeTargetFadeColorOnObj(_tctrlLabel, Color.black);
-			mGBaseObject6.setCurrentFrame(0);
+			flipToggle.setCurrentFrame(0);
 		}
 		else
 		{
 			_tctrlLabel.setString(GE_CopyDeck.Off);
 			changeTargetFadeColorOnObj(_tctrlLabel, Color.white);
-			mGBaseObject6.setCurrentFrame(1);
+			flipToggle.setCurrentFrame(1);
 		}
-		mGBaseObject4 = createSprite("gGreyBand");
-		mGBaseObject4.sx = MGUIScreenBase.rightBorder * 2f / mGBaseObject4.w + 0.5f;
-		mGBaseObject4.y = mGBaseObject6.y;
-		mGBaseObject4.rz = MathLib.degreesToRadians(10f);
-		mGBaseObject4.z = mGBaseObject6.z + 5f;
-		MGBaseObject mGBaseObject7 = createSprite("gToggleBtn");
-		setObjectInteraction(mGBaseObject7, handleToggleQuality);
-		mGBaseObject7.x = 120f;
-		mGBaseObject7.y = mGBaseObject6.y - mGBaseObject6.h2 - mGBaseObject7.h2 + 20f;
-		mGBaseObject7.setCurrentFrame(1);
-		MGTextField mGTextField4 = createText(GE_CopyDeck.GraphicsQuality);
-		mGTextField4.transform.position = mGBaseObject7.transform.position - slantForward * (mGTextField4.w2 + mGBaseObject7.w2 + 30f) + new Vector3(-20f, 20f, 0f);
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = MGUIScreenBase.rightBorder * 2f / greyBand.w + 0.5f;
+		greyBand.y = flipToggle.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = flipToggle.z + 5f;
+		MGBaseObject qualityToggle = createSprite("gToggleBtn");
+		setObjectInteraction(qualityToggle, handleToggleQuality);
+		qualityToggle.x = 120f;
+		qualityToggle.y = flipToggle.y - flipToggle.h2 - qualityToggle.h2 + 20f;
+		qualityToggle.setCurrentFrame(1);
+		MGTextField qualityCaption = createText(GE_CopyDeck.GraphicsQuality);
+		qualityCaption.transform.position = qualityToggle.transform.position - slantForward * (qualityCaption.w2 + qualityToggle.w2 + 30f) + new Vector3(-20f, 20f, 0f);
 		_tQualityLabel = createText(GE_CopyDeck.SliderMax, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white, null, 50);
-		_tQualityLabel.transform.position = mGBaseObject7.transform.position + new Vector3(-18f, 30f, -50f);
-		containTextInFrame(_tQualityLabel, mGBaseObject7);
+		_tQualityLabel.transform.position = qualityToggle.transform.position + new Vector3(-18f, 30f, -50f);
+		containTextInFrame(_tQualityLabel, qualityToggle);
 		// Level 2 is Low and level 1 is Med. Any other value, including 0, is labelled High.
 		if (GE_GameSettings.performanceLevel == 2)
 		{
 			_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityLow);
 			changeTargetFadeColorOnObj(_tQualityLabel, Color.black);
-			mGBaseObject7.setCurrentFrame(0);
+			qualityToggle.setCurrentFrame(0);
 		}
 		else if (GE_GameSettings.performanceLevel == 1)
 		{
 			_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityMed);
 			changeTargetFadeColorOnObj(_tQualityLabel, Color.black);
-			mGBaseObject7.setCurrentFrame(0);
+			qualityToggle.setCurrentFrame(0);
 		}
 		else
 		{
 			_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityHigh);
 			changeTargetFadeColorOnObj(_tQualityLabel, Color.black);
-			mGBaseObject7.setCurrentFrame(0);
+			qualityToggle.setCurrentFrame(0);
 		}
-		mGBaseObject4 = createSprite("gGreyBand");
-		mGBaseObject4.sx = MGUIScreenBase.rightBorder * 2f / mGBaseObject4.w + 0.5f;
-		mGBaseObject4.y = mGBaseObject7.y;
-		mGBaseObject4.rz = MathLib.degreesToRadians(10f);
-		mGBaseObject4.z = mGBaseObject7.z + 5f;
-		MGBaseObject mGBaseObject8 = createSprite("gToggleBtn");
-		setObjectInteraction(mGBaseObject8, handleToggleLanguage);
-		mGBaseObject8.x = 120f;
-		mGBaseObject8.y = mGBaseObject7.y - mGBaseObject7.h2 - mGBaseObject8.h2 + 20f;
-		MGTextField mGTextField5 = createText(GE_CopyDeck.Language);
-		mGTextField5.transform.position = mGBaseObject8.transform.position - slantForward * (mGTextField5.w2 + mGBaseObject8.w2 + 30f) + new Vector3(-20f, 20f, 0f);
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = MGUIScreenBase.rightBorder * 2f / greyBand.w + 0.5f;
+		greyBand.y = qualityToggle.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = qualityToggle.z + 5f;
+		MGBaseObject languageToggle = createSprite("gToggleBtn");
+		setObjectInteraction(languageToggle, handleToggleLanguage);
+		languageToggle.x = 120f;
+		languageToggle.y = qualityToggle.y - qualityToggle.h2 - languageToggle.h2 + 20f;
+		MGTextField languageCaption = createText(GE_CopyDeck.Language);
+		languageCaption.transform.position = languageToggle.transform.position - slantForward * (languageCaption.w2 + languageToggle.w2 + 30f) + new Vector3(-20f, 20f, 0f);
 		_tLanguageLabel = createText(GE_CopyDeck.LanguageTranslated, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, null, 50);
-		_tLanguageLabel.transform.position = mGBaseObject8.transform.position + new Vector3(-18f, 30f, -50f);
+		_tLanguageLabel.transform.position = languageToggle.transform.position + new Vector3(-18f, 30f, -50f);
 		_tLanguageLabel.setString(GE_CopyDeck.LanguageTranslated);
 		changeTargetFadeColorOnObj(_tLanguageLabel, Color.white);
-		mGBaseObject8.setCurrentFrame(1);
-		ScaleTextFitObject(_tLanguageLabel, mGBaseObject8, 0.75f, 0.35f);
-		mGBaseObject4 = createSprite("gGreyBand");
-		mGBaseObject4.sx = MGUIScreenBase.rightBorder * 2f / mGBaseObject4.w + 0.5f;
-		mGBaseObject4.y = mGBaseObject8.y;
-		mGBaseObject4.rz = MathLib.degreesToRadians(10f);
-		mGBaseObject4.z = mGBaseObject8.z + 5f;
+		languageToggle.setCurrentFrame(1);
+		ScaleTextFitObject(_tLanguageLabel, languageToggle, 0.75f, 0.35f);
+		greyBand = createSprite("gGreyBand");
+		greyBand.sx = MGUIScreenBase.rightBorder * 2f / greyBand.w + 0.5f;
+		greyBand.y = languageToggle.y;
+		greyBand.rz = MathLib.degreesToRadians(10f);
+		greyBand.z = languageToggle.z + 5f;
 		MGTextField.defaultFont = GE_Assets.instance.currentFont;
 		_restorePurchasesBtn = createLabeledButtonSprite(GE_CopyDeck.RestorePurchases, "gRectangleBtn", handleRestorePurchases);
 		if (!MGDeviceData.isTablet)

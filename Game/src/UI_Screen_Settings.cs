@@ -159,13 +159,13 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		_tQualityLabel.transform.position = qualityToggle.transform.position + new Vector3(-18f, 30f, -50f);
 		containTextInFrame(_tQualityLabel, qualityToggle);
 		// Level 2 is Low and level 1 is Med. Any other value, including 0, is labelled High.
-		if (GE_GameSettings.performanceLevel == 2)
+		if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_LOW)
 		{
 			_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityLow);
 			changeTargetFadeColorOnObj(_tQualityLabel, Color.black);
 			qualityToggle.setCurrentFrame(0);
 		}
-		else if (GE_GameSettings.performanceLevel == 1)
+		else if (GE_GameSettings.performanceLevel == GE_GameSettings.PERFORMANCE_MED)
 		{
 			_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityMed);
 			changeTargetFadeColorOnObj(_tQualityLabel, Color.black);
@@ -525,17 +525,17 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			// whatever level the setter actually kept.
 			switch (GE_GameSettings.performanceLevel)
 			{
-			case 2:
+			case GE_GameSettings.PERFORMANCE_LOW:
 				_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityLow);
 				_tQualityLabel.setColor(Color.black);
 				uii.parentObj.setCurrentFrame(0);
 				break;
-			case 1:
+			case GE_GameSettings.PERFORMANCE_MED:
 				_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityMed);
 				_tQualityLabel.setColor(Color.black);
 				uii.parentObj.setCurrentFrame(0);
 				break;
-			case 0:
+			case GE_GameSettings.PERFORMANCE_HIGH:
 				_tQualityLabel.setString(GE_CopyDeck.GraphicsQualityHigh);
 				_tQualityLabel.setColor(Color.black);
 				uii.parentObj.setCurrentFrame(0);

@@ -258,21 +258,21 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 
 	private void SendEmail()
 	{
-		string s = GE_UniqueIdentifier.generateDeviceUniqueIdentifier(true);
+		string deviceId = GE_UniqueIdentifier.generateDeviceUniqueIdentifier(true);
 		string to = "support@thumbdrift.example";
 		// Only the first six characters of the device identifier go into the subject. Substring
 		// throws if the identifier is shorter than six characters.
-		string sub = MyEscapeURL("Thumb Drift support | " + SystemInfo.operatingSystem + " | " + s.Substring(0, 6) + "");
+		string sub = MyEscapeURL("Thumb Drift support | " + SystemInfo.operatingSystem + " | " + deviceId.Substring(0, 6) + "");
 		string msg = "Put your message here";
 		// Stat E is lifetime coins minus current coins, i.e. coins spent. For example, 5000 earned
 		// and 1200 held gives "E: 3800".
-		string text = "A: " + GE_GameSettings.totalDistanceAdjusted + " | B: " + GE_GameSettings.getMissionNum() + " | C: " + GE_GameSettings.missionsSkipped + " | D: " + GE_GameSettings.totalCoinsAllTime + " | E: " + (GE_GameSettings.totalCoinsAllTime - GE_GameSettings.numCoins) + " | F: " + GE_GameSettings.numCarsOwned + " | G: " + GE_GameSettings.totalDeaths;
+		string stats = "A: " + GE_GameSettings.totalDistanceAdjusted + " | B: " + GE_GameSettings.getMissionNum() + " | C: " + GE_GameSettings.missionsSkipped + " | D: " + GE_GameSettings.totalCoinsAllTime + " | E: " + (GE_GameSettings.totalCoinsAllTime - GE_GameSettings.numCoins) + " | F: " + GE_GameSettings.numCarsOwned + " | G: " + GE_GameSettings.totalDeaths;
 		// The Remove Ads entry prints the negation of the stored flag. With useAds false the line
 		// reads "Remove Ads: True".
-		string s2 = "Build: " + GE_Main.instance.vnum + "\nOS: " + SystemInfo.operatingSystem + "\nModel: " + SystemInfo.deviceModel + "\nNotifications: " + MGNotifications.isNotificationsAllowed + "\nRemove Ads: " + !GE_GameSettings.useAds + "\nLang: " + Application.systemLanguage + "/" + GE_GameSettings.chosenLanguage + "\nNetwork: " + NetChecker.Instance.isNetVerified() + "\nStats: [" + text + "]";
+		string deviceInfo = "Build: " + GE_Main.instance.vnum + "\nOS: " + SystemInfo.operatingSystem + "\nModel: " + SystemInfo.deviceModel + "\nNotifications: " + MGNotifications.isNotificationsAllowed + "\nRemove Ads: " + !GE_GameSettings.useAds + "\nLang: " + Application.systemLanguage + "/" + GE_GameSettings.chosenLanguage + "\nNetwork: " + NetChecker.Instance.isNetVerified() + "\nStats: [" + stats + "]";
 		// The header line and the device block come before the placeholder message, so the user
 		// types below the technical info.
-		string body = MyEscapeURL("[Thumbdrift Technical Support Info. Do not remove]\n" + s2 + "\n-----------------------\n" + msg);
+		string body = MyEscapeURL("[Thumbdrift Technical Support Info. Do not remove]\n" + deviceInfo + "\n-----------------------\n" + msg);
 		Application.OpenURL("mailto:" + to + "?subject=" + sub + "&body=" + body);
 	}
 
@@ -517,10 +517,10 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			MGSoundManager.instance.playSoundByName("UI_toggle");
 			// Cycles 0 to 1 to 2 and back to 0, which in label terms is High to Med to Low to
 			// High. The modulo keeps any stored level inside 0..2.
-			int num = GE_GameSettings.performanceLevel;
-			num++;
-			num %= 3;
-			GE_GameSettings.SetPerformanceLevel(num);
+			int level = GE_GameSettings.performanceLevel;
+			level++;
+			level %= 3;
+			GE_GameSettings.SetPerformanceLevel(level);
 			// The switch re-reads performanceLevel after SetPerformanceLevel, so the label shows
 			// whatever level the setter actually kept.
 			switch (GE_GameSettings.performanceLevel)
@@ -626,11 +626,11 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		_hasEnteredCode = false;
 		// TryUnlockCar returns the unlocked car's name, or null when the code matches nothing. The
 		// name becomes the selected car and is passed to the loading screen.
-		string text = GE_GameSettings.TryUnlockCar(code);
-		if (text != null)
+		string carName = GE_GameSettings.TryUnlockCar(code);
+		if (carName != null)
 		{
-			GE_GameSettings.selectedCar = text;
-			MGMenuSystem.instance.openUIScreen<UI_Screen_LoadingCarSelect>(text);
+			GE_GameSettings.selectedCar = carName;
+			MGMenuSystem.instance.openUIScreen<UI_Screen_LoadingCarSelect>(carName);
 		}
 		else
 		{

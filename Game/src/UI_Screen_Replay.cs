@@ -422,7 +422,7 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		
 		MGSocial.ShareImage(shareString, _shareImage);
 		
-		MGGameServices.SetAchievement((string)(DAchievement)data.achievement.share_photo,true);
+		MGGameServices.SetAchievement(data.achievement.share_photo,true);
 		
 		if (_shareImage != null)
 		{

@@ -120,18 +120,18 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		_crossHairs = new GameObject("crossHairs");
 		_crossHairs.transform.parent = this.transform;
 
-		MGBaseObject _lCrossHair = createSprite("gViewFinderCorner");
-		_lCrossHair.transform.parent = _crossHairs.transform;
-		MGBaseObject _rCrossHair = createSprite("gViewFinderCorner");
-		_rCrossHair.transform.parent = _crossHairs.transform;
-		MGBaseObject _tlCrossHair = createSprite("gViewFinderCorner");
-		_tlCrossHair.transform.parent = _crossHairs.transform;
 		MGBaseObject _trCrossHair = createSprite("gViewFinderCorner");
 		_trCrossHair.transform.parent = _crossHairs.transform;
+		MGBaseObject _blCrossHair = createSprite("gViewFinderCorner");
+		_blCrossHair.transform.parent = _crossHairs.transform;
+		MGBaseObject _tlCrossHair = createSprite("gViewFinderCorner");
+		_tlCrossHair.transform.parent = _crossHairs.transform;
+		MGBaseObject _brCrossHair = createSprite("gViewFinderCorner");
+		_brCrossHair.transform.parent = _crossHairs.transform;
 
-		_rCrossHair.rz = MathLib.R180;
+		_blCrossHair.rz = MathLib.R180;
 		_tlCrossHair.rz = MathLib.R90;
-		_trCrossHair.rz = -MathLib.R90;
+		_brCrossHair.rz = -MathLib.R90;
 
 		// Interactables
 		_shareOverlays = new GameObject("shareOverlays");
@@ -148,17 +148,17 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 
 		if (isPortrait)
 		{
-			_lCrossHair.x = MGUIScreenBase.rightBorder - _lCrossHair.w2 - 20f;
-			_lCrossHair.y = _lCrossHair.x;
+			_trCrossHair.x = MGUIScreenBase.rightBorder - _trCrossHair.w2 - 20f;
+			_trCrossHair.y = _trCrossHair.x;
 
-			_rCrossHair.x = MGUIScreenBase.leftBorder + _rCrossHair.w2 + 20f;
-			_rCrossHair.y = _rCrossHair.x;
+			_blCrossHair.x = MGUIScreenBase.leftBorder + _blCrossHair.w2 + 20f;
+			_blCrossHair.y = _blCrossHair.x;
 			
 			_tlCrossHair.x = MGUIScreenBase.leftBorder + _tlCrossHair.w2 + 20f;
 			_tlCrossHair.y = -_tlCrossHair.x;
 			
-			_trCrossHair.x = MGUIScreenBase.rightBorder - _trCrossHair.w2 - 20f;
-			_trCrossHair.y = -_trCrossHair.x;
+			_brCrossHair.x = MGUIScreenBase.rightBorder - _brCrossHair.w2 - 20f;
+			_brCrossHair.y = -_brCrossHair.x;
 
 			// The share frame is scaled to span the full screen width, which is twice rightBorder
 			// in portrait and twice topBorder in landscape.
@@ -173,17 +173,17 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		{
 			// In landscape the corners are placed from topBorder and bottomBorder instead of right
 			// and left, and each y mirrors its x so the corners outline a centred square.
-			_lCrossHair.x = MGUIScreenBase.topBorder - _lCrossHair.w2 - 20f;
-			_lCrossHair.y = _lCrossHair.x;
+			_trCrossHair.x = MGUIScreenBase.topBorder - _trCrossHair.w2 - 20f;
+			_trCrossHair.y = _trCrossHair.x;
 
-			_rCrossHair.x = MGUIScreenBase.bottomBorder + _rCrossHair.w2 + 20f;
-			_rCrossHair.y = _rCrossHair.x;
+			_blCrossHair.x = MGUIScreenBase.bottomBorder + _blCrossHair.w2 + 20f;
+			_blCrossHair.y = _blCrossHair.x;
 			
 			_tlCrossHair.x = MGUIScreenBase.bottomBorder + _tlCrossHair.w2 + 20f;
 			_tlCrossHair.y = -_tlCrossHair.x;
 			
-			_trCrossHair.x = MGUIScreenBase.topBorder - _trCrossHair.w2 - 20f;
-			_trCrossHair.y = -_trCrossHair.x;
+			_brCrossHair.x = MGUIScreenBase.topBorder - _brCrossHair.w2 - 20f;
+			_brCrossHair.y = -_brCrossHair.x;
 
 			_bottomFrame.y = MGUIScreenBase.bottomBorder + _bottomFrame.h2;
 			_bottomFrame.s = MGUIScreenBase.topBorder * 2f / _bottomFrame.baseW;

@@ -244,14 +244,14 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 			textTitle.z = -30;
 
 
-			MGTextField b1 = createText(MGServerData.instance.getString("bulletinBody", string.Empty),
+			MGTextField textBody = createText(MGServerData.instance.getString("bulletinBody", string.Empty),
 			                           MGTextField.hAlign.left, MGTextField.vAlign.center,GE_Assets.instance.color_UI_beige,null, 36, MGUIScreenBase.rightBorder * 1.1f);
-			b1.x = MGUIScreenBase.leftBorder + 30f;
+			textBody.x = MGUIScreenBase.leftBorder + 30f;
 			// The body is placed below the title: the two half-heights are subtracted, plus a
 			// 10-unit gap.
-			b1.y = textTitle.y - textTitle.h2 - b1.h2 - 10f;
+			textBody.y = textTitle.y - textTitle.h2 - textBody.h2 - 10f;
 
-			b1.z = -35.0f;
+			textBody.z = -35.0f;
 			UI_Screen_Thumbdrift_Base.animatedUIEnabledOnNewObjects = true;
 
 			// The bulletin keys are cleared from local storage once shown, but the display itself
@@ -312,15 +312,15 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 			
 			btnAbout.y = MGUIScreenBase.bottomBorder + btnTrophy.h2 + distance;
 
-			MGButton btnchangeTheGame = createButtonSprite ("gBtnTrailer", handleTutorialClick);
+			MGButton btnTutorial = createButtonSprite ("gBtnTrailer", handleTutorialClick);
 
 			// A scale of 0.0001 makes the tutorial button effectively invisible, although it still
 			// gets a position.
-			btnchangeTheGame.s = scalingVal *.0001f;
+			btnTutorial.s = scalingVal *.0001f;
 
-			btnchangeTheGame.x = MGUIScreenBase.leftBorder * scalingVal + ( (MGUIScreenBase.rightBorder - MGUIScreenBase.leftBorder)*0.8f ) * scalingVal;
+			btnTutorial.x = MGUIScreenBase.leftBorder * scalingVal + ( (MGUIScreenBase.rightBorder - MGUIScreenBase.leftBorder)*0.8f ) * scalingVal;
 
-			btnchangeTheGame.y = MGUIScreenBase.bottomBorder + btnTrophy.h2 + distance;
+			btnTutorial.y = MGUIScreenBase.bottomBorder + btnTrophy.h2 + distance;
 
 			MGTextField.defaultFont = GE_Assets.instance.currentFont;
 
@@ -390,13 +390,13 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 			
 			btnAbout.y = MGUIScreenBase.bottomBorder + btnTrophy.h2 + distance;
 
-			MGButton btnchangeTheGame = createButtonSprite ("gBtnTrailer",handleTutorialClick);
+			MGButton btnTutorial = createButtonSprite ("gBtnTrailer",handleTutorialClick);
 
-			btnchangeTheGame.s = scalingVal *.0001f;
+			btnTutorial.s = scalingVal *.0001f;
 
-			btnchangeTheGame.x = MGUIScreenBase.leftBorder * scalingVal + ( (MGUIScreenBase.rightBorder - MGUIScreenBase.leftBorder)*0.8f ) * scalingVal;
+			btnTutorial.x = MGUIScreenBase.leftBorder * scalingVal + ( (MGUIScreenBase.rightBorder - MGUIScreenBase.leftBorder)*0.8f ) * scalingVal;
 
-			btnchangeTheGame.y = MGUIScreenBase.bottomBorder + btnTrophy.h2 + distance;
+			btnTutorial.y = MGUIScreenBase.bottomBorder + btnTrophy.h2 + distance;
 
 			MGTextField.defaultFont = GE_Assets.instance.currentFont;
 

@@ -416,10 +416,7 @@ public class UI_Screen_MainMenu : UI_Screen_Thumbdrift_Base
 	void handleFailyBtnClick(MGUIInteraction uii = null){
 		/* Opens Failybrakes in Play Store through Link.*/
 		GE_Analytics.Linkout("faily brakes");
-		string urlToOpen;
-		urlToOpen = GE_GameSettings.failyBrakesURLAndroid;
-
-		Application.OpenURL(urlToOpen);
+		Application.OpenURL(GE_GameSettings.failyBrakesURLAndroid);
 	}
 	void handleBetaShow(MGUIInteraction uii = null){
 

@@ -24,20 +24,20 @@ public class UI_Screen_GameSocial : UI_Screen_Thumbdrift_Base
 
 		float wdth = 200;
 		float hght = 190;
-		Vector3 scale = new Vector3(0, -50, z);
+		Vector3 valOffset = new Vector3(0, -50, z);
 
 		// Mission stats are laid out in two columns, one at mpos - wdth and one at mpos + wdth.
 		// Rows step down by multiples of hght, and each right-hand entry sits 0.38 * hght higher
 		// than its left partner, giving a staggered pattern. The value text is drawn 50 units
 		// below its label.
-		CreateStat(GE_CopyDeck.MissionsComplete, (GE_GameSettings.getMissionNum() - 1) + "/" + GE_GameSettings.maxMissions, new Vector3(mpos - wdth, topbegin - (hght * 0.38f), z), scale);
-		CreateStat(GE_CopyDeck.MissionsSkipped, GE_GameSettings.missionsSkipped + "", new Vector3(mpos + wdth, topbegin, z), scale);
-		CreateStat(GE_CopyDeck.TotalDist, GE_GameSettings.totalDistanceAdjusted.ToString("N0"), new Vector3(mpos - wdth, topbegin - (hght * 1.5f), z), scale);
-		CreateStat(GE_CopyDeck.TotalCrashes, GE_GameSettings.totalDeaths.ToString("N0"), new Vector3(mpos + wdth, topbegin - (hght * 1.5f) + (hght * 0.38f), z), scale);
-		CreateStat(GE_CopyDeck.TotalCoins, GE_GameSettings.totalCoinsAllTime.ToString("N0"), new Vector3(mpos - wdth, topbegin - (hght * 2.5f), z), scale);
+		CreateStat(GE_CopyDeck.MissionsComplete, (GE_GameSettings.getMissionNum() - 1) + "/" + GE_GameSettings.maxMissions, new Vector3(mpos - wdth, topbegin - (hght * 0.38f), z), valOffset);
+		CreateStat(GE_CopyDeck.MissionsSkipped, GE_GameSettings.missionsSkipped + "", new Vector3(mpos + wdth, topbegin, z), valOffset);
+		CreateStat(GE_CopyDeck.TotalDist, GE_GameSettings.totalDistanceAdjusted.ToString("N0"), new Vector3(mpos - wdth, topbegin - (hght * 1.5f), z), valOffset);
+		CreateStat(GE_CopyDeck.TotalCrashes, GE_GameSettings.totalDeaths.ToString("N0"), new Vector3(mpos + wdth, topbegin - (hght * 1.5f) + (hght * 0.38f), z), valOffset);
+		CreateStat(GE_CopyDeck.TotalCoins, GE_GameSettings.totalCoinsAllTime.ToString("N0"), new Vector3(mpos - wdth, topbegin - (hght * 2.5f), z), valOffset);
 		// Dividing by Mathf.Max(totalDeaths, 1) avoids a divide-by-zero when there are no crashes,
 		// so the average then shows the whole distance.
-		CreateStat(GE_CopyDeck.Average, (GE_GameSettings.totalDistanceAdjusted / Mathf.Max(GE_GameSettings.totalDeaths, 1)).ToString("N0"), new Vector3(mpos + wdth, topbegin - (hght * 2.5f) + (hght * 0.38f), z), scale);
+		CreateStat(GE_CopyDeck.Average, (GE_GameSettings.totalDistanceAdjusted / Mathf.Max(GE_GameSettings.totalDeaths, 1)).ToString("N0"), new Vector3(mpos + wdth, topbegin - (hght * 2.5f) + (hght * 0.38f), z), valOffset);
 
 		MGTextField.defaultFont = GE_Assets.instance.currentFont;
 

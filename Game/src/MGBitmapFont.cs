@@ -164,13 +164,13 @@ public class MGBitmapFontLoader
 
 			// Each value is passed to initCharacterData in its matching parameter position, so
 			// xOffset gets the file's xoffset and xAdvance its xadvance.
-			int xadv = int.Parse(subTextureNode.Attributes.GetNamedItem("xoffset").Value);
+			int xoff = int.Parse(subTextureNode.Attributes.GetNamedItem("xoffset").Value);
 			int yoff = int.Parse(subTextureNode.Attributes.GetNamedItem("yoffset").Value);
-			int xoff = int.Parse(subTextureNode.Attributes.GetNamedItem("xadvance").Value);
+			int xadv = int.Parse(subTextureNode.Attributes.GetNamedItem("xadvance").Value);
 			int keycode = int.Parse(subTextureNode.Attributes.GetNamedItem("id").Value);
 			string spriteName = "fontChar_" + Char.ConvertFromUtf32(keycode);
 
-			tempSpriteData.initCharacterData(spriteName, tempw, temph, tempx, tempy, xadv, yoff, xoff, keycode);
+			tempSpriteData.initCharacterData(spriteName, tempw, temph, tempx, tempy, xoff, yoff, xadv, keycode);
 			// Must follow the common element parse; glyphs copy LineHeight at this moment.
 			tempSpriteData.lineHeight = fontSheet.LineHeight;
 

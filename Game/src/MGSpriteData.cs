@@ -81,28 +81,28 @@ public class MGSpriteData
 		{
 			// Shifts the quad from the trim frame's centre; frameWidth 100, frameX -10, width 60
 			// gives offs0 = 50 - 40 = 10, so _fx = -10. inWidth/2 is integer division.
-			float offs0 = (float)(inFW / 2f) - ((float)Mathf.Abs(inFX) + inWidth / 2);
+			float offs0 = (inFW / 2f) - ((float)Mathf.Abs(inFX) + inWidth / 2);
 			
-			_fx = -(float)offs0;
+			_fx = -offs0;
 			
-			float offs1 = (float)(inFH / 2f) - ((float)Mathf.Abs(inFY) + inHeight / 2);
+			float offs1 = (inFH / 2f) - ((float)Mathf.Abs(inFY) + inHeight / 2);
 			
-			_fy = -(float)offs1;
+			_fy = -offs1;
 		}
 
 		
 		Vector2[] newUVs = new Vector2[4];
 		newUVs[0].x = _x;
-		newUVs[0].y = (float)_y + _h;
+		newUVs[0].y = _y + _h;
 		
 		newUVs[1].x = _x + _w;
-		newUVs[1].y = (float)_y + _h;
+		newUVs[1].y = _y + _h;
 		
 		newUVs[2].x = _x;
-		newUVs[2].y = (float)_y;
+		newUVs[2].y = _y;
 		
 		newUVs[3].x = _x + _w;
-		newUVs[3].y = (float)_y;
+		newUVs[3].y = _y;
 		
 		_uvList[inFrameNum - 1] = newUVs;
 		

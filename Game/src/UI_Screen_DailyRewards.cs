@@ -46,7 +46,7 @@ public class UI_Screen_DailyRewards : UI_Screen_Thumbdrift_Base {
     }
 
 	private void addDayRow(string dayTitleCopy, string descCopy, int numCoins, bool lit){
-		Color titleDescColor = GE_Assets.instance.color_UI_darkGrey;
+		Color panelColor = GE_Assets.instance.color_UI_darkGrey;
 		Color numColor = Color.white;
 		Color descTextColor = Color.white;
 		Color titleColor = GE_Assets.instance.color_UI_gold;
@@ -55,11 +55,11 @@ public class UI_Screen_DailyRewards : UI_Screen_Thumbdrift_Base {
 			numColor = Color.black;
 			descTextColor = Color.black;
 			titleColor = Color.black;
-			titleDescColor = GE_Assets.instance.color_UI_gold;
+			panelColor = GE_Assets.instance.color_UI_gold;
 		}
 		//Panel
 		MGBaseObject bgRect = addHorizontalSlamItem("gDailyRow", new Vector3(0, _yStack, 0));
-		MGMeshUtil.setMeshColor(bgRect, titleDescColor);
+		MGMeshUtil.setMeshColor(bgRect, panelColor);
 
 		//Title
 		MGTextField titleField = createText(dayTitleCopy, MGTextField.hAlign.left, MGTextField.vAlign.center, titleColor, null, 30);

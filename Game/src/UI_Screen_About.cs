@@ -75,20 +75,20 @@ public class UI_Screen_About : UI_Screen_Thumbdrift_Base
 
         // Soundtrack
 
-        MGTextField _creditsTextAlt = createText(GE_CopyDeck.BatterieText, MGTextField.hAlign.center, MGTextField.vAlign.center, new Color(0.5f, 0.5f, 0.5f, 0.5f), GE_Assets.instance.currentFont, 24);
-        _creditsTextAlt.rz = 0;
+        MGTextField _soundtrackText = createText(GE_CopyDeck.BatterieText, MGTextField.hAlign.center, MGTextField.vAlign.center, new Color(0.5f, 0.5f, 0.5f, 0.5f), GE_Assets.instance.currentFont, 24);
+        _soundtrackText.rz = 0;
         // Fixed y, so its position doesn't depend on how tall the credits block above it is.
-        _creditsTextAlt.y = -600;
+        _soundtrackText.y = -600;
 
         MGButton _btnBatterie = createButtonSprite("gBatterie", handleBatterie, string.Empty);
-        _btnBatterie.y = _creditsTextAlt.y - _creditsTextAlt.h - _btnBatterie.h2 - 10;
+        _btnBatterie.y = _soundtrackText.y - _soundtrackText.h - _btnBatterie.h2 - 10;
 
-        MGTextField _androidFont = createText(GE_CopyDeck.AndroidRobotLicense, MGTextField.hAlign.center, MGTextField.vAlign.center, new Color(0.5f, 0.5f, 0.5f, 0.5f), GE_Assets.instance.currentFont, 13);
-        _androidFont.y = _btnBatterie.y - _btnBatterie.h - _androidFont.h2 - 10;
-        _androidFont.rz = 0;
+        MGTextField _androidLicenseText = createText(GE_CopyDeck.AndroidRobotLicense, MGTextField.hAlign.center, MGTextField.vAlign.center, new Color(0.5f, 0.5f, 0.5f, 0.5f), GE_Assets.instance.currentFont, 13);
+        _androidLicenseText.y = _btnBatterie.y - _btnBatterie.h - _androidLicenseText.h2 - 10;
+        _androidLicenseText.rz = 0;
 
         // Scales the licence text so it fits the available width.
-        ScaleTextFitObject(_androidFont, rightBorder, 70f );
+        ScaleTextFitObject(_androidLicenseText, rightBorder, 70f );
 
         // Opening this screen unlocks the credits achievement.
         MGGameServices.SetAchievement(DAchievement.view_credits, true);

@@ -158,27 +158,27 @@ public class MGAtlasLoader
 		
 		
 		
-		foreach (MGSpriteData tempSD_b in spriteDataArray)
+		foreach (MGSpriteData baseSprite in spriteDataArray)
 		{
-			int animNumInt =tempSD_b.spriteName.IndexOf("f0001");
-			bool hasFrames = animNumInt > 0? true : false;
+			int frameMarkerIndex =baseSprite.spriteName.IndexOf("f0001");
+			bool hasFrames = frameMarkerIndex > 0? true : false;
 			
 			
 			List<MGSpriteData> extraSpriteDataArray = new List<MGSpriteData>();
 			
 			if (hasFrames)
 			{
-				string[] tempStringArray = tempSD_b.spriteName.Split(new string[]{"_f0001"}, StringSplitOptions.None);
+				string[] tempStringArray = baseSprite.spriteName.Split(new string[]{"_f0001"}, StringSplitOptions.None);
 					string tempStringName = tempStringArray[0];
 				
-				tempSD_b.spriteName = tempStringName;
+				baseSprite.spriteName = tempStringName;
 				
-				extraSpriteDataArray = getSpriteDataArrayFromExistingArrayWithNamesMatching (tempStringName, spriteDataArray, tempSD_b);
-				tempSD_b.prepArraysWithNumFrames(extraSpriteDataArray.Count + 1);
+				extraSpriteDataArray = getSpriteDataArrayFromExistingArrayWithNamesMatching (tempStringName, spriteDataArray, baseSprite);
+				baseSprite.prepArraysWithNumFrames(extraSpriteDataArray.Count + 1);
 			}
 			else 
 			{
-				tempSD_b.prepArraysWithNumFrames(1);
+				baseSprite.prepArraysWithNumFrames(1);
 			}
 
 			// A nonzero manual size overrides the texture size for UV division, for data authored
@@ -193,7 +193,7 @@ public class MGAtlasLoader
 			if (manualTexHeight != 0)
 				texHeight = manualTexHeight;
 
-			tempSD_b.createBaseRenderDataFromSourceSize(texWidth, texHeight);
+			baseSprite.createBaseRenderDataFromSourceSize(texWidth, texHeight);
 			
 			
 			if (extraSpriteDataArray.Count > 0)
@@ -202,31 +202,31 @@ public class MGAtlasLoader
 				foreach (MGSpriteData tempSD_extra in extraSpriteDataArray)
 				{
 					
-					if (tempSD_b == tempSD_extra)
+					if (baseSprite == tempSD_extra)
 						continue;
 					
-					tempSD_b.addRenderDataFromSourceWidth(texWidth, texHeight, i++, tempSD_extra.w, tempSD_extra.h, tempSD_extra.ox, tempSD_extra.oy, tempSD_extra.fw, tempSD_extra.fh, tempSD_extra.fx, tempSD_extra.fy);
+					baseSprite.addRenderDataFromSourceWidth(texWidth, texHeight, i++, tempSD_extra.w, tempSD_extra.h, tempSD_extra.ox, tempSD_extra.oy, tempSD_extra.fw, tempSD_extra.fh, tempSD_extra.fx, tempSD_extra.fy);
 				}
 				
-				tempSD_b.totalFrames = extraSpriteDataArray.Count + 1;
+				baseSprite.totalFrames = extraSpriteDataArray.Count + 1;
 			}
 			else 
 			{
-				tempSD_b.totalFrames = 1;
+				baseSprite.totalFrames = 1;
 			}
 			
-			tempSD_b.texID = 0;
+			baseSprite.texID = 0;
 			
-			tempSD_b.atlasTexName = texName;
+			baseSprite.atlasTexName = texName;
 			// Duplicate names across atlases are allowed; the latest load wins and unloading the
 			// older atlas can remove it by name.
-			if (templateSprites.ContainsKey(tempSD_b.spriteName))
+			if (templateSprites.ContainsKey(baseSprite.spriteName))
 			{
-				Debug.LogWarning("more than one sprite was loaded with the name: " + tempSD_b.spriteName + " newAtlas: " + texPath + " oldAtlas: " + templateSprites[tempSD_b.spriteName].atlasTexName);
+				Debug.LogWarning("more than one sprite was loaded with the name: " + baseSprite.spriteName + " newAtlas: " + texPath + " oldAtlas: " + templateSprites[baseSprite.spriteName].atlasTexName);
 			}
-			templateSprites[tempSD_b.spriteName] = tempSD_b;
+			templateSprites[baseSprite.spriteName] = baseSprite;
 
-			returnSpriteDataList.Add (tempSD_b);
+			returnSpriteDataList.Add (baseSprite);
 			
 		}
 

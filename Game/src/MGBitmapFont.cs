@@ -188,35 +188,35 @@ public class MGBitmapFontLoader
 
 		fontSheet.CharacterHeightDifference = maxOffset - minOffset;
 
-		foreach (MGBitmapFontCharacter tempSD_b in newSpriteDataArray)
+		foreach (MGBitmapFontCharacter baseSprite in newSpriteDataArray)
 		{
 			
 			// Glyph names begin "fontChar_" so the marker is never at index 0; a name containing
 			// "f0001" is treated as the first frame of an animation.
-			int animNumInt = tempSD_b.spriteName.IndexOf("f0001");
-			bool hasFrames = animNumInt > 0? true : false;
+			int frameMarkerIndex = baseSprite.spriteName.IndexOf("f0001");
+			bool hasFrames = frameMarkerIndex > 0? true : false;
 			
 			
 			List<MGBitmapFontCharacter> extraSpriteDataArray = new List<MGBitmapFontCharacter>();
 			
 			if (hasFrames)
 			{
-				string[] tempStringArray = tempSD_b.spriteName.Split(new string[]{"_f0001"}, StringSplitOptions.None);
+				string[] tempStringArray = baseSprite.spriteName.Split(new string[]{"_f0001"}, StringSplitOptions.None);
 				string tempStringName = tempStringArray[0];
 				
-				tempSD_b.spriteName = tempStringName;
+				baseSprite.spriteName = tempStringName;
 				
-				extraSpriteDataArray = getSpriteDataArrayFromExistingArrayWithNamesMatching (tempStringName, newSpriteDataArray, tempSD_b);
+				extraSpriteDataArray = getSpriteDataArrayFromExistingArrayWithNamesMatching (tempStringName, newSpriteDataArray, baseSprite);
 				// One slot for the base frame plus one per matched extra frame.
-				tempSD_b.prepArraysWithNumFrames(extraSpriteDataArray.Count + 1);
+				baseSprite.prepArraysWithNumFrames(extraSpriteDataArray.Count + 1);
 			}
 			else 
 			{
-				tempSD_b.prepArraysWithNumFrames(1);
+				baseSprite.prepArraysWithNumFrames(1);
 			}
 			
 			// Frame 1 always comes from the glyph's own rectangle.
-			tempSD_b.createBaseRenderDataFromSourceSize(scaleW, scaleH);
+			baseSprite.createBaseRenderDataFromSourceSize(scaleW, scaleH);
 			
 			
 			if (extraSpriteDataArray.Count > 0)
@@ -226,24 +226,24 @@ public class MGBitmapFontLoader
 				int i = 2;
 				foreach (MGBitmapFontCharacter tempSD_extra in extraSpriteDataArray)
 				{
-					if (tempSD_b == tempSD_extra)
+					if (baseSprite == tempSD_extra)
 							continue;
 					
-					tempSD_b.addRenderDataFromSourceWidth(targetAtlasTex.width, targetAtlasTex.height, i++, tempSD_extra.w, tempSD_extra.h, tempSD_extra.ox, tempSD_extra.oy, 0,0,0,0);
+					baseSprite.addRenderDataFromSourceWidth(targetAtlasTex.width, targetAtlasTex.height, i++, tempSD_extra.w, tempSD_extra.h, tempSD_extra.ox, tempSD_extra.oy, 0,0,0,0);
 				}
 				
-				tempSD_b.totalFrames = extraSpriteDataArray.Count + 1;
+				baseSprite.totalFrames = extraSpriteDataArray.Count + 1;
 			}
 			else 
 			{
-				tempSD_b.totalFrames = 1;
+				baseSprite.totalFrames = 1;
 			}
 			
-			tempSD_b.texID = 0;
+			baseSprite.texID = 0;
 			
-			tempSD_b.atlasTexName = texName;
+			baseSprite.atlasTexName = texName;
 			// Later glyphs with the same id overwrite earlier ones.
-			fontSheet[tempSD_b.keyCode] = tempSD_b;
+			fontSheet[baseSprite.keyCode] = baseSprite;
 
 			
 		}

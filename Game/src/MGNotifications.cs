@@ -215,13 +215,13 @@ public class MGNotifications
 	#region Android Methods
 	static void InitializeAndroid()
 	{
-		// The handler name says iOS, but it is wired to the Android launch-id event. An id of -1
-		// means the app was not opened from a notification.
-		AndroidNotificationManager.Instance.OnNotificationIdLoaded += CheckAppOpenedWithNotificationIOS;
+		// An id of -1 from the Android launch-id event means the app was not opened from a
+		// notification.
+		AndroidNotificationManager.Instance.OnNotificationIdLoaded += CheckAppOpenedWithNotificationAndroid;
 		AndroidNotificationManager.Instance.LocadAppLaunchNotificationId ();
 	}
 
-	static void CheckAppOpenedWithNotificationIOS(int notificationID)
+	static void CheckAppOpenedWithNotificationAndroid(int notificationID)
 	{
 		Debug.Log("OnNotificationIdLoaded: " + notificationID);
 		if(notificationID != -1)
@@ -323,13 +323,13 @@ public class MGNotifications
 	public static string GetRandomCopyByIDTag(string id, string defaultString)
 	{
 		List<DataTypes.Copy> copyPieces = new List<DataTypes.Copy>();
-		foreach(DataTypes.Copy copIggy in Data.copy)
+		foreach(DataTypes.Copy piece in Data.copy)
 		{
 			// Uses a case-insensitive substring match, so a tag also matches longer ids that
 			// contain it. One match is picked at random; with none, the default is returned.
-			if(copIggy.id.ToLower().Contains(id.ToLower()))
+			if(piece.id.ToLower().Contains(id.ToLower()))
 			{
-				copyPieces.Add(copIggy);
+				copyPieces.Add(piece);
 			}
 		}
 		if(copyPieces.Count > 0)

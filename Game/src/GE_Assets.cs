@@ -317,7 +317,7 @@ public class GE_Assets : MonoBehaviour
 
     public void UnloadUnusedCars()
 	{
-		List<Transform> moveCars = new List<Transform>();
+		List<Transform> keptCars = new List<Transform>();
 		for(int i = 0; i < cars.Length; i++)
 		{
 			if(cars[i] != null)
@@ -341,13 +341,13 @@ public class GE_Assets : MonoBehaviour
 				}
 				else if(cars[i] != null)
 				{
-					moveCars.Add(cars[i]);
+					keptCars.Add(cars[i]);
 				}
 			}
 		}
 		// The cars array is shrunk to only the prefabs still referenced.
-		cars = moveCars.ToArray();
-		moveCars = null;
+		cars = keptCars.ToArray();
+		keptCars = null;
 		Resources.UnloadUnusedAssets();
 
 

@@ -250,15 +250,13 @@ public class MGNotifications
 	static void OnFakeInitializeDialogCloseAndroid(AndroidDialogResult result)
 	{
 		// Unsubscribes so a later dialog that reuses this handler does not fire twice.
-		AndroidDialog me = _fakeInitializeDialogAndroid;
-		me.ActionComplete -= OnFakeInitializeDialogCloseAndroid;
+		_fakeInitializeDialogAndroid.ActionComplete -= OnFakeInitializeDialogCloseAndroid;
 		AllowNotifications(result == AndroidDialogResult.YES);
 	}
 	
 	static void OnFakeRateDialogCloseAndroid(AndroidDialogResult result)
 	{
-		AndroidRateUsPopUp me = _fakeRateDialogAndroid;
-		me.ActionComplete -= OnFakeRateDialogCloseAndroid;
+		_fakeRateDialogAndroid.ActionComplete -= OnFakeRateDialogCloseAndroid;
 		// Only LATER allows asking again; every other result stops further requests.
 		if(result == AndroidDialogResult.LATER)
 		{
@@ -334,7 +332,7 @@ public class MGNotifications
 		}
 		if(copyPieces.Count > 0)
 		{
-			return((string)(DTranslation)copyPieces[(UnityEngine.Random.Range(0, copyPieces.Count))]);
+			return((string)copyPieces[(UnityEngine.Random.Range(0, copyPieces.Count))]);
 		}
 		else
 		{

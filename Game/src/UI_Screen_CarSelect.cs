@@ -2042,9 +2042,9 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 		private void SetAchievementBuyCar(Boolean freeCar)
 		{
 			if (freeCar) {
-				MGGameServices.SetAchievement((string)Data.achievement.car_free, true);
+				MGGameServices.SetAchievement(Data.achievement.car_free, true);
 			} else {
-				MGGameServices.SetAchievement((string)Data.achievement.car_new, true);
+				MGGameServices.SetAchievement(Data.achievement.car_new, true);
 			}
 			SetAchievementCarsOwned();
 		}
@@ -2052,10 +2052,10 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 		private void SetAchievementCarsOwned()
 		{
 			if (GE_GameSettings.numCarsOwned >= 10) {
-				MGGameServices.SetAchievement((string)Data.achievement.car_10, true);
+				MGGameServices.SetAchievement(Data.achievement.car_10, true);
 			}
 			if (GE_GameSettings.numCarsOwned >= 30) {
-				MGGameServices.SetAchievement((string)Data.achievement.car_30, true);
+				MGGameServices.SetAchievement(Data.achievement.car_30, true);
 			}
 		}
 		

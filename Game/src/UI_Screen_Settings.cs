@@ -41,13 +41,13 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		_waitingForPurchasesRestored = false;
 		createBackBtn();
 		MGTextField.defaultFont = GE_Assets.instance.currentFont;
-		MGBaseObject mGBaseObject = createSprite("gCoinIcon");
-		mGBaseObject.x = MGUIScreenBase.rightBorder - mGBaseObject.w2;
-		mGBaseObject.y = MGUIScreenBase.topBorder - mGBaseObject.h2;
-		mGBaseObject.GetComponent<Renderer>().enabled = false;
+		MGBaseObject secretTutorialSpot = createSprite("gCoinIcon");
+		secretTutorialSpot.x = MGUIScreenBase.rightBorder - secretTutorialSpot.w2;
+		secretTutorialSpot.y = MGUIScreenBase.topBorder - secretTutorialSpot.h2;
+		secretTutorialSpot.GetComponent<Renderer>().enabled = false;
 		// The coin icon is an invisible hotspot in the top-right corner. Interacting with it
 		// starts the tutorial, but only for players who have already played it.
-		setObjectInteraction(mGBaseObject, handleSecretTutorial, MGUIInteraction.interactionPhase.all, 5f);
+		setObjectInteraction(secretTutorialSpot, handleSecretTutorial, MGUIInteraction.interactionPhase.all, 5f);
 		// Slider range is 0.25 to 1 with a default of 0.6. The value is stored under
 		// "steerSensitivity".
 		_turnSensitivity = createSliderBar("gSliderBase", "gSliderHandle", 0.25f, 1f, 0.6f, 10f, true, changeSliderVal, saveSliderVal, "steerSensitivity", GE_CopyDeck.SteerSensitivity, 5f, 3f);
@@ -61,15 +61,15 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 		_turnSensitivity.sliderLabel.rz = 0f;
 		_turnSensitivity.rz = MathLib.degreesToRadians(10f);
 		_turnSensitivity.transform.parent = base.transform;
-		MGBaseObject mGBaseObject2 = createSprite("gSensitivityIcon");
+		MGBaseObject sensitivityIcon = createSprite("gSensitivityIcon");
 		// The icon is parented to the handle so it moves with it. LPZ is called before the local
 		// offsets are applied.
-		mGBaseObject2.transform.parent = _turnSensitivity.sliderHandle.transform;
-		mGBaseObject2.LPZ();
-		mGBaseObject2.x -= 9f;
-		mGBaseObject2.y += 18f;
-		mGBaseObject2.z -= 50f;
-		mGBaseObject2.s = 0.75f;
+		sensitivityIcon.transform.parent = _turnSensitivity.sliderHandle.transform;
+		sensitivityIcon.LPZ();
+		sensitivityIcon.x -= 9f;
+		sensitivityIcon.y += 18f;
+		sensitivityIcon.z -= 50f;
+		sensitivityIcon.s = 0.75f;
 		// Phones always get the reduced slider. Tablets get it only when the slider base is wider
 		// than the right border minus a 50-unit margin.
 		if (!MGDeviceData.isTablet || MGUIScreenBase.rightBorder - 50f < _turnSensitivity.sliderBase.w)
@@ -217,33 +217,33 @@ public class UI_Screen_Settings : UI_Screen_Thumbdrift_Base
 			_restorePurchasesBtn.visible = false;
 		}
 		_restorePurchasesBtn.visible = false;
-		MGButton mGButton = createLabeledButtonSprite(GE_CopyDeck.Support, "gRectangleBtn", handleSupport);
-		mGButton.s = 0.001f;
-		mGButton.label.rz = 0f;
+		MGButton supportBtn = createLabeledButtonSprite(GE_CopyDeck.Support, "gRectangleBtn", handleSupport);
+		supportBtn.s = 0.001f;
+		supportBtn.label.rz = 0f;
 		// The support button stacks above the restore button only when restore is visible.
 		// Otherwise it sits at the bottom border.
 		if (_restorePurchasesBtn != null && _restorePurchasesBtn.visible)
 		{
-			mGButton.y = _restorePurchasesBtn.y + _restorePurchasesBtn.h2 + mGButton.h2 + 35f;
+			supportBtn.y = _restorePurchasesBtn.y + _restorePurchasesBtn.h2 + supportBtn.h2 + 35f;
 		}
 		else
 		{
-			mGButton.y = MGUIScreenBase.bottomBorder + mGButton.h2 + 35f;
+			supportBtn.y = MGUIScreenBase.bottomBorder + supportBtn.h2 + 35f;
 		}
 		if (Screen.width > Screen.height)
 		{
-			mGButton.x = MGUIScreenBase.rightBorder - mGButton.w2 - 20f;
+			supportBtn.x = MGUIScreenBase.rightBorder - supportBtn.w2 - 20f;
 		}
-		MGButton mGButton2 = createLabeledButtonSprite(GE_CopyDeck.EnterCode, "gRectangleBtn", handleCarCodeClick);
+		MGButton enterCodeBtn = createLabeledButtonSprite(GE_CopyDeck.EnterCode, "gRectangleBtn", handleCarCodeClick);
 		if (!MGDeviceData.isTablet)
 		{
-			mGButton2.s = 0.75f;
+			enterCodeBtn.s = 0.75f;
 		}
-		mGButton2.label.rz = 0f;
-		mGButton2.y = mGButton.y + mGButton.h2 + mGButton2.h2 + 35f;
+		enterCodeBtn.label.rz = 0f;
+		enterCodeBtn.y = supportBtn.y + supportBtn.h2 + enterCodeBtn.h2 + 35f;
 		if (Screen.width > Screen.height)
 		{
-			mGButton2.x = MGUIScreenBase.rightBorder - mGButton2.w2 - 20f;
+			enterCodeBtn.x = MGUIScreenBase.rightBorder - enterCodeBtn.w2 - 20f;
 		}
 	}
 

@@ -77,21 +77,21 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 
 		MGTextField.defaultFont = GE_Assets.instance.currentFont;
 
-		MGTextField newText = createText(GE_CopyDeck.Share, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white , null, 0, 0f);
-		newText.transform.rotation = Quaternion.identity;
-		newText.x = _btnShareConfirm.x - _btnShareConfirm.w * 0.42f / 2f;
-		newText.y = _btnShareConfirm.y;	
-		containTextInFrame(newText, _btnShareConfirm.w * 0.58f, _btnShareConfirm.h * 0.8f);
-		newText.transform.SetParent(_btnShareConfirm.transform);
+		MGTextField shareLabel = createText(GE_CopyDeck.Share, MGTextField.hAlign.center, MGTextField.vAlign.center, Color.white , null, 0, 0f);
+		shareLabel.transform.rotation = Quaternion.identity;
+		shareLabel.x = _btnShareConfirm.x - _btnShareConfirm.w * 0.42f / 2f;
+		shareLabel.y = _btnShareConfirm.y;	
+		containTextInFrame(shareLabel, _btnShareConfirm.w * 0.58f, _btnShareConfirm.h * 0.8f);
+		shareLabel.transform.SetParent(_btnShareConfirm.transform);
 		
 		if (GE_GameSettings.eligibleForShareCoins)
 		{
-			MGTextField newText2 = createText("100", MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, GE_Assets.instance.englishFont, 0, 0f);
-			newText2.transform.rotation = Quaternion.identity;
-			newText2.x = _btnShareConfirm.x + _btnShareConfirm.w * 0.58f / 2f - 20f;
-			newText2.y = _btnShareConfirm.y;	
-			containTextInFrame(newText2, _btnShareConfirm.w * 0.3f, _btnShareConfirm.h * 0.8f);
-			newText2.transform.SetParent(_btnShareConfirm.transform);
+			MGTextField shareCoinsText = createText("100", MGTextField.hAlign.center, MGTextField.vAlign.center, Color.black, GE_Assets.instance.englishFont, 0, 0f);
+			shareCoinsText.transform.rotation = Quaternion.identity;
+			shareCoinsText.x = _btnShareConfirm.x + _btnShareConfirm.w * 0.58f / 2f - 20f;
+			shareCoinsText.y = _btnShareConfirm.y;	
+			containTextInFrame(shareCoinsText, _btnShareConfirm.w * 0.3f, _btnShareConfirm.h * 0.8f);
+			shareCoinsText.transform.SetParent(_btnShareConfirm.transform);
 			
 			MGTextField.defaultFont = GE_Assets.instance.currentFont;
 		}
@@ -99,7 +99,7 @@ public class UI_Screen_Replay : UI_Screen_Thumbdrift_Base
 		{
 			_btnShareConfirm.swapSpriteData(MGAtlasLoader.getSpriteNamed("btnShareNoCoins"));
 			// Without the coin count, the Share label is re-centred on the button.
-			newText.x = 0f;
+			shareLabel.x = 0f;
 		}
 		
 		// IN-GAME REPLAY

@@ -57,12 +57,12 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 		coin.transform.position = numText.transform.position - slantForward * (numText.w2 + (coin.w2 + 15));
 
 		//Toggle
-		MGBaseObject re = createSprite("gToggleBtn_f0002");
-		re.sx = rightBorder*2.05f / re.w + 2;
-		re.rz = MathLib.degreesToRadians(7);
-		re.sy *= 2;
-		re.x += re.w2*0.1f;
-		re.ly = 163;
+		MGBaseObject descBand = createSprite("gToggleBtn_f0002");
+		descBand.sx = rightBorder*2.05f / descBand.w + 2;
+		descBand.rz = MathLib.degreesToRadians(7);
+		descBand.sy *= 2;
+		descBand.x += descBand.w2*0.1f;
+		descBand.ly = 163;
 
 		MGTextField descField = createText(GE_CopyDeck.DoubleCoinsSubline, MGTextField.hAlign.right, MGTextField.vAlign.center, Color.white, null, 50, rightBorder * .9f);
 		descField.ly = coin.ly - coin.h2 - descField.h2 - 255;
@@ -71,7 +71,7 @@ public class UI_Screen_DoubleCoins : UI_Screen_Thumbdrift_Base {
 
 		descField.lz -=5;
 
-		ScaleTextFitObject(descField, re,.24f,.56f);
+		ScaleTextFitObject(descField, descBand,.24f,.56f);
 
 		_btnDoubleCoins = createButtonSprite("gBtnMiniBlack", handleDouble, string.Empty, -1, 2.25f);
 		_btnDoubleCoins.x = 60;

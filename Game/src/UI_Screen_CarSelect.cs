@@ -245,24 +245,24 @@ public class UI_Screen_CarSelect : UI_Screen_Thumbdrift_Base
 				else if(cCarScroll.isUnlockedWithTwitter && !cCarScroll.isOwned && customInputVal != cCarScroll.carDataID)
 				{					
 					/* Show an lock-in-progress for tweet cars */
-					MGBaseObject tGrayLock = createSprite("gLogoTwitter");
-					tGrayLock.GetComponent<MeshRenderer>().material.color = UI_Screen_Twitter.twitterColor;
-					tGrayLock.transform.position = cCarScroll.transform.position;
-					tGrayLock.s = 0.35f;
-					tGrayLock.y += 10f;
-					tGrayLock.z = -100;
-					tGrayLock.transform.SetParent(_carScrollInner.transform);
+					MGBaseObject tSocialLogo = createSprite("gLogoTwitter");
+					tSocialLogo.GetComponent<MeshRenderer>().material.color = UI_Screen_Twitter.twitterColor;
+					tSocialLogo.transform.position = cCarScroll.transform.position;
+					tSocialLogo.s = 0.35f;
+					tSocialLogo.y += 10f;
+					tSocialLogo.z = -100;
+					tSocialLogo.transform.SetParent(_carScrollInner.transform);
 				}
 				else if(cCarScroll.isUnlockedWithFacebook && !cCarScroll.isOwned && customInputVal != cCarScroll.carDataID)
 				{
 					/* Show an lock-in-progress for like cars */
-					MGBaseObject tGrayLock = createSprite("gLogoFB");
-					tGrayLock.GetComponent<MeshRenderer>().material.color = UI_Screen_FacebookUnlock.facebookColor;
-					tGrayLock.transform.position = cCarScroll.transform.position;
-					tGrayLock.s = 0.35f;
-					tGrayLock.y += 10f;
-					tGrayLock.z = -100;
-					tGrayLock.transform.SetParent(_carScrollInner.transform);
+					MGBaseObject tSocialLogo = createSprite("gLogoFB");
+					tSocialLogo.GetComponent<MeshRenderer>().material.color = UI_Screen_FacebookUnlock.facebookColor;
+					tSocialLogo.transform.position = cCarScroll.transform.position;
+					tSocialLogo.s = 0.35f;
+					tSocialLogo.y += 10f;
+					tSocialLogo.z = -100;
+					tSocialLogo.transform.SetParent(_carScrollInner.transform);
 				}
 				else if(cCarScroll.unlockedViaIAP && !cCarScroll.isOwned && customInputVal != cCarScroll.carDataID)
 				{

@@ -12,15 +12,15 @@ public class MGUIScreenBase : MGCoreSystem
 	
 	//interactions
 	protected Dictionary<string, MGUIInteraction> _interactions;
-	private int _interactionID = new int();
+	private int _interactionID;
 	//mouse states
 	protected bool _screenOpen;
 	
-	private float _screenTimer = new float();
+	private float _screenTimer;
 	public string screenKey = string.Empty;
     public bool triggerSoundOnOpen = true;
-    private float _sectionTimer = new float();
-	private int transitionTypeID = new int();
+    private float _sectionTimer;
+	private int transitionTypeID;
 	
 	
 	//is this a valid part of a rtrace navigation

@@ -28,12 +28,12 @@ public class MGCoreSystem : MonoBehaviour
 		_dragThreshhold = 1.0f;
 		if (_uiCamera == null)
 		{
-			Camera[] cams = (gameObject).GetComponentsInChildren<Camera>();
+			Camera[] cams = gameObject.GetComponentsInChildren<Camera>();
 			if (cams.Length < 1)
 			{
 				// If there are no child cameras, the search falls back to a camera found further
 				// up the hierarchy; the entry may be null, which the loop skips.
-				cams = new Camera[]{(gameObject).findComponentInParentHeirarchy<Camera>()};
+				cams = new Camera[]{gameObject.findComponentInParentHeirarchy<Camera>()};
 			}
 			foreach (var c in cams)
 			{
@@ -86,20 +86,20 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		MGObjectPool pool = new MGObjectPool();
 		pool.container = new GameObject(inName);
-		pool.container.transform.parent = (transform);
+		pool.container.transform.parent = transform;
 		_poolList.Add(pool);
 		return pool;
 	}
 
 	public MGCamera attachMGCamera(Camera attachedCamera)
 	{
-		GameObject camParent = new GameObject("mgCam_" + (attachedCamera).name);
+		GameObject camParent = new GameObject("mgCam_" + attachedCamera.name);
 		MGCamera mgCam = camParent.AddComponent<MGCamera>();
-		(mgCam).init();
-		(mgCam).transform.parent = (transform);
-		(mgCam).transform.localPosition = Vector3.zero;
-		(attachedCamera).transform.parent = (mgCam).transform;
-		(attachedCamera).transform.localPosition = Vector3.zero;
+		mgCam.init();
+		mgCam.transform.parent = transform;
+		mgCam.transform.localPosition = Vector3.zero;
+		attachedCamera.transform.parent = mgCam.transform;
+		attachedCamera.transform.localPosition = Vector3.zero;
 
 		return mgCam;
 	}
@@ -108,16 +108,16 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		GameObject obj = new GameObject(rtInstnace.name);
 		MGBaseObject mgObj = obj.AddComponent<MGBaseObject>();
-		obj.layer = (gameObject).layer;
+		obj.layer = gameObject.layer;
 		obj.transform.parent = transform;
-		(mgObj).setParentSystem(this);
+		mgObj.setParentSystem(this);
 
 		MGSpriteData spriteData = new MGSpriteData();
-		(spriteData).prepArraysWithNumFrames(1);
-		(spriteData).initData("rtt", rtInstnace.width, rtInstnace.height, 0, 0, 0, 0, 0, 0);
-		(spriteData).createBaseRenderDataFromSourceSize(rtInstnace.width, rtInstnace.height);
-		(mgObj).initFromRTInstance(spriteData, rtInstnace, shader);
-		(mgObj).init();
+		spriteData.prepArraysWithNumFrames(1);
+		spriteData.initData("rtt", rtInstnace.width, rtInstnace.height, 0, 0, 0, 0, 0, 0);
+		spriteData.createBaseRenderDataFromSourceSize(rtInstnace.width, rtInstnace.height);
+		mgObj.initFromRTInstance(spriteData, rtInstnace, shader);
+		mgObj.init();
 		_newObjects.Add(mgObj);
 		return mgObj;
 	}
@@ -281,7 +281,7 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		var obj = new GameObject("fontCharacter_" + char.ConvertFromUtf32(keyCode));
 		MGFontCharacterSprite sprite = obj.AddComponent<MGFontCharacterSprite>();
-		(sprite).setParentSystem(this);
+		sprite.setParentSystem(this);
 		sprite.createSpriteData(MGBitmapFontLoader.getSpriteForKeycode(keyCode, inFont));
 
 		// If the keycode has no character data, the created GameObject is destroyed and null is
@@ -295,7 +295,7 @@ public class MGCoreSystem : MonoBehaviour
 		obj.layer = gameObject.layer;
 		obj.transform.parent = transform;
 
-		(sprite).init();
+		sprite.init();
 		_newObjects.Add(sprite);
 		return sprite;
 	}
@@ -304,13 +304,13 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		GameObject obj = new GameObject(inName);
 		MGBaseObject sprite = obj.AddComponent<MGBaseObject>();
-		(sprite).setParentSystem(this);
-		(sprite).createSpriteData(MGAtlasLoader.getSpriteNamed(inName));
+		sprite.setParentSystem(this);
+		sprite.createSpriteData(MGAtlasLoader.getSpriteNamed(inName));
 
-		obj.layer = (gameObject).layer;
-		obj.transform.parent = (transform);
+		obj.layer = gameObject.layer;
+		obj.transform.parent = transform;
 
-		(sprite).init();
+		sprite.init();
 		_newObjects.Add(sprite);
 		return sprite;
 	}
@@ -326,13 +326,13 @@ public class MGCoreSystem : MonoBehaviour
 			return null;
 		}
 
-		(sprite).setParentSystem(this);
-		(sprite).createSpriteData(MGAtlasLoader.getSpriteNamed(inName));
+		sprite.setParentSystem(this);
+		sprite.createSpriteData(MGAtlasLoader.getSpriteNamed(inName));
 
-		obj.layer = (gameObject).layer;
-		obj.transform.parent = (transform);
+		obj.layer = gameObject.layer;
+		obj.transform.parent = transform;
 
-		(sprite).init();
+		sprite.init();
 		_newObjects.Add(sprite);
 		return sprite;
 	}
@@ -348,10 +348,10 @@ public class MGCoreSystem : MonoBehaviour
 			return null;
 		}
 
-		(baseObj).setParentSystem(this);
-		obj.layer = (gameObject).layer;
+		baseObj.setParentSystem(this);
+		obj.layer = gameObject.layer;
 
-		(baseObj).init();
+		baseObj.init();
 		_newObjects.Add(baseObj);
 		return baseObj;
 	}
@@ -370,13 +370,13 @@ public class MGCoreSystem : MonoBehaviour
 		}
 
 		mgObj.name = prefab.name;
-		(mgObj).setParentSystem(this);
+		mgObj.setParentSystem(this);
 
-		MeshRenderer meshRenderer = (mgObj).GetComponent<MeshRenderer>();
+		MeshRenderer meshRenderer = mgObj.GetComponent<MeshRenderer>();
 		if (meshRenderer != null)
 		{
-			(mgObj).w = meshRenderer.bounds.size.x;
-			(mgObj).h = meshRenderer.bounds.size.y;
+			mgObj.w = meshRenderer.bounds.size.x;
+			mgObj.h = meshRenderer.bounds.size.y;
 		}
 
 		// The instance keeps the prefab's layer, whereas the generic overload uses this system's
@@ -384,7 +384,7 @@ public class MGCoreSystem : MonoBehaviour
 		obj.layer = prefab.gameObject.layer;
 		obj.transform.parent = transform;
 
-		(mgObj).init();
+		mgObj.init();
 		_newObjects.Add(mgObj);
 		return mgObj;
 	}
@@ -464,13 +464,13 @@ public class MGCoreSystem : MonoBehaviour
 			return null;
 		}
 
-		(mgObj).setParentSystem(this);
+		mgObj.setParentSystem(this);
 		mgObj.createDynamicMesh(inMaterial, triangleCount);
 
-		obj.layer = (gameObject).layer;
-		obj.transform.parent = (transform);
+		obj.layer = gameObject.layer;
+		obj.transform.parent = transform;
 
-		(mgObj).init();
+		mgObj.init();
 		_newObjects.Add(mgObj);
 		return mgObj;
 	}
@@ -493,12 +493,12 @@ public class MGCoreSystem : MonoBehaviour
 
 		GameObject obj = new GameObject("UI SCREEN " + inScreenClass);
 		MGUIScreenBase uiScreen = obj.AddComponent(inScreenClass) as MGUIScreenBase;
-		(uiScreen).setCamera(_uiCamera);
-		(uiScreen).setParentSystem(this);
-		(uiScreen).gameObject.layer = LayerMask.NameToLayer("MGUI");
-		(uiScreen).init();
-		(uiScreen).transform.parent = (transform);
-		(uiScreen).transform.position = transform.position;
+		uiScreen.setCamera(_uiCamera);
+		uiScreen.setParentSystem(this);
+		uiScreen.gameObject.layer = LayerMask.NameToLayer("MGUI");
+		uiScreen.init();
+		uiScreen.transform.parent = transform;
+		uiScreen.transform.position = transform.position;
 		_uiScreens.Add(inScreenClass, uiScreen);
 
 		// Screens start inactive; openUIScreen is what activates one.
@@ -524,8 +524,8 @@ public class MGCoreSystem : MonoBehaviour
 			return null;
 		}
 
-		(subSystem).setParentSystem(this);
-		(subSystem).init();
+		subSystem.setParentSystem(this);
+		subSystem.init();
 		// Passing false keeps the prefab's local transform values under the new parent.
 		subSystem.transform.SetParent(transform, false);
 		_subSystems.Add(typeof(T), subSystem);
@@ -542,8 +542,8 @@ public class MGCoreSystem : MonoBehaviour
 
 		var obj = new GameObject(typeof(T).ToString());
 		T subSystem = obj.AddComponent<T>();
-		(subSystem).setParentSystem(this);
-		(subSystem).init();
+		subSystem.setParentSystem(this);
+		subSystem.init();
 		subSystem.transform.parent = transform;
 		_subSystems.Add(typeof(T), subSystem);
 		return subSystem;
@@ -561,7 +561,7 @@ public class MGCoreSystem : MonoBehaviour
 		// type it was registered under.
 		if (_subSystems.ContainsKey(inSubSystem.GetType()))
 		{
-			(inSubSystem).destruct();
+			inSubSystem.destruct();
 			_subSystems.Remove(inSubSystem.GetType());
 		}
 		else
@@ -579,7 +579,7 @@ public class MGCoreSystem : MonoBehaviour
 	{
 		if (!_uiScreens.ContainsKey(typeof(T)))
 		{
-			(this).addUIScreen<T>();
+			this.addUIScreen<T>();
 		}
 
 		openUIScreen(typeof(T), customInputVal);
